@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OnDisableAnimation : MonoBehaviour {
+	/// <summary>
+	/// Deactivates the whole GameObject, not just this component.
+	/// </summary>
+	void Disable()
+	{
+		gameObject.SetActive(false);
+	}
+}

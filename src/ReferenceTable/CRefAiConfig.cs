@@ -1,0 +1,31 @@
+namespace ReferenceTable
+{
+/// <summary>
+/// Holds the same columns as CRefAiAbility, so a column change here usually needs the same change
+/// there.
+/// </summary>
+public class CRefAiConfig : IReferenceTable
+{
+	public int		AbilityID		{ get; private set; }
+    public int 		AIType			{ get; private set; }
+    public int		SearchRange		{ get; private set; }
+	public int		MinPowerRange	{ get; private set; }
+	public int		MaxPowerRange	{ get; private set; }
+	public string	UsingStageInfo	{ get; private set; }
+	
+	public int		BallID			{ get; private set; }
+	public byte		BallLevel		{ get; private set; }
+	public int		DriverID		{ get; private set; }
+	public byte		DriverLevel		{ get; private set; }
+	public int		IronID			{ get; private set; }
+	public byte		IronLevel		{ get; private set; }
+	public int		WedgeID			{ get; private set; }
+	public byte		WedgeLevel		{ get; private set; }
+	public int		PutterID		{ get; private set; }
+	public byte		PutterLevel		{ get; private set; }
+	
+	public int		GloveID			{get;private set;}
+	public byte		GloveLevel		{get;private set;}
+	public int		WinPercentage	{get;private set;}
+}
+}

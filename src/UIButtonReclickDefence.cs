@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[AddComponentMenu("GALNEVEX/UI/Button Reclick Defence")]
+public class UIButtonReclickDefence : MonoBehaviour {
+}
