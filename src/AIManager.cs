@@ -384,7 +384,7 @@ public class AIManager : MonoBehaviourObject
 
     /// <summary>
     /// Returns false when the hole is farther than m_HoleCheckDis, the tutorial has not passed
-    /// DRAG_SEQUENCE, or a CheckLayer object lies on the straight line.
+    /// Step3 (the lesson match), or a CheckLayer object lies on the straight line.
     /// </summary>
     private bool CalculateHole(Vector3 pos, out Vector3 dir, out float power)
     {
@@ -395,7 +395,7 @@ public class AIManager : MonoBehaviourObject
         Vector3 checkDir = (destPos - pos).normalized;
 
         float distance = Vector3.Distance(pos, destPos);
-        if (distance <= m_HoleCheckDis && MiniGolfAccountManager.Instance.TutorialStep > MiniGolfTutorial.eTYPE.DRAG_SEQUENCE)
+        if (distance <= m_HoleCheckDis && MiniGolfAccountManager.Instance.TutorialStep > CommonDefine.TutorialStepTypes.Step3)
         {
             RaycastHit[] hits;
             int layer = 0;

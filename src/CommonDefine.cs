@@ -391,6 +391,13 @@ public class CommonDefine
 		Step4,
 		Step5,
 		Max,
+		// Step1 and Step2 are solo lessons and Step3 the lesson match; from Step4 the tutorial and
+		// its messages are over.
+		CompleteMsg=Step4,
+		Complete=Step4,
+		// The start for a player with no stored step: past Max, so the tutorial is skipped and the
+		// step never advances.
+		Ban=Max+1,
 	}
 	
 	public enum ObjectTypes
@@ -975,6 +982,8 @@ public class CommonDefine
 	public static float P2PPacketWaittingTime = 1.5f;
 	public static float PathUpdateTime = 0.04f;
 	public const byte StartTextChat = 100;
+	// Chest slot number meaning "no slot": the chest is shown but not kept.
+	public const byte NotSlotNoMagicNumber255 = 255;
 	public const int facebookLoginAdDelayPlayCount = 10;
 
     /// <summary>

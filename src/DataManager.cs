@@ -263,7 +263,7 @@ public class DataManager
                         // Only GOLF-scene maps contribute names. Each one adds three entries: the
                         // map asset, the intro icon and the matching icon. Duplicates are not
                         // removed.
-                        if (dicMap[mapid].Scene == (int)CommonDefine.StageType.GOLF)
+                        if (dicMap[mapid].Scene == (int)EOutOfGameScene.PlayGame)
                         {
                             list.Add(dicMap[mapid].MapAssetID);
                             list.Add(dicMap[mapid].IntroIconID);

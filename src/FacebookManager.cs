@@ -558,7 +558,7 @@ public class FacebookManager : MonoBehaviour
 					}
 				}
 
-				MiniGolfNetwork.Instance.SendGiftAndInviteRequest(listInvitedId);
+				MiniGolfNetwork.Instance.SendGiftAndInviteRequest(listInvitedId, null);
 			}
 		}
 

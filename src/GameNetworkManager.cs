@@ -434,7 +434,7 @@ public class GameNetworkManager : MonoBehaviourObject
         RoundManager.Instance.PathEventProcessing(false, ref m_LastBallPath);
 
         CommonDefine.GolfEventTypes _eventype = (CommonDefine.GolfEventTypes)m_LastBallPath.cEventInfo.btEventType;
-        if (_eventype == CommonDefine.GolfEventTypes.BallFull)
+        if (_eventype == CommonDefine.GolfEventTypes.StartBall)
         {
             GolfBallController.Instance.ReceiveStartBall();
         }

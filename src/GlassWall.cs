@@ -110,7 +110,7 @@ public class GlassWall : ObstacleBase
 			arcMissile.m_MoveTime = 0.5f;
 			arcMissile.m_MaxHeight = Random.Range(3f,10f);
 
-			arcMissile.InitializeMoveParams(destVec, 0.2f, null, null, null, true);
+			arcMissile.InitializeMoveParams(destVec, 0.2f, null, null, null, true, false, false, false, true);
 			arcMissile.SetMoveActive(false);
 			
 			m_listArcMissile.Add(arcMissile);

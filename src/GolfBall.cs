@@ -1759,7 +1759,7 @@ public class GolfBall : MonoBehaviourObject
             ArcMissile arc = _gameObject.AddComponent<ArcMissile>();
             arc.m_MoveTime = 3f;
             arc.m_MaxHeight = 10f;
-            arc.InitializeMoveParams(destPos, 0f, arcMove._gameObject, null, OnCompleteArcMove);
+            arc.InitializeMoveParams(destPos, 0f, arcMove._gameObject, null, OnCompleteArcMove, false, false, false, false, false);
             arc.SetMoveActive(false);
 
             yield return new WaitForSeconds(animationtime * 0.1f);
@@ -2240,7 +2240,7 @@ public class GolfBall : MonoBehaviourObject
                     if (ballID == value.ID)
                     {
                         EquipItemInfo tempBall = new EquipItemInfo();
-                        tempBall.EquipInfo = new GameData.CEquipItemInfo();
+                        tempBall.EquipInfo = new CEquipItemInfo();
                         tempBall.EquipInfo.i32RefEquipID = ballID;
                         tempBall.EquipTableInfo = value;
                         tempBall.EquipInfo.btLevel = 1;

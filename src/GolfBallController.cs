@@ -3,9 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using P31;
 using System.Linq;
-using JuicyGeneratedJson;
 
 // GolfBall 컨트롤을 위한 클래스
 public class GolfBallController : MonoBehaviourObject {

@@ -322,7 +322,7 @@ public class GolfPlayerManager : MonoBehaviourObject
 	/// </summary>
 	public void NextPlayer()
 	{
-		if(MiniGolfAccountManager.Instance.TutorialStep <= MiniGolfAccountManager.TutorialState.BeforeFirstMatch)
+		if(MiniGolfAccountManager.Instance.TutorialStep <= CommonDefine.TutorialStepTypes.Step2)
 		{
 			m_CurrTurn += 2;
 			m_CurrRound = (m_CurrTurn / 2 ) + 1;
@@ -511,7 +511,7 @@ public class GolfPlayerManager : MonoBehaviourObject
 	{
 		// In the tutorial only index 0 plays, so the pair ends on an even turn; otherwise it ends
 		// after index 1's turn or when index 1 has holed in.
-		if(MiniGolfAccountManager.Instance.TutorialStep <= MiniGolfAccountManager.TutorialState.BeforeFirstMatch)
+		if(MiniGolfAccountManager.Instance.TutorialStep <= CommonDefine.TutorialStepTypes.Step2)
 			return ((m_CurrTurn % 2 == 0) || m_listGamePlayers[0].IsHoleIn);
 		
 		return ((m_CurrTurn % 2 == 1) || m_listGamePlayers[1].IsHoleIn);

@@ -209,7 +209,7 @@ public class ItemBox : ObjectBase
             }
             else
             {
-                m_CollisionAudioSource.Add(i, AudioManager.Instance.PlayAudioClip(m_CollisonAudio[i], false, AudioType.Effect));
+                m_CollisionAudioSource.Add(i, AudioManager.Instance.PlayAudioClip(m_CollisonAudio[i], false, AudioType.Effect, 1.0f, 1.0f));
             }
         }
 
@@ -232,7 +232,7 @@ public class ItemBox : ObjectBase
         }
         else
         {
-            m_CollisionAudioSource.Add(index, AudioManager.Instance.PlayAudioClip(m_CollisonAudio[index], false, AudioType.Effect));
+            m_CollisionAudioSource.Add(index, AudioManager.Instance.PlayAudioClip(m_CollisonAudio[index], false, AudioType.Effect, 1.0f, 1.0f));
         }
 
         if (bgm_off)

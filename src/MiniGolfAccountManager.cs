@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using MiniGolfKing.Protocol;
 using MiniGolfKing.Client;
-using MiniGolfKing.Common.Protocol;
-using MiniGolfKing.Common;
 
 // 로그인 된 계정에 대한 관리 매니저
 public class MiniGolfAccountManager
@@ -582,7 +580,7 @@ public class MiniGolfAccountManager
             m_PlayerProfileInfo.strFacebookUserID = FacebookManager.Instance.FacebookID;
             m_PlayerProfileInfo.strFacebookFirstName = FacebookManager.Instance.FacebookName;
 
-            MiniGolfNetwork.Instance.PlayerRewardRequest((int)CommonDefine.PlayerRewardType.FacebookLink);
+            MiniGolfNetwork.Instance.PlayerRewardRequest((int)CommonDefine.eRewardType.FacebookLogin);
 
             FacebookManager.Instance.GetFriendList((success) =>
             {
@@ -599,9 +597,9 @@ public class MiniGolfAccountManager
     {
         for (int i = 0; i < cAckPacket.listPlayerRewardInfo.Count; i++)
         {
-            // The FacebookLogin reward sets the like flag, not the FacebookLink reward requested
+            // The fan-page reward sets the like flag, not the FacebookLogin reward requested
             // in the callback.
-            if (cAckPacket.listPlayerRewardInfo[i].i32RewardID == (int)CommonDefine.PlayerRewardType.FacebookLogin)
+            if (cAckPacket.listPlayerRewardInfo[i].i32RewardID == (int)CommonDefine.eRewardType.FanPageLink)
             {
                 m_isFacebookLike = true;
                 break;

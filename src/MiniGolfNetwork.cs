@@ -292,7 +292,7 @@ public sealed class MiniGolfNetwork : MonoBehaviour {
         // During early tutorial steps (TutorialStep below 4), a server leave shows no popup and
         // does not stop audio. Only later steps get the unstable-network notice, and its Ok button
         // runs the logout path.
-        if (MiniGolfAccountManager.Instance.TutorialStep >= 4) {
+        if ((int)MiniGolfAccountManager.Instance.TutorialStep >= 4) {
             UIPopupPanelManager.Instance.CloseTouchDefence();
             AudioManager.Instance.StopAllAudioClip();
             UIPopupPanelManager.Instance.SetNoticePopup(NoticeType.NetworkUnStable, NoticeButtonType.Ok, OnDisconnectOk);

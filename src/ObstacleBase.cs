@@ -290,7 +290,7 @@ public class ObstacleBase : ObjectBase
             // replay only when forced or when the previous sound has finished.
             if (false == m_CollisionAudioSource.ContainsKey(i) )
             {
-                m_CollisionAudioSource.Add(i, AudioManager.Instance.PlayAudioClip(m_CollisonAudio[i], false, AudioType.Effect));
+                m_CollisionAudioSource.Add(i, AudioManager.Instance.PlayAudioClip(m_CollisonAudio[i], false, AudioType.Effect, 1.0f, 1.0f));
             }
             else if(true == isPlayingIgnore || false == m_CollisionAudioSource[i].isPlaying) 
             {
@@ -322,12 +322,12 @@ public class ObstacleBase : ObjectBase
             // isPlaying false forces a replay even if the previous sound is still running.
             if (null == m_CollisionAudioSource[index] || false == isPlaying || false == m_CollisionAudioSource[index].isPlaying)
             {
-                m_CollisionAudioSource[index] = AudioManager.Instance.PlayAudioClip(m_CollisonAudio[index], false, AudioType.Effect);
+                m_CollisionAudioSource[index] = AudioManager.Instance.PlayAudioClip(m_CollisonAudio[index], false, AudioType.Effect, 1.0f, 1.0f);
             }
         }
         else
         {
-            m_CollisionAudioSource.Add(index, AudioManager.Instance.PlayAudioClip(m_CollisonAudio[index], false, AudioType.Effect));
+            m_CollisionAudioSource.Add(index, AudioManager.Instance.PlayAudioClip(m_CollisonAudio[index], false, AudioType.Effect, 1.0f, 1.0f));
         }
 
         if (true == bgm_off)

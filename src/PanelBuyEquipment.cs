@@ -118,7 +118,7 @@ public class PanelBuyEquipment : UIPopupPanel
     {
         if (index == 1)
         {
-            AudioManager.Instance.PlayAudioClip(m_GetItemSound);
+            AudioManager.Instance.PlayAudioClip(m_GetItemSound, AudioType.Effect);
         }
     }
 
@@ -184,7 +184,7 @@ public class PanelBuyEquipment : UIPopupPanel
 
         EquipManager.Instance.GetEquipIconTexture(_info.AssetID, _info.EquipType, ref m_CardTexture);
 
-        AudioManager.Instance.PlayAudioClip(m_ItemAppearAudio);
+        AudioManager.Instance.PlayAudioClip(m_ItemAppearAudio, AudioType.Effect);
 
         m_OpenCardNameLabel.text = _info.Name;
         m_OpenCardCountLabel.text = string.Format("x{0}", cardCount);
@@ -238,7 +238,7 @@ public class PanelBuyEquipment : UIPopupPanel
         // Level 1 with no cards before the reward means the card was just unlocked.
         if (1 == _myinfo.EquipInfo.btLevel && _cardCount == 0)
         {
-            AudioManager.Instance.PlayAudioClip(m_GetUnLockSound);
+            AudioManager.Instance.PlayAudioClip(m_GetUnLockSound, AudioType.Effect);
 
             if (m_UnLockObject != null)
             {

@@ -110,7 +110,7 @@ public class PanelGiftBox : UIPopupPanel
 		//빈상태에서 좋아요
 		uiInBox.EmptyGiftInBox.LikeCallBack = ()=>{
 			// 페이지 좋아요
-			MiniGolfNetwork.Instance.PlayerRewardRequest(RewardType.LIKE_REWARD);
+			MiniGolfNetwork.Instance.PlayerRewardRequest((int)CommonDefine.eRewardType.FanPageLink);
 			string url = DataManager.Instance.GetCommonConfig<string>("FanPage_URL");
 			if(!string.IsNullOrEmpty(url))
 			{

@@ -399,7 +399,7 @@ public class PanelInGameUI : UIPopupPanel
             {
                 if (string.IsNullOrEmpty(pUser.FacebookID) == false)
                 {
-                    FacebookManager.Instance.GetUserProfileTexture(pUser.FacebookID, GetUserProfileTextureP1, pUser.IsURLTexture == true ? FacebookManager.FBTextureType.CommonTexture : FacebookManager.FBTextureType.MyTexture);
+                    FacebookManager.Instance.GetUserProfileTexture(pUser.FacebookID, GetUserProfileTextureP1, pUser.IsURLTexture == true ? FacebookManager.FBTextureType.IngameURL : FacebookManager.FBTextureType.IngameUser);
                 }
                 else
                 {
@@ -418,7 +418,7 @@ public class PanelInGameUI : UIPopupPanel
             {
                 if (string.IsNullOrEmpty(pOpp.FacebookID) == false)
                 {
-                    FacebookManager.Instance.GetUserProfileTexture(pOpp.FacebookID, GetUserProfileTextureP2, pOpp.IsURLTexture == true ? FacebookManager.FBTextureType.CommonTexture : FacebookManager.FBTextureType.MyTexture);
+                    FacebookManager.Instance.GetUserProfileTexture(pOpp.FacebookID, GetUserProfileTextureP2, pOpp.IsURLTexture == true ? FacebookManager.FBTextureType.IngameURL : FacebookManager.FBTextureType.IngameUser);
                 }
                 else
                 {

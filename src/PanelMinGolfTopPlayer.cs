@@ -105,7 +105,7 @@ public class PanelMinGolfTopPlayer : MonoBehaviourObject
             // The picture arrives through GetUserProfileTexture once the download or cache lookup
             // completes, and players without a Facebook ID get the default picture.
             FacebookManager.Instance.GetUserProfileTexture(_player.FacebookID, GetUserProfileTexture
-                , _player.IsURLTexture ? FacebookManager.FBTextureType.Cache : FacebookManager.FBTextureType.Normal);
+                , _player.IsURLTexture ? FacebookManager.FBTextureType.IngameURL : FacebookManager.FBTextureType.IngameUser);
         }
         else if (m_Picture != null)
         {

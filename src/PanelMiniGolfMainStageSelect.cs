@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using I2.Loc;
 using UnityEngine;
 using ReferenceTable;
-using CommonDefine;
+using static CommonDefine;
 
 public class PanelMiniGolfMainStageSelect : UIPopupPanel
 {
@@ -1939,7 +1939,7 @@ public class PanelMiniGolfMainStageSelect : UIPopupPanel
 				{
 					foreach(CRefShopSection info in DataManager.Instance.DicSectionInfos.Values)
 					{
-						if(info.SectionType == (int)ShopManager.ShopSectionType.Normal)
+						if(info.SectionType == (int)EShopSectionType.Special)
 						{
 							if(ShopManager.Instance.ShopTimeCheck(info.SalesType, info.SalesStart, info.SalesEnd))
 							{
@@ -2054,16 +2054,16 @@ public class PanelMiniGolfMainStageSelect : UIPopupPanel
 			{
 				switch(refReward.ItemType)
 				{
-				case (int)eItemType.Chip:
+				case (int)EItemType.Coin:
 					m_VideoReward.spriteName = "IconCoinReward";
 					m_VideoRewardLabel.text = LocalizationManager.GetTermTranslation("VideoRewardMainButtonCoin");
 					break;
 					
-				case (int)eItemType.Cash:
+				case (int)EItemType.Cash:
 					m_VideoReward.spriteName = "IconCashReward";
 					m_VideoRewardLabel.text = LocalizationManager.GetTermTranslation("VideoRewardMainButtonGoldBar");
 					break;
-				case (int)eItemType.Chest:
+				case (int)EItemType.Chest:
 				{
 					CRefTreasureChest refChestInfo = DataManager.Instance.GetChestConfig(refReward.ItemKey);
 					if(refChestInfo != null)

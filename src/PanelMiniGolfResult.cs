@@ -410,7 +410,7 @@ public class PanelMiniGolfResult : UIPopupPanel {
                 FacebookManager.Instance.GetUserProfileTexture(
                 p1.FacebookID,
                 GetUserProfileTextureP1,
-                p1.IsURLTexture ? FacebookManager.FBTextureType.URL : FacebookManager.FBTextureType.Normal);
+                p1.IsURLTexture ? FacebookManager.FBTextureType.IngameURL : FacebookManager.FBTextureType.IngameUser);
 					
             }
             else
@@ -437,7 +437,7 @@ public class PanelMiniGolfResult : UIPopupPanel {
                 FacebookManager.Instance.GetUserProfileTexture(
                 p2.FacebookID,
                 GetUserProfileTextureP2,
-                p2.IsURLTexture ? FacebookManager.FBTextureType.URL : FacebookManager.FBTextureType.Normal);
+                p2.IsURLTexture ? FacebookManager.FBTextureType.IngameURL : FacebookManager.FBTextureType.IngameUser);
             }
             else
             {
@@ -481,7 +481,7 @@ public class PanelMiniGolfResult : UIPopupPanel {
                 FacebookManager.Instance.GetUserProfileTexture(
                 p2.FacebookID,
                 GetUserProfileTextureP1,
-                p2.IsURLTexture ? FacebookManager.FBTextureType.URL : FacebookManager.FBTextureType.Normal);
+                p2.IsURLTexture ? FacebookManager.FBTextureType.IngameURL : FacebookManager.FBTextureType.IngameUser);
             }
             else
             {
@@ -508,7 +508,7 @@ public class PanelMiniGolfResult : UIPopupPanel {
                 FacebookManager.Instance.GetUserProfileTexture(
                 p1.FacebookID,
                 GetUserProfileTextureP2,
-                p1.IsURLTexture ? FacebookManager.FBTextureType.URL : FacebookManager.FBTextureType.Normal);
+                p1.IsURLTexture ? FacebookManager.FBTextureType.IngameURL : FacebookManager.FBTextureType.IngameUser);
             }
             else
             {
@@ -743,7 +743,7 @@ public class PanelMiniGolfResult : UIPopupPanel {
 
     public void OpenRankChangePopup()
     {
-        ChangeRankInfo info = RankManager.Instance.GetChangeRankInfo();
+        CChangeMyRankInfo info = RankManager.Instance.GetChangeRankInfo();
         if (info != null)
         {
             UIPopupPanelManager.PlayPopup(PrefabManager.Instance.panelRankChange, false);

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Jewelry;
-using Item;
-using Common;
 using ReferenceTable;
 
 public class PanelMiniGolfTop : UIPopupPanel
@@ -309,7 +306,7 @@ public class PanelMiniGolfTop : UIPopupPanel
 
         if (m_PrizeCount != null)
         {
-            RoundID roundID = RoundManager.Instance.SelectRoundID;
+            int roundID = RoundManager.Instance.SelectRoundID;
             ReferenceTable.CRefStage data = DataManager.Instance.GetGolfStageData(roundID);
             if(data != null)
             {
@@ -610,13 +607,13 @@ public class PanelMiniGolfTop : UIPopupPanel
 
         if (m_TurnWindAni != null)
         {
-            yield return StartCoroutine(Utility.AnimationPlay(m_TurnWindAni, m_TurnWindItemBoxAniClip.name));
+            yield return StartCoroutine(Utility.AnimationPlay(m_TurnWindAni, m_TurnWindItemBoxAniClip.name, null));
         }
 
         TopWindAniPlay();
         if (m_WindAni != null && m_WindAniClip != null)
         {
-            yield return StartCoroutine(Utility.AnimationPlay(m_WindAni, m_WindAniClip.name));
+            yield return StartCoroutine(Utility.AnimationPlay(m_WindAni, m_WindAniClip.name, null));
         }
 
         GolfBallController.Instance.ItemBoxReset();
@@ -1328,7 +1325,7 @@ public class PanelMiniGolfTop : UIPopupPanel
         if (wealth == null)
             return;
 
-        if (wealth.m_WealthType == CommonDefine.WealthTypes.Small
+        if (wealth.m_WealthType == CommonDefine.WealthTypes.Jewel
             || wealth.m_WealthType == CommonDefine.WealthTypes.Pin)
         {
             // Jewel points that do not belong to the current player only animate that player's
@@ -1342,7 +1339,7 @@ public class PanelMiniGolfTop : UIPopupPanel
             // Picks the first inactive popup. If every popup is busy, it reuses the one with the
             // lowest Alpha, which is taken to be the most faded. The pools never grow.
             UIFollowMove wealthScore = null;
-            if (wealth.m_WealthSizeType == CommonDefine.WealthSize.Big)
+            if (wealth.m_WealthSizeType == CommonDefine.WealthSizeTypes.Big)
             {
                 float alpha = 9999f;
                 for (int i = 0; i < m_listWealthScoreBig.Count; ++i)

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Json;
 
-using Hive;
 #if Hive_GA
 using Hive.CrashReport;
 #endif
@@ -199,7 +197,7 @@ public class PanelOpenChest : UIPopupPanel
 
 			m_OpenAni.Play(m_OpenAniClip.name);
 			OnChsetOnceAni(_itemCount, totalitem);
-			m_SmallIconMoney.spriteName = UIUtility.GetRankRewarIcon(CommonDefine.PartCategoryType.Money1, 0, true);
+			m_SmallIconMoney.spriteName = UIUtility.GetRankRewarIcon((int)EItemType.Coin, 0, true);
 			m_LabelMoneyCount.text = _Coin.ToString("n0");
 			
 			while(_waitTime > 0.0f && !m_IsSkip)
@@ -257,7 +255,7 @@ public class PanelOpenChest : UIPopupPanel
 			m_ItemTypeBack.spriteName = CommonDefine.TypeToString(CommonDefine.ClubTypes.None);
 			m_OpenCardNameLabel.text = "Gold Bar";
 			m_OpenCardCountLabel.text = string.Format("x{0}", cReward.i32RewardCash);
-			m_SmallIconMoney.spriteName = UIUtility.GetRankRewarIcon(CommonDefine.PartCategoryType.Money2, 0, true);
+			m_SmallIconMoney.spriteName = UIUtility.GetRankRewarIcon((int)EItemType.Cash, 0, true);
 			m_OpenAni.Play(m_OpenAniClip.name);
 			OnChsetOnceAni(_itemCount, totalitem);
 
@@ -325,7 +323,7 @@ public class PanelOpenChest : UIPopupPanel
 			m_TypeText.text = ((CommonDefine.ClubTypes)_info.EquipType).ToString();
 			m_GradeText.text = CommonDefine.GradeToString(_info.Grade);
 			GradeName(_info.Grade);
-			if(_info.Grade == (int)CommonDefine.EquipGrade.High)
+			if(_info.Grade == (int)EEquipGrade.Epic)
 			{
 				_iswaitingCheck = true;
 
@@ -394,7 +392,7 @@ public class PanelOpenChest : UIPopupPanel
 			UIUtility.SetBallSkillUI(m_SkillUI_01, myItem.EquipTableInfo.Skill01ID, myItem.EquipInfo.btLevel);
 			UIUtility.SetBallSkillUI(m_SkillUI_02, myItem.EquipTableInfo.Skill02ID, myItem.EquipInfo.btLevel);
 			UIUtility.SetBallSkillUI(m_SkillUI_03, myItem.EquipTableInfo.Skill03ID, myItem.EquipInfo.btLevel);
-			if(_info.EquipType == (int)CommonDefine.ClubTypes.Driver || _info.EquipType == (int)CommonDefine.ClubTypes.Special)
+			if(_info.EquipType == (int)CommonDefine.ClubTypes.Ball || _info.EquipType == (int)CommonDefine.ClubTypes.Glove)
 			{
 				if(m_SkillGrup != null)
 				{
@@ -482,7 +480,7 @@ public class PanelOpenChest : UIPopupPanel
 				m_UpgradeObject.SetActive(false);
 			if(m_UpgradeGuageObject != null)
 				m_UpgradeGuageObject.SetActive(false);
-				if(_info.EquipType == (int)CommonDefine.ClubTypes.Driver || _info.EquipType == (int)CommonDefine.ClubTypes.Special)
+				if(_info.EquipType == (int)CommonDefine.ClubTypes.Ball || _info.EquipType == (int)CommonDefine.ClubTypes.Glove)
 			{
 				if(m_SkillGrup != null)
 				{

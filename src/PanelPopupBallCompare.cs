@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Json;
 
-using Hive;
 #if Hive_GA
 using Hive.CrashReport;
 #endif

@@ -830,9 +830,9 @@ public class PanelPopupBallSpin : UIPopupPanel
 
 	void GetSkillValue (int _level, ReferenceTable.CRefEquipSkill _SkillInfo, ref int left, ref int topdown)
 	{
-		switch ((CommonDefine.SkillEffectType)_SkillInfo.SkillEffectType) 
+		switch ((CommonDefine.eSkillType)_SkillInfo.SkillEffectType) 
 		{
-		case	CommonDefine.SkillEffectType.BackSpin:
+		case	CommonDefine.eSkillType.VerticalSpin:
 		{
 			int backValue = 0;
 			// The highest tier whose unlock level is met wins. Below tier 1 the value is 0, which
@@ -853,7 +853,7 @@ public class PanelPopupBallSpin : UIPopupPanel
 
 		}break;
 
-		case	CommonDefine.SkillEffectType.UpSpin:
+		case	CommonDefine.eSkillType.HorizontalSpin:
 		{
 			int backValue = 0;
 			if(_level >= _SkillInfo.SkillUnlockLevel3)

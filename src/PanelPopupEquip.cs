@@ -212,7 +212,7 @@ public class PanelPopupEquip : UIPopupPanel
                 var item = DataManager.Instance.GetGolfClubExpData(levelUpGold.EquipTableInfo.LevelUpGroupID,
                     (byte)(levelUpGold.EquipInfo.btLevel + 1));
 
-                var labelTransform = Utility.FindChildByName( m_btnUpgrade.transform, "LabelNum", false);
+                var labelTransform = Utility.FindChildByName( m_btnUpgrade.transform, "LabelNum");
                 if (labelTransform != null)
                 {
                     var label = labelTransform.GetComponent<UILabel>();
@@ -224,7 +224,7 @@ public class PanelPopupEquip : UIPopupPanel
             }
             else
             {
-                var labelTransform = Utility.FindChildByName(m_btnUpgradeNeedInfo.transform, "LabelNum", false);
+                var labelTransform = Utility.FindChildByName(m_btnUpgradeNeedInfo.transform, "LabelNum");
                 if (labelTransform != null)
                 {
                     var label = labelTransform.GetComponent<UILabel>();

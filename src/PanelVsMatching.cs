@@ -472,7 +472,7 @@ public class PanelVsMatching : UIPopupPanel
         {
             // The opponent's picture is fetched only when a Facebook ID is present; otherwise the
             // default texture set in OnIn stays.
-            FacebookManager.Instance.GetUserProfileTexture(player.FacebookID, GetUserProfileTexture2, player.IsURLTexture == false ? FacebookManager.FBTextureType.None : FacebookManager.FBTextureType.Base64);
+            FacebookManager.Instance.GetUserProfileTexture(player.FacebookID, GetUserProfileTexture2, player.IsURLTexture == false ? FacebookManager.FBTextureType.None : FacebookManager.FBTextureType.IngameURL);
         }
 
         if (m_P2Falg != null)

@@ -1,4 +1,3 @@
-using Ninth.EventManager;
 using Prime31;
 using UnityEngine;
 using MiniGolfKing.Client;
@@ -35,7 +34,7 @@ public class PhaseMiniGolfMainMenu : PhaseBase
 
         InputManager.Instance.SetActive(false);
 
-        UIPopupPanelManager.Play(panelMiniGolfMainStageSelect, panelMiniGolfMainTop, panelMiniGolfMainBottom);
+        UIPopupPanelManager.Play(panelMiniGolfMainStageSelect, new UIPopupPanel[] { panelMiniGolfMainTop, panelMiniGolfMainBottom });
     }
 
     protected override void OnLeave()

@@ -83,7 +83,7 @@ public class PhaseMiniGolfTitle : PhaseBase
         {
             // Players still at or before tutorial step 3 go straight into a tutorial round instead
             // of the menu.
-            if (MiniGolfAccountManager.Instance.TutorialStep <= CommonDefine.MiniGolfTutorialStep.TutorialStep3)
+            if (MiniGolfAccountManager.Instance.TutorialStep <= CommonDefine.TutorialStepTypes.Step3)
             {
                 StartCoroutine(RoundManager.Instance.CreateTutorialRoundCoroutine());
             }
@@ -309,7 +309,7 @@ public class PhaseMiniGolfTitle : PhaseBase
 
         if (m_ResourceServerResult != null)
         {
-            if (m_ResourceServerResult.eErrorCode == EErrorType.Success)
+            if (m_ResourceServerResult.eErrorCode == EErrorCode.Success)
             {
                 // 강제 업데이트 할 스토어 URL이 있다면
                 if (!string.IsNullOrEmpty(m_ResourceServerResult.strMarketURL))

@@ -38,7 +38,7 @@ public class PlayerEmoticon : MonoBehaviour
             return;
         }
 
-        if (click.m_EmoticonType == EmoticonClick.TYPE.ICON)
+        if (click.m_EmoticonType == CommonDefine.EmoticonTypes.Icon)
         {
             if (click.m_Icon == null)
             {

@@ -4,7 +4,7 @@ using UnityEngine;
 public class RoundBridge : MonoBehaviourObject 
 {
 	private bool				m_isInit = false;
-	private CommonDefine.BridgeAnimationState	m_AniState = CommonDefine.BridgeAnimationState.END;		// 다리 애니메이션 상태
+	private CommonDefine.BridgeAnimationState	m_AniState = CommonDefine.BridgeAnimationState.EndGame;		// 다리 애니메이션 상태
 	public Animation			m_Animation;
 	public AudioClip			m_UpAudioClip = null;
 	public AudioClip			m_DownAudioClip = null;

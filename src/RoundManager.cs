@@ -666,7 +666,7 @@ public class RoundManager : MonoBehaviourObject {
     /// </summary>
     public CommonDefine.HolePositionTypes GetHolePosType() {
         if(m_CurrRound == null) {
-            return CommonDefine.HolePositionTypes.Center;
+            return CommonDefine.HolePositionTypes.Flatland;
         }
         return (CommonDefine.HolePositionTypes)(int)m_CurrRound.m_HolePosType;
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 
 /// <summary>
 /// Fills the ball screen: attack and defense bars with max and next-level previews, plus up to

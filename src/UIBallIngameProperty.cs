@@ -115,12 +115,12 @@ public class UIBallIngameProperty : MonoBehaviourObject
         
         if (m_ItemGrade != null)
         {
-            m_ItemGrade.spriteName = CommonDefine.GradeToGradeBackString( (EEquipGrade)_info.EquipTableInfo.Grade );
+            m_ItemGrade.spriteName = CommonDefine.GradeToGradeBackString( (int)_info.EquipTableInfo.Grade );
         }
 
         if (m_GradeType != null)
         {
-            m_GradeType.spriteName = string.Format( "LevelBack_{0}", CommonDefine.GradeToString( (EEquipGrade)_info.EquipTableInfo.Grade ));
+            m_GradeType.spriteName = string.Format( "LevelBack_{0}", CommonDefine.GradeToString( (int)_info.EquipTableInfo.Grade ));
         }
         
         if (m_ItemGauge != null)
@@ -128,7 +128,7 @@ public class UIBallIngameProperty : MonoBehaviourObject
             // Gauge fill is owned over needed cards, e.g. 3 of 12 fills a quarter; it can pass 1
             // when the owner has more than needed.
             m_ItemGauge.fillAmount = _info.EquipInfo.i32CardAmount / (float)_info.EquipExpInfo.NeedCardAmount;
-            m_ItemGauge.spriteName = string.Format("LevelGauge_{0}", CommonDefine.GradeToString((EEquipGrade)_info.EquipTableInfo.Grade));
+            m_ItemGauge.spriteName = string.Format("LevelGauge_{0}", CommonDefine.GradeToString((int)_info.EquipTableInfo.Grade));
         }
         
         // Only this count label checks EquipExpInfo for null; the gauge above reads it whenever
@@ -207,7 +207,7 @@ public class UIBallIngameProperty : MonoBehaviourObject
 
         if (m_ItemGrade != null)
         {
-            m_ItemGrade.spriteName = CommonDefine.GradeToGradeBackString( (EEquipGrade)_info.Grade );
+            m_ItemGrade.spriteName = CommonDefine.GradeToGradeBackString( (int)_info.Grade );
         }
 
         if (m_LockLabel != null)
@@ -251,7 +251,7 @@ public class UIBallIngameProperty : MonoBehaviourObject
 
         if (m_ItemGrade != null)
         {
-            m_ItemGrade.spriteName = CommonDefine.GradeToGradeBackString( (EEquipGrade)_info.Grade );
+            m_ItemGrade.spriteName = CommonDefine.GradeToGradeBackString( (int)_info.Grade );
         }
 
         SetSelectActive();

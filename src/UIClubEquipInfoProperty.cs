@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 
 /// <summary>
 /// One club card: icon, grade sprites, level, card-count gauge, lock, new-item and selection

@@ -140,7 +140,7 @@ public class UIFollowMove : MonoBehaviourObject
             if (m_Animation.clip.wrapMode != WrapMode.Loop)
                 m_EndTime = TimeHelper.realtimeSinceStartup + m_Animation.clip.length + 0.3f;
 
-            StartCoroutine(Utility.AnimationPlay(m_Animation, m_Animation.clip.name));
+            StartCoroutine(Utility.AnimationPlay(m_Animation, m_Animation.clip.name, null));
         }
     }
 
@@ -172,7 +172,7 @@ public class UIFollowMove : MonoBehaviourObject
             if (m_Animation.clip.wrapMode != WrapMode.Loop)
                 m_EndTime = TimeHelper.realtimeSinceStartup + m_Animation.clip.length + 0.3f;
 
-            StartCoroutine(Utility.AnimationPlay(m_Animation, m_Animation.clip.name));
+            StartCoroutine(Utility.AnimationPlay(m_Animation, m_Animation.clip.name, null));
         }
     }
 

@@ -301,7 +301,7 @@ public class UIInviteFriends : MonoBehaviour
                 });
         }
 
-        AudioManager.Instance.PlayAudioClip(m_BtnSound);
+        AudioManager.Instance.PlayAudioClip(m_BtnSound, AudioType.Effect);
     }
 	#endregion
 }

@@ -581,7 +581,7 @@ public class UISendRequest : MonoBehaviour
             }
         }
 
-        AudioManager.Instance.PlayAudioClip(m_BtnSound);
+        AudioManager.Instance.PlayAudioClip(m_BtnSound, AudioType.Effect);
     }
     #endregion
 }

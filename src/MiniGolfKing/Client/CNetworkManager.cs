@@ -574,7 +574,7 @@ namespace MiniGolfKing.Client
             // online events below track that recovery.
             cParam.enableAutoConnectionRecovery = true;
             // The server accepts only clients whose protocol GUID matches its own.
-            cParam.protocolVersion              = new Guid(ProtocolVersion.Version);
+            cParam.protocolVersion              = new Nettention.Proud.Guid(ProtocolVersion.Version);
             cParam.serverIP                     = strServerIP;
             // The cast keeps only the low 16 bits, so the port must be in the range 0–65535. For
             // example, 65536 would become 0.
@@ -602,7 +602,7 @@ namespace MiniGolfKing.Client
         //RegistProtocolSender Funcrtion
         public bool RegistProtocolSender(EServerType eDestinationServerType)
         {
-            Type cClassType = CProtocolMethodManager.Instance.FindProtocolClassType(ESessionType.User, EServerType.None, eDestinationServerType);
+            Type cClassType = CProtocolMethodManager.Instance.FindProtocolClassType(ESessionType.Client, EServerType.None, eDestinationServerType);
             if (cClassType == null) return false;
 
             CProtocolSender cProtocolSender = new CProtocolSender(cClassType);
@@ -618,7 +618,7 @@ namespace MiniGolfKing.Client
         //RegistProtocolReceiver Funcrtion
         public bool RegistProtocolReceiver(EServerType eOriginServerType)
         {
-            Type cClassType = CProtocolMethodManager.Instance.FindProtocolClassType(ESessionType.User, eOriginServerType, EServerType.None);
+            Type cClassType = CProtocolMethodManager.Instance.FindProtocolClassType(ESessionType.Client, eOriginServerType, EServerType.None);
             if (cClassType == null) return false;
 
             CProtocolReceiver cProtocolReceiver = new CProtocolReceiver(cClassType, this);
