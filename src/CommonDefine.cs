@@ -395,9 +395,8 @@ public class CommonDefine
 		// its messages are over.
 		CompleteMsg=Step4,
 		Complete=Step4,
-		// The start for a player with no stored step: past Max, so the tutorial is skipped and the
-		// step never advances.
-		Ban=Max+1,
+		// The start for a player with no stored step: the first lesson.
+		Ban=Step1,
 	}
 	
 	public enum ObjectTypes
