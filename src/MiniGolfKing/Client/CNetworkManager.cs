@@ -278,6 +278,12 @@ namespace MiniGolfKing.Client
 
 
 
+        /// <summary>
+        /// Base URL of the resource server that CheckResourceServer asks; a setting, so a start or
+        /// a test can point it elsewhere.
+        /// </summary>
+        public static string ResourceServerURL = "https://resource.example:20400";
+
         private static CNetworkManager
             m_cInstance = null;
 
@@ -364,7 +370,7 @@ namespace MiniGolfKing.Client
 
                 // The encrypted payload is put into the query string as it is, with no URL
                 // encoding, so the output of CEncryptor.Encrypt must already be safe in a URL.
-                HttpWebRequest cReqeust = WebRequest.Create(string.Format("{0}/{1}/?{2}={3}", "https://resource.example:20400", "CheckClient.aspx", "MSG", CEncryptor.Encrypt(strMessage))) as HttpWebRequest; 
+                HttpWebRequest cReqeust = WebRequest.Create(string.Format("{0}/{1}/?{2}={3}", ResourceServerURL, "CheckClient.aspx", "MSG", CEncryptor.Encrypt(strMessage))) as HttpWebRequest; 
                 cReqeust.ContentType = "application/x-www-form-urlencoded";
                 cReqeust.Method = "GET";
 

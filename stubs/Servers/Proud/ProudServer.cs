@@ -3,7 +3,7 @@
 // the handshake (a different one is refused with ProtocolVersionMismatch), gives each client its own
 // host id, hands each message sent to HostID_Server to MessageReceived, sends to a client or a group,
 // and relays P2P sends (to a client's or a group's host id) to the other clients without showing them
-// to the game server. The framing matches stubs/ProudNet/Wire.cs.
+// to the game server. The framing is stubs/ProudNet/Wire.cs's.
 //
 // Threading: one thread accepts, one thread reads each connection. ClientJoined, ClientLeft and
 // MessageReceived run on those threads, but never two at once (they are serialized by one lock), so
@@ -26,14 +26,6 @@ namespace Servers.Proud
 {
     public class ProudServer : IDisposable
     {
-        private const byte FrameHello = 1;
-        private const byte FrameWelcome = 2;
-        private const byte FrameRefuse = 3;
-        private const byte FrameRmi = 4;
-        private const byte FrameP2PMemberJoin = 5;
-        private const byte FrameP2PMemberLeave = 6;
-        private const byte FrameBye = 7;
-        private const int MaxFrameLength = 16 * 1024 * 1024;
 
         private const int HandshakeTimeoutMs = 10000;
         // How long a dropped client that asked for connection recovery keeps its host id.
@@ -305,14 +297,14 @@ namespace Servers.Proud
 
                 byte kind;
                 byte[] body;
-                while (_ReadFrame(conn.Stream, out kind, out body))
+                while (Wire.ReadFrame(conn.Stream, out kind, out body))
                 {
-                    if (kind == FrameBye)
+                    if (kind == Wire.Bye)
                     {
                         graceful = true;
                         break;
                     }
-                    if (kind == FrameRmi)
+                    if (kind == Wire.Rmi)
                         _OnRmi(host, body);
                 }
             }
@@ -335,7 +327,7 @@ namespace Servers.Proud
             conn.Client.ReceiveTimeout = HandshakeTimeoutMs;
             byte kind;
             byte[] body;
-            if (!_ReadFrame(conn.Stream, out kind, out body) || kind != FrameHello || body.Length < 37)
+            if (!Wire.ReadFrame(conn.Stream, out kind, out body) || kind != Wire.Hello || body.Length < 37)
                 return null;
             conn.Client.ReceiveTimeout = 0;
 
@@ -581,7 +573,7 @@ namespace Servers.Proud
             byte[] body = new byte[4 + text.Length];
             BinaryPrimitives.WriteInt32LittleEndian(new Span<byte>(body, 0, 4), (int)errorType);
             text.CopyTo(body, 4);
-            _SendFrame(conn, _Frame(FrameRefuse, body));
+            _SendFrame(conn, _Frame(Wire.Refuse, body));
         }
 
         private static byte[] _WelcomeFrame(Host host)
@@ -589,7 +581,7 @@ namespace Servers.Proud
             byte[] body = new byte[4 + 16 + 4];
             BinaryPrimitives.WriteInt32LittleEndian(new Span<byte>(body, 0, 4), (int)host.ID);
             Buffer.BlockCopy(host.SessionKey, 0, body, 4, 16);
-            return _Frame(FrameWelcome, body);
+            return _Frame(Wire.Welcome, body);
         }
 
         private static byte[] _RmiFrame(HostID source, byte[] payload)
@@ -597,7 +589,7 @@ namespace Servers.Proud
             byte[] body = new byte[4 + payload.Length];
             BinaryPrimitives.WriteInt32LittleEndian(new Span<byte>(body, 0, 4), (int)source);
             Buffer.BlockCopy(payload, 0, body, 4, payload.Length);
-            return _Frame(FrameRmi, body);
+            return _Frame(Wire.Rmi, body);
         }
 
         private static byte[] _JoinFrame(HostID member, Group group)
@@ -608,7 +600,7 @@ namespace Servers.Proud
             BinaryPrimitives.WriteInt32LittleEndian(new Span<byte>(body, 8, 4), group.Members.Count);
             BinaryPrimitives.WriteInt32LittleEndian(new Span<byte>(body, 12, 4), group.CustomField.Length);
             Buffer.BlockCopy(group.CustomField, 0, body, 16, group.CustomField.Length);
-            return _Frame(FrameP2PMemberJoin, body);
+            return _Frame(Wire.P2PMemberJoin, body);
         }
 
         private static byte[] _LeaveFrame(HostID member, HostID groupID, int memberCount)
@@ -617,7 +609,7 @@ namespace Servers.Proud
             BinaryPrimitives.WriteInt32LittleEndian(new Span<byte>(body, 0, 4), (int)member);
             BinaryPrimitives.WriteInt32LittleEndian(new Span<byte>(body, 4, 4), (int)groupID);
             BinaryPrimitives.WriteInt32LittleEndian(new Span<byte>(body, 8, 4), memberCount);
-            return _Frame(FrameP2PMemberLeave, body);
+            return _Frame(Wire.P2PMemberLeave, body);
         }
 
         private static byte[] _Frame(byte kind, byte[] body)
@@ -627,36 +619,6 @@ namespace Servers.Proud
             frame[4] = kind;
             Buffer.BlockCopy(body, 0, frame, 5, body.Length);
             return frame;
-        }
-
-        private static bool _ReadFrame(Stream stream, out byte kind, out byte[] body)
-        {
-            kind = 0;
-            body = null;
-            byte[] header = new byte[4];
-            int got = 0;
-            while (got < 4)
-            {
-                int n = stream.Read(header, got, 4 - got);
-                if (n <= 0)
-                {
-                    if (got == 0)
-                        return false;
-                    throw new EndOfStreamException();
-                }
-                got += n;
-            }
-
-            int length = BinaryPrimitives.ReadInt32LittleEndian(header);
-            if (length < 1 || length > MaxFrameLength)
-                throw new InvalidDataException("bad frame length " + length);
-
-            byte[] rest = new byte[length];
-            stream.ReadExactly(rest, 0, length);
-            kind = rest[0];
-            body = new byte[length - 1];
-            Buffer.BlockCopy(rest, 1, body, 0, length - 1);
-            return true;
         }
     }
 }

@@ -1,0 +1,55 @@
+// Part of the game server stand-in (the real game server is not available here): one player's state,
+// kept in memory for as long as the stand-in runs. Only what the login and main-menu messages carry.
+using System.Collections.Generic;
+using MiniGolfKing.Protocol;
+
+namespace Servers
+{
+    public sealed class PlayerAccount
+    {
+        public long PID;
+        public string AccessKey = string.Empty;
+        public string DeviceID = string.Empty;
+        public string LanguageCode = string.Empty;
+        public string BuildVersion = string.Empty;
+
+        public string Nickname = string.Empty;
+        public string FacebookUserID = string.Empty;
+        public string FacebookFullName = string.Empty;
+        public string CountryCode = string.Empty;
+
+        public int Level = 1;
+        public int Exp;
+        public long Coin;
+        public long Cash;
+        public byte FreeChestCnt;
+        public long LastChargeFreeChestTimeTick;
+        public long PaymentAmount;
+        public byte TutorialStep;
+
+        public readonly List<CEquipItemInfo> Equips = new List<CEquipItemInfo>();
+        public readonly List<CVictoryTreasureChest> VictoryChests = new List<CVictoryTreasureChest>();
+        public int MaxUnlockStageID;
+        public readonly List<CPlayerStageRecordInfo> StageRecords = new List<CPlayerStageRecordInfo>();
+        public readonly CPlayerMatchRecordInfo MatchRecord = new CPlayerMatchRecordInfo();
+        public readonly List<long> FriendPIDs = new List<long>();
+        public readonly List<CFriendGiftInfo> Gifts = new List<CFriendGiftInfo>();
+        public readonly Dictionary<EPlayerConfigType, int> Config = new Dictionary<EPlayerConfigType, int>();
+
+        /// <summary>Game-server host id of the live connection, or HostID_None.</summary>
+        public Nettention.Proud.HostID Host = Nettention.Proud.HostID.HostID_None;
+        public long LastHeartBeatTick;
+        public int HeartBeatCount;
+
+        public int Trophy
+        {
+            get
+            {
+                int sum = 0;
+                foreach (CPlayerStageRecordInfo record in StageRecords)
+                    sum += record.i32Trophy;
+                return sum;
+            }
+        }
+    }
+}

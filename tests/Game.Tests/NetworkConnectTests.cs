@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Threading;
+using GALNEVEX.NetworkCommon;
+using MiniGolfKing.Client;
+using MiniGolfKing.Protocol;
+using Nettention.Proud;
+using Servers.Proud;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The game's message dispatch (CProtocolReceiver, CProtocolMethodManager, CNetworkManager) and its
+    /// connect, against the game server stand-in's listener (ProudServer) on 127.0.0.1.
+    /// </summary>
+    public class NetworkConnectTests : IDisposable
+    {
+        public NetworkConnectTests()
+        {
+            Engine.Reset();
+        }
+
+        public void Dispose()
+        {
+            CNetworkManager.Instance.Disconnect();
+            Engine.Reset();
+        }
+
+        [Fact]
+        public void ReceivedMessageReachesItsHandlerByRmiIDAndABadOneIsDropped()
+        {
+            using (ProudServer server = new ProudServer())
+            {
+                HostID client = HostID.HostID_None;
+                server.ClientJoined += id => client = id;
+                server.Start(IPAddress.Loopback, 0, ProtocolVersion.Version);
+
+                List<Pack_ResultLogin> logins = new List<Pack_ResultLogin>();
+                int equipNotices = 0;
+                LoginAckDelegate onLogin = p => logins.Add(p);
+                NotifyEquipItemInfoDelegate onEquip = p => equipNotices++;
+                CNetworkManager.Instance.LoginAckEvent += onLogin;
+                CNetworkManager.Instance.NotifyEquipItemInfoEvent += onEquip;
+                try
+                {
+                    Assert.Equal(ErrorType.Ok, ConnectAndWait(server.Port));
+                    Assert.True(Until(() => client != HostID.HostID_None));
+
+                    Message corrupt = new Message();
+                    corrupt.Write(GS2CProtocol.NotifyEquipItemInfo);
+                    corrupt.Write(1000);   // listEquipItemInfo count, with no elements behind it
+                    server.Send(client, corrupt);
+                    Pack_ResultLogin ack = new Pack_ResultLogin();
+                    ack.eErrorCode = EErrorCode.Success;
+                    ack.i64PID = 77;
+                    ack.strAccessKey = "key";
+                    server.Send(client, ack.ToMessage());
+
+                    Assert.True(Until(() => { CNetworkManager.Instance.Update(); return logins.Count > 0; }));
+                    Assert.Single(logins);
+                    Assert.Equal(77, logins[0].i64PID);
+                    Assert.Equal("key", logins[0].strAccessKey);
+                    Assert.Equal(0, equipNotices);
+                }
+                finally
+                {
+                    CNetworkManager.Instance.LoginAckEvent -= onLogin;
+                    CNetworkManager.Instance.NotifyEquipItemInfoEvent -= onEquip;
+                }
+            }
+        }
+
+        [Fact]
+        public void ConnectIsRefusedByAServerOfAnotherProtocolVersion()
+        {
+            using (ProudServer server = new ProudServer())
+            {
+                server.Start(IPAddress.Loopback, 0, System.Guid.NewGuid());
+
+                Assert.Equal(ErrorType.ProtocolVersionMismatch, ConnectAndWait(server.Port));
+                Assert.Equal(ESessionState.DisConnect, CNetworkManager.Instance.SessionState);
+            }
+        }
+
+        /// <summary>Connects the game's network manager as the game does and runs its frames until
+        /// the join completes; returns the join's error type.</summary>
+        static ErrorType ConnectAndWait(int port)
+        {
+            if (CProtocolMethodManager.Instance.FindProtocolClassType(ESessionType.Client, EServerType.Game, EServerType.None) == null)
+            {
+                Assert.True(CNetworkManager.Instance.Initialize());
+            }
+
+            ErrorInfo result = null;
+            NetClient.JoinServerCompleteDelegate onJoin = (info, reply) => result = info;
+            CNetworkManager.Instance.JoinServerCompleteEvent += onJoin;
+            try
+            {
+                Assert.True(CNetworkManager.Instance.Connect(EServerType.Game, "127.0.0.1", port));
+                Assert.True(Until(() => { CNetworkManager.Instance.Update(); return result != null; }));
+                return result.errorType;
+            }
+            finally
+            {
+                CNetworkManager.Instance.JoinServerCompleteEvent -= onJoin;
+            }
+        }
+
+        static bool Until(Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 5000)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                Thread.Sleep(5);
+            }
+            return false;
+        }
+    }
+}
