@@ -36,8 +36,9 @@ namespace Servers
 
         // Settings read on every CheckClient, so a test may change them between requests.
 
-        /// <summary>Non-empty: the reply names this market URL and the client forces an update.</summary>
-        public string MarketURL = string.Empty;
+        /// <summary>Non-empty: the reply names this market URL and the client forces an update. Its
+        /// default is the variable RESOURCE_STANDIN_MARKET_URL.</summary>
+        public string MarketURL = Environment.GetEnvironmentVariable("RESOURCE_STANDIN_MARKET_URL") ?? string.Empty;
 
         public EServerGroupType ServerGroupType = EServerGroupType.Dev;
 

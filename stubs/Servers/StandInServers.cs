@@ -25,9 +25,10 @@ namespace Servers
         {
         }
 
+        /// <summary>The game server is down when the variable GAME_STANDIN_DOWN is "1".</summary>
         public static StandInServers Start(string dataFolder = null, int gamePort = 0)
         {
-            return Start(dataFolder, gamePort, true);
+            return Start(dataFolder, gamePort, Environment.GetEnvironmentVariable("GAME_STANDIN_DOWN") != "1");
         }
 
         /// <summary>

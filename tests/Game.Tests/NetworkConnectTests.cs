@@ -86,6 +86,37 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void LoginWithTheSavedPidAndAWrongAccessKeyIsRefused()
+        {
+            using (Servers.StandInServers servers = Servers.StandInServers.Start())
+            {
+                List<Pack_ResultLogin> logins = new List<Pack_ResultLogin>();
+                LoginAckDelegate onLogin = p => logins.Add(p);
+                CNetworkManager.Instance.LoginAckEvent += onLogin;
+                try
+                {
+                    Assert.Equal(ErrorType.Ok, ConnectAndWait(servers.GamePort));
+                    CNetworkManager.Instance.SendMessage(new Pack_Login());
+                    Assert.True(Until(() => { CNetworkManager.Instance.Update(); return logins.Count > 0; }));
+                    Assert.Equal(EErrorCode.Success, logins[0].eErrorCode);
+                    CNetworkManager.Instance.Disconnect();
+
+                    Pack_Login wrongKey = new Pack_Login();
+                    wrongKey.i64PID = logins[0].i64PID;
+                    wrongKey.strAccessKey = logins[0].strAccessKey + "x";
+                    Assert.Equal(ErrorType.Ok, ConnectAndWait(servers.GamePort));
+                    CNetworkManager.Instance.SendMessage(wrongKey);
+                    Assert.True(Until(() => { CNetworkManager.Instance.Update(); return logins.Count > 1; }));
+                    Assert.NotEqual(EErrorCode.Success, logins[1].eErrorCode);
+                }
+                finally
+                {
+                    CNetworkManager.Instance.LoginAckEvent -= onLogin;
+                }
+            }
+        }
+
         /// <summary>Connects the game's network manager as the game does and runs its frames until
         /// the join completes; returns the join's error type.</summary>
         static ErrorType ConnectAndWait(int port)

@@ -751,14 +751,15 @@ namespace UnityEngine
         // ---------------------------------------------------------------- placeholders for serialized fields
 
         // Gives each serialized field of the object that is still null a blank placeholder, as loading a
-        // scene or view would (see DESIGN.md). lengths: array/list lengths named by a view file.
-        internal static void FillFields(object target, int depth, Dictionary<string, int> lengths)
+        // scene or view would (see DESIGN.md). lengths: array/list lengths named by a view file;
+        // components: component types that a view file puts on a field's placeholder child.
+        internal static void FillFields(object target, int depth, Dictionary<string, int> lengths, Dictionary<string, Type[]> components = null)
         {
             Transform owner = target is Component c ? c.transform : null;
-            FillFields(target, owner, depth, lengths);
+            FillFields(target, owner, depth, lengths, components);
         }
 
-        private static void FillFields(object target, Transform owner, int depth, Dictionary<string, int> lengths)
+        private static void FillFields(object target, Transform owner, int depth, Dictionary<string, int> lengths, Dictionary<string, Type[]> components = null)
         {
             for (Type t = target.GetType(); t != null && !IsCoreType(t); t = t.BaseType)
             {
@@ -769,7 +770,7 @@ namespace UnityEngine
                     object value = f.GetValue(target);
                     try
                     {
-                        object filled = Placeholder(f.FieldType, f.Name, value, owner, depth, lengths);
+                        object filled = Placeholder(f.FieldType, f.Name, value, owner, depth, lengths, components);
                         if (!ReferenceEquals(filled, value))
                             f.SetValue(target, filled);
                     }
@@ -782,7 +783,7 @@ namespace UnityEngine
             }
         }
 
-        private static object Placeholder(Type type, string name, object value, Transform owner, int depth, Dictionary<string, int> lengths)
+        private static object Placeholder(Type type, string name, object value, Transform owner, int depth, Dictionary<string, int> lengths, Dictionary<string, Type[]> components = null)
         {
             if (type == typeof(string))
                 return value ?? "";
@@ -815,14 +816,19 @@ namespace UnityEngine
                         return value;
                     GameObject child = new GameObject(name);
                     child.transform.SetParent(owner, false);
-                    if (type == typeof(GameObject))
-                        return child;
-                    if (type == typeof(Transform))
-                        return child.transform;
-                    Component added = child.AddComponent(type);
+                    Component added = type == typeof(GameObject) ? null
+                        : type == typeof(Transform) ? child.transform : child.AddComponent(type);
+                    if (components != null && components.TryGetValue(name, out Type[] extra))
+                    {
+                        foreach (Type t in extra)
+                        {
+                            if (child.GetComponent(t) == null)
+                                child.AddComponent(t);
+                        }
+                    }
                     foreach (Component c in child.m_components.ToArray())
                         FillFields(c, depth - 1, null);
-                    return added;
+                    return type == typeof(GameObject) ? child : (object)added;
                 }
                 if (type.IsAbstract)
                     return value;

@@ -1,0 +1,298 @@
+// The start: does the engine's part of running the game (see DESIGN.md, "The start and the typed
+// commands"). It starts the server stand-ins on 127.0.0.1, points the game's resource-server setting at
+// them, creates the scene's root objects, runs frames and takes the typed commands. The tests start the
+// game through the same calls.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using MiniGolfKing.Client;
+using Servers;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class GameStart
+{
+    public const int FramesPerSecond = 60;
+
+    // The server stand-ins that Start() began (null before).
+    public static StandInServers servers { get; private set; }
+
+    // Where PlayerPrefs are kept unless a setting names a file: the user's data folder.
+    public static string DefaultPrefsFile
+    {
+        get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "minigolf-start", "playerprefs.json"); }
+    }
+
+    // Starts the server stand-ins on free loopback ports, points the resource-server setting at them,
+    // sets where PlayerPrefs are kept (null: the default file) and creates the scene.
+    public static StandInServers Start(string prefsFile = null, string dataFolder = null)
+    {
+        servers = StandInServers.Start(dataFolder);
+        CNetworkManager.ResourceServerURL = servers.ResourceServerUrl;
+        PlayerPrefs.filePath = string.IsNullOrEmpty(prefsFile) ? DefaultPrefsFile : prefsFile;
+        CreateScene();
+        return servers;
+    }
+
+    // Stops the server stand-ins.
+    public static void Stop()
+    {
+        if (servers != null)
+            servers.Dispose();
+        servers = null;
+    }
+
+    // The scene's root objects: those the code finds with FindObjectOfType and cannot make itself, and
+    // those whose inspector fields the scene fills. Their fields get placeholders, as loading does.
+    public static readonly Type[] SceneRoots =
+    {
+        typeof(PhaseManager),
+        typeof(PhaseInitialize),
+        typeof(PhaseMiniGolfTitle),
+        typeof(PhaseMiniGolfMainMenu),
+        typeof(PhaseMiniGolf),
+        typeof(PhaseMiniGolfResult),
+        typeof(PrefabManager),
+        typeof(UIPopupPanelManager),
+        typeof(AdJustManager),
+        typeof(GolfBallController),
+    };
+
+    // Empties the engine and creates the scene's root objects.
+    public static void CreateScene()
+    {
+        Engine.Reset("Main");
+        s_frames = 0;
+        foreach (Type type in SceneRoots)
+            Engine.CreateSceneRoot(type);
+    }
+
+    // Reads commands, one a line, until `quit` or the end of input. In real time the frames run at 60
+    // a second, also while no command has come; otherwise frames run only on `wait`.
+    public static void Run(TextReader input, TextWriter output, bool realTime = false)
+    {
+        if (!realTime)
+        {
+            string line;
+            while (!Engine.quitRequested && (line = input.ReadLine()) != null)
+            {
+                if (!Execute(line, output))
+                    break;
+            }
+            return;
+        }
+
+        Queue<string> lines = new Queue<string>();
+        bool ended = false;
+        Thread reader = new Thread(() =>
+        {
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                lock (lines)
+                    lines.Enqueue(line);
+            }
+            lock (lines)
+                ended = true;
+        });
+        reader.IsBackground = true;
+        reader.Start();
+
+        s_realTime = true;
+        try
+        {
+            while (!Engine.quitRequested)
+            {
+                string line = null;
+                bool done;
+                lock (lines)
+                {
+                    if (lines.Count > 0)
+                        line = lines.Dequeue();
+                    done = ended && lines.Count == 0 && line == null;
+                }
+                if (done)
+                    break;
+                if (line == null)
+                {
+                    Wait(1);
+                    continue;
+                }
+                if (!Execute(line, output))
+                    break;
+            }
+        }
+        finally
+        {
+            s_realTime = false;
+        }
+    }
+
+    private static bool s_realTime;
+    private static readonly Stopwatch s_clock = Stopwatch.StartNew();
+    private static double s_nextFrameAt;
+    private static long s_frames;
+
+    // Runs one typed command; false for `quit`.
+    public static bool Execute(string line, TextWriter output)
+    {
+        string text = line.Trim();
+        if (text.Length == 0 || text.StartsWith("#"))
+            return true;
+        string[] parts = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        string rest = text.Substring(parts[0].Length).Trim();
+        try
+        {
+            switch (parts[0])
+            {
+                case "show":
+                    Show(output);
+                    return true;
+                case "click":
+                    if (!Click(rest))
+                        output.WriteLine("no active object at " + rest);
+                    return true;
+                case "touch":
+                    Touch(float.Parse(parts[1]), float.Parse(parts[2]));
+                    return true;
+                case "drag":
+                    Drag(float.Parse(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]), float.Parse(parts[4]));
+                    return true;
+                case "back":
+                    Back();
+                    return true;
+                case "wait":
+                    Wait(int.Parse(parts[1]));
+                    return true;
+                case "quit":
+                    return false;
+                default:
+                    output.WriteLine("unknown command: " + parts[0] + " (show, click PATH, touch X Y, drag X1 Y1 X2 Y2, back, wait N, quit)");
+                    return true;
+            }
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+        {
+            output.WriteLine("bad command: " + text);
+            return true;
+        }
+    }
+
+    // Runs frames; in real time paced at 60 a second.
+    public static void Wait(int frames)
+    {
+        for (int i = 0; i < frames && !Engine.quitRequested; i++)
+        {
+            if (s_realTime)
+            {
+                double now = s_clock.Elapsed.TotalSeconds;
+                if (s_nextFrameAt > now)
+                    Thread.Sleep(TimeSpan.FromSeconds(s_nextFrameAt - now));
+                s_nextFrameAt = Math.Max(s_nextFrameAt, now) + 1.0 / FramesPerSecond;
+            }
+            Engine.Step();
+            s_frames++;
+        }
+    }
+
+    public static void Touch(float x, float y)
+    {
+        InputFeed.Touch(x, y);
+    }
+
+    public static void Drag(float x1, float y1, float x2, float y2)
+    {
+        InputFeed.Drag(x1, y1, x2, y2);
+    }
+
+    public static void Back()
+    {
+        InputFeed.Back();
+    }
+
+    // Sends the NGUI click (the OnClick message) to the active object at the path; false if none.
+    public static bool Click(string path)
+    {
+        GameObject go = Find(path);
+        if (go == null)
+            return false;
+        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        return true;
+    }
+
+    // The active object at the path root/child/..., or null.
+    public static GameObject Find(string path)
+    {
+        foreach (Transform t in ActiveTransforms())
+        {
+            if (PathOf(t) == path)
+                return t.gameObject;
+        }
+        return null;
+    }
+
+    // The active objects that draw something, by path, with their label text, sprite or texture.
+    public static List<string> Shown()
+    {
+        List<string> lines = new List<string>();
+        foreach (Transform t in ActiveTransforms())
+        {
+            foreach (UIWidget widget in t.gameObject.GetComponents<UIWidget>())
+            {
+                if (!widget.enabled)
+                    continue;
+                string path = PathOf(t);
+                // What draws nothing (an empty label, a sprite with no name, a texture with none) is left out.
+                if (widget is UILabel label && !string.IsNullOrEmpty(label.text))
+                    lines.Add(path + " label \"" + label.text.Replace("\n", "\\n") + "\"");
+                else if (widget is UISprite sprite && !string.IsNullOrEmpty(sprite.spriteName))
+                    lines.Add(path + " sprite " + sprite.spriteName);
+                else if (widget is UITexture texture && texture.mainTexture != null)
+                    lines.Add(path + " texture " + texture.mainTexture.name);
+            }
+        }
+        return lines;
+    }
+
+    public static void Show(TextWriter output)
+    {
+        List<string> lines = Shown();
+        output.WriteLine("--- show (frame " + s_frames + ", " + lines.Count + " shown)");
+        foreach (string line in lines)
+            output.WriteLine(line);
+        output.WriteLine("---");
+    }
+
+    // Active objects in hierarchy order: each root, then its children depth first.
+    private static List<Transform> ActiveTransforms()
+    {
+        List<Transform> list = new List<Transform>();
+        foreach (Object o in Object.FindObjectsOfType(typeof(Transform)))
+        {
+            Transform t = (Transform)o;
+            if (t.parent == null)
+                Collect(t, list);
+        }
+        return list;
+    }
+
+    private static void Collect(Transform t, List<Transform> list)
+    {
+        if (!t.gameObject.activeInHierarchy)
+            return;
+        list.Add(t);
+        for (int i = 0; i < t.childCount; i++)
+            Collect(t.GetChild(i), list);
+    }
+
+    private static string PathOf(Transform t)
+    {
+        StringBuilder sb = new StringBuilder(t.name);
+        for (Transform p = t.parent; p != null; p = p.parent)
+            sb.Insert(0, p.name + "/");
+        return sb.ToString();
+    }
+}

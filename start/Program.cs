@@ -1,0 +1,28 @@
+// The start's entry: `dotnet run --project start [--prefs FILE]`, then typed commands on standard input
+// (show, click PATH, touch X Y, drag X1 Y1 X2 Y2, back, wait N, quit). PlayerPrefs are kept in the user's
+// data folder unless --prefs or the MINIGOLF_PREFS variable names a file.
+using System;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string prefs = Environment.GetEnvironmentVariable("MINIGOLF_PREFS");
+        for (int i = 0; i + 1 < args.Length; i++)
+        {
+            if (args[i] == "--prefs")
+                prefs = args[i + 1];
+        }
+        Console.Out.Flush();
+        GameStart.Start(prefs);
+        try
+        {
+            GameStart.Run(Console.In, Console.Out, true);
+        }
+        finally
+        {
+            GameStart.Stop();
+        }
+        return 0;
+    }
+}
