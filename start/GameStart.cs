@@ -68,6 +68,20 @@ public static class GameStart
         s_frames = 0;
         foreach (Type type in SceneRoots)
             Engine.CreateSceneRoot(type);
+        // The in-game camera: GolfFollowCamera reads the Camera beside it in Awake.
+        Engine.CreateSceneRoot(typeof(GolfFollowCamera), typeof(Camera));
+
+        // The maps the code loads as scenes by name: each scene's content is the view of that name
+        // under Resources/Scenes.
+        string scenes = Path.Combine(Resources.folder, "Scenes");
+        if (Directory.Exists(scenes))
+        {
+            foreach (string file in Directory.GetFiles(scenes, "*.prefab"))
+            {
+                string name = Path.GetFileNameWithoutExtension(file);
+                Engine.Scenes[name] = () => Object.Instantiate(Resources.Load("Scenes/" + name)).name = name;
+            }
+        }
     }
 
     // Reads commands, one a line, until `quit` or the end of input. In real time the frames run at 60

@@ -60,11 +60,12 @@ namespace Game.Tests
         [Fact]
         public void NewPlayerIsGivenAnAccountAndGoesToTheTutorial()
         {
-            string output = RunStart("wait 500\nshow\nquit\n");
+            string output = RunStart("wait 600\nshow\nquit\n");
 
             Dictionary<string, JsonElement> prefs = Prefs();
             Assert.Equal("10001", prefs["atunity5"].GetString());
             Assert.NotEqual("0", prefs["ataccesskey"].GetString());
+            Assert.Contains("PanelInGameUI(Clone)/m_P2Name label \"Liam\"", output);
             Assert.DoesNotContain("PanelMainTop(Clone)", output);
         }
 
