@@ -27,10 +27,11 @@ public static class GameStart
     }
 
     // Starts the server stand-ins on free loopback ports, points the resource-server setting at them,
-    // sets where PlayerPrefs are kept (null: the default file) and creates the scene.
-    public static StandInServers Start(string prefsFile = null, string dataFolder = null)
+    // sets where PlayerPrefs are kept (null: the default file) and creates the scene. playersFile: where
+    // the game server keeps its players (null: its setting or default file).
+    public static StandInServers Start(string prefsFile = null, string dataFolder = null, string playersFile = null)
     {
-        servers = StandInServers.Start(dataFolder);
+        servers = StandInServers.Start(dataFolder, 0, playersFile);
         CNetworkManager.ResourceServerURL = servers.ResourceServerUrl;
         PlayerPrefs.filePath = string.IsNullOrEmpty(prefsFile) ? DefaultPrefsFile : prefsFile;
         CreateScene();

@@ -1,6 +1,7 @@
-// The start's entry: `dotnet run --project start [--prefs FILE]`, then typed commands on standard input
-// (show, click PATH, touch X Y, drag X1 Y1 X2 Y2, back, wait N, quit). PlayerPrefs are kept in the user's
-// data folder unless --prefs or the MINIGOLF_PREFS variable names a file.
+// The start's entry: `dotnet run --project start [--prefs FILE] [--players FILE]`, then typed commands on
+// standard input (show, click PATH, touch X Y, drag X1 Y1 X2 Y2, back, wait N, quit). PlayerPrefs are kept
+// in the user's data folder unless --prefs or the MINIGOLF_PREFS variable names a file; the game server's
+// players likewise, unless --players or the GAME_STANDIN_PLAYERS variable names a file.
 using System;
 
 public static class Program
@@ -8,13 +9,16 @@ public static class Program
     public static int Main(string[] args)
     {
         string prefs = Environment.GetEnvironmentVariable("MINIGOLF_PREFS");
+        string players = null;
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--prefs")
                 prefs = args[i + 1];
+            if (args[i] == "--players")
+                players = args[i + 1];
         }
         Console.Out.Flush();
-        GameStart.Start(prefs);
+        GameStart.Start(prefs, null, players);
         try
         {
             GameStart.Run(Console.In, Console.Out, true);

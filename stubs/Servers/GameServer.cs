@@ -1,8 +1,8 @@
 // Stand-in for the game's game server (the real server is not available here): listens through the
 // ProudNet replacement's server half with the game's protocol GUID, decodes each request with the
 // game's own packet classes (CPacket subclasses found by their ProtocolPacket id), keeps each
-// player's state in memory seeded from the game's own tables (CReferenceManager over the packed
-// table file), and answers with the replies the client waits for, computed from the request, that
+// player's state in its players file (JSON), new players seeded from the game's own tables
+// (CReferenceManager over the packed table file), and answers with the replies the client waits for, computed from the request, that
 // state and the tables. Requests it has no answer for are logged.
 using System;
 using System.Collections.Generic;
@@ -11,6 +11,7 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Security.Cryptography;
+using System.Text.Json;
 using GALNEVEX.NetworkCommon;
 using MiniGolfKing.Protocol;
 using Nettention.Proud;
@@ -32,6 +33,11 @@ namespace Servers
         /// <summary>Protocol GUID the listener accepts; the game's own unless a test changes it before Start.</summary>
         public System.Guid ProtocolVersion = GALNEVEX.NetworkCommon.ProtocolVersion.Version;
 
+        /// <summary>The file the players are kept in (null: in memory only).</summary>
+        public string PlayersFile { get; private set; }
+
+        private static readonly JsonSerializerOptions s_JsonOptions = new JsonSerializerOptions { IncludeFields = true };
+
         /// <summary>Where the packed tables were read from (null when none was found).</summary>
         public string TablePath { get; private set; }
 
@@ -45,7 +51,7 @@ namespace Servers
         /// <summary>Every request id received, in order (for tests).</summary>
         public readonly List<RmiID> Received = new List<RmiID>();
 
-        public GameServer(string tablePath)
+        public GameServer(string tablePath, string playersFile = null)
         {
             foreach (Type type in typeof(CPacket).Assembly.GetTypes())
             {
@@ -65,6 +71,17 @@ namespace Servers
             else
             {
                 Console.WriteLine("[GameServer] no table file at " + tablePath + "; new players start empty");
+            }
+
+            PlayersFile = playersFile;
+            if (!string.IsNullOrEmpty(playersFile) && File.Exists(playersFile))
+            {
+                foreach (PlayerAccount account in JsonSerializer.Deserialize<List<PlayerAccount>>(File.ReadAllText(playersFile), s_JsonOptions))
+                {
+                    m_Accounts[account.PID] = account;
+                    m_NextPID = Math.Max(m_NextPID, account.PID + 1);
+                }
+                Console.WriteLine("[GameServer] " + m_Accounts.Count + " players read from " + playersFile);
             }
 
             m_Server.ClientJoined += _OnClientJoined;
@@ -153,6 +170,8 @@ namespace Servers
                 try
                 {
                     _Dispatch(host, rmiID, packet);
+                    if (rmiID != C2GSProtocol.NotifyHeartBeat)
+                        _Save();
                 }
                 catch (Exception e)
                 {
@@ -258,6 +277,10 @@ namespace Servers
                 ack.eErrorCode = EErrorCode.Invalid;
                 _Send(host, ack);
                 return;
+            }
+            else
+            {
+                Console.WriteLine("[GameServer] PID " + req.i64PID + " logged in");
             }
 
             // A second login of the same account takes the session over from the older connection.
@@ -499,6 +522,17 @@ namespace Servers
         }
 
         //////////////////////////////////////////////////////////////////////////
+
+        /// <summary>Writes every player to the players file (a new file, then moved over the old).</summary>
+        private void _Save()
+        {
+            if (string.IsNullOrEmpty(PlayersFile))
+                return;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(PlayersFile)));
+            string temp = PlayersFile + ".new";
+            File.WriteAllText(temp, JsonSerializer.Serialize(m_Accounts.Values.ToList(), s_JsonOptions));
+            File.Move(temp, PlayersFile, true);
+        }
 
         private void _Send(HostID host, CPacket packet)
         {

@@ -1,6 +1,7 @@
 // Part of the game server stand-in (the real game server is not available here): one player's state,
-// kept in memory for as long as the stand-in runs. Only what the login and main-menu messages carry.
+// kept in the stand-in's players file between runs. Only what the login and main-menu messages carry.
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 using MiniGolfKing.Protocol;
 
 namespace Servers
@@ -27,20 +28,24 @@ namespace Servers
         public long PaymentAmount;
         public byte TutorialStep;
 
-        public readonly List<CEquipItemInfo> Equips = new List<CEquipItemInfo>();
-        public readonly List<CVictoryTreasureChest> VictoryChests = new List<CVictoryTreasureChest>();
+        public List<CEquipItemInfo> Equips = new List<CEquipItemInfo>();
+        public List<CVictoryTreasureChest> VictoryChests = new List<CVictoryTreasureChest>();
         public int MaxUnlockStageID;
-        public readonly List<CPlayerStageRecordInfo> StageRecords = new List<CPlayerStageRecordInfo>();
-        public readonly CPlayerMatchRecordInfo MatchRecord = new CPlayerMatchRecordInfo();
-        public readonly List<long> FriendPIDs = new List<long>();
-        public readonly List<CFriendGiftInfo> Gifts = new List<CFriendGiftInfo>();
-        public readonly Dictionary<EPlayerConfigType, int> Config = new Dictionary<EPlayerConfigType, int>();
+        public List<CPlayerStageRecordInfo> StageRecords = new List<CPlayerStageRecordInfo>();
+        public CPlayerMatchRecordInfo MatchRecord = new CPlayerMatchRecordInfo();
+        public List<long> FriendPIDs = new List<long>();
+        public List<CFriendGiftInfo> Gifts = new List<CFriendGiftInfo>();
+        public Dictionary<EPlayerConfigType, int> Config = new Dictionary<EPlayerConfigType, int>();
 
         /// <summary>Game-server host id of the live connection, or HostID_None.</summary>
+        [JsonIgnore]
         public Nettention.Proud.HostID Host = Nettention.Proud.HostID.HostID_None;
+        [JsonIgnore]
         public long LastHeartBeatTick;
+        [JsonIgnore]
         public int HeartBeatCount;
 
+        [JsonIgnore]
         public int Trophy
         {
             get

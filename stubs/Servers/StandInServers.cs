@@ -25,19 +25,29 @@ namespace Servers
         {
         }
 
-        /// <summary>The game server is down when the variable GAME_STANDIN_DOWN is "1".</summary>
-        public static StandInServers Start(string dataFolder = null, int gamePort = 0)
+        /// <summary>Where the game server keeps its players unless a setting names a file: the user's data folder.</summary>
+        public static string DefaultPlayersFile
         {
-            return Start(dataFolder, gamePort, Environment.GetEnvironmentVariable("GAME_STANDIN_DOWN") != "1");
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "minigolf-start", "players.json"); }
+        }
+
+        /// <summary>
+        /// The game server is down when the variable GAME_STANDIN_DOWN is "1". playersFile: where the
+        /// game server keeps its players (null: the variable GAME_STANDIN_PLAYERS, else the default file).
+        /// </summary>
+        public static StandInServers Start(string dataFolder = null, int gamePort = 0, string playersFile = null)
+        {
+            return Start(dataFolder, gamePort, Environment.GetEnvironmentVariable("GAME_STANDIN_DOWN") != "1",
+                playersFile ?? Environment.GetEnvironmentVariable("GAME_STANDIN_PLAYERS") ?? DefaultPlayersFile);
         }
 
         /// <summary>
         /// dataFolder: what the file host serves and where table.bytes is read from (default: the
         /// built game's Resources/Data beside this assembly). gamePort 0 picks a free port.
         /// startGameServer false: the resource server still names a port, but nothing listens
-        /// there (the game server is down).
+        /// there (the game server is down). playersFile null: players are kept in memory only.
         /// </summary>
-        public static StandInServers Start(string dataFolder, int gamePort, bool startGameServer)
+        public static StandInServers Start(string dataFolder, int gamePort, bool startGameServer, string playersFile = null)
         {
             if (string.IsNullOrEmpty(dataFolder))
                 dataFolder = Path.Combine(AppContext.BaseDirectory, "Resources", "Data");
@@ -47,7 +57,7 @@ namespace Servers
                 tablePath = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "table.bytes");
 
             StandInServers servers = new StandInServers();
-            servers.Game = new GameServer(tablePath);
+            servers.Game = new GameServer(tablePath, playersFile);
             if (startGameServer)
             {
                 servers.Game.Start(gamePort);

@@ -87,34 +87,61 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LoginWithTheSavedPidAndAWrongAccessKeyIsRefused()
+        public void SavedAccountIsFoundAgainAfterARestartAndAWrongAccessKeyIsRefused()
         {
-            using (Servers.StandInServers servers = Servers.StandInServers.Start())
+            string playersFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "players-" + System.Guid.NewGuid().ToString("N") + ".json");
+            List<Pack_ResultLogin> logins = new List<Pack_ResultLogin>();
+            List<Pack_PlayerInfo> infos = new List<Pack_PlayerInfo>();
+            LoginAckDelegate onLogin = p => logins.Add(p);
+            CNetworkManager.Instance.LoginAckEvent += onLogin;
+            CNetworkManager.Instance.NotifyPlayerInfoEvent = p => infos.Add(p);
+            try
             {
-                List<Pack_ResultLogin> logins = new List<Pack_ResultLogin>();
-                LoginAckDelegate onLogin = p => logins.Add(p);
-                CNetworkManager.Instance.LoginAckEvent += onLogin;
-                try
+                using (Servers.StandInServers servers = Servers.StandInServers.Start(null, 0, true, playersFile))
                 {
-                    Assert.Equal(ErrorType.Ok, ConnectAndWait(servers.GamePort));
-                    CNetworkManager.Instance.SendMessage(new Pack_Login());
-                    Assert.True(Until(() => { CNetworkManager.Instance.Update(); return logins.Count > 0; }));
+                    Login(servers.GamePort, new Pack_Login(), logins);
                     Assert.Equal(EErrorCode.Success, logins[0].eErrorCode);
+                    servers.Game.FindAccount(logins[0].i64PID).Coin = 777;
+                    // A request after the change, so the server writes its players.
+                    CNetworkManager.Instance.SendMessage(new Pack_TutorialStep { btTutorialStep = 3 });
+                    Assert.True(Until(() => servers.Game.FindAccount(logins[0].i64PID).TutorialStep == 3));
+                    CNetworkManager.Instance.Disconnect();
+                }
+
+                using (Servers.StandInServers servers = Servers.StandInServers.Start(null, 0, true, playersFile))
+                {
+                    Pack_Login saved = new Pack_Login();
+                    saved.i64PID = logins[0].i64PID;
+                    saved.strAccessKey = logins[0].strAccessKey;
+                    Login(servers.GamePort, saved, logins);
+                    Assert.Equal(EErrorCode.Success, logins[1].eErrorCode);
+                    Assert.Equal(logins[0].i64PID, logins[1].i64PID);
+                    Assert.True(Until(() => { CNetworkManager.Instance.Update(); return infos.Count > 1; }));
+                    Assert.Equal(777, infos[1].i64Coin);
+                    Assert.Equal(3, servers.Game.FindAccount(saved.i64PID).TutorialStep);
                     CNetworkManager.Instance.Disconnect();
 
                     Pack_Login wrongKey = new Pack_Login();
-                    wrongKey.i64PID = logins[0].i64PID;
-                    wrongKey.strAccessKey = logins[0].strAccessKey + "x";
-                    Assert.Equal(ErrorType.Ok, ConnectAndWait(servers.GamePort));
-                    CNetworkManager.Instance.SendMessage(wrongKey);
-                    Assert.True(Until(() => { CNetworkManager.Instance.Update(); return logins.Count > 1; }));
-                    Assert.NotEqual(EErrorCode.Success, logins[1].eErrorCode);
-                }
-                finally
-                {
-                    CNetworkManager.Instance.LoginAckEvent -= onLogin;
+                    wrongKey.i64PID = saved.i64PID;
+                    wrongKey.strAccessKey = saved.strAccessKey + "x";
+                    Login(servers.GamePort, wrongKey, logins);
+                    Assert.Equal(EErrorCode.Invalid, logins[2].eErrorCode);
                 }
             }
+            finally
+            {
+                CNetworkManager.Instance.LoginAckEvent -= onLogin;
+                CNetworkManager.Instance.NotifyPlayerInfoEvent = null;
+                System.IO.File.Delete(playersFile);
+            }
+        }
+
+        static void Login(int port, Pack_Login login, List<Pack_ResultLogin> logins)
+        {
+            int count = logins.Count;
+            Assert.Equal(ErrorType.Ok, ConnectAndWait(port));
+            CNetworkManager.Instance.SendMessage(login);
+            Assert.True(Until(() => { CNetworkManager.Instance.Update(); return logins.Count > count; }));
         }
 
         /// <summary>Connects the game's network manager as the game does and runs its frames until

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Text.Json;
 using Xunit;
@@ -8,47 +7,14 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The boot jobs, each run as the README says: the start in its own process (one run of the app),
-    /// with the server stand-ins it starts, fed typed commands, asserted on what `show` prints and on
-    /// what PlayerPrefs kept.
+    /// The boot jobs, asserted on what `show` prints and on what PlayerPrefs kept.
     /// </summary>
-    public class StartTests : IDisposable
+    public class StartTests : StartRun
     {
-        private readonly string m_prefsFile = Path.Combine(Path.GetTempPath(), "start-prefs-" + Guid.NewGuid().ToString("N") + ".json");
-
-        public void Dispose()
-        {
-            File.Delete(m_prefsFile);
-        }
-
-        private string RunStart(string commands, params string[] environment)
-        {
-            ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Start.dll") + "\" --prefs \"" + m_prefsFile + "\"");
-            info.RedirectStandardInput = true;
-            info.RedirectStandardOutput = true;
-            info.UseShellExecute = false;
-            for (int i = 0; i + 1 < environment.Length; i += 2)
-                info.Environment[environment[i]] = environment[i + 1];
-
-            using (Process process = Process.Start(info))
-            {
-                process.StandardInput.Write(commands);
-                process.StandardInput.Close();
-                System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
-                Assert.True(output.Wait(TimeSpan.FromSeconds(120)) && process.WaitForExit(10000), "the start did not end");
-                return output.Result;
-            }
-        }
-
-        private Dictionary<string, JsonElement> Prefs()
-        {
-            return JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(m_prefsFile));
-        }
-
         [Fact]
         public void ReturningPlayerReachesTheMainMenuWithTheServersValues()
         {
-            File.WriteAllText(m_prefsFile, "{\"atunity5\":\"10001\",\"ataccesskey\":\"kept\",\"tutorialstep\":4}");
+            ReturningPlayer();
 
             string output = RunStart("wait 500\nshow\nquit\n");
 

@@ -798,7 +798,7 @@ namespace UnityEngine
                 IList list = type.IsArray ? Array.CreateInstance(element, length) : (IList)Activator.CreateInstance(type);
                 for (int i = 0; i < length; i++)
                 {
-                    object item = Placeholder(element, name + "[" + i + "]", null, owner, depth, null);
+                    object item = Placeholder(element, name + "[" + i + "]", null, owner, depth, null, components);
                     if (type.IsArray)
                         list[i] = item;
                     else
@@ -818,7 +818,9 @@ namespace UnityEngine
                     child.transform.SetParent(owner, false);
                     Component added = type == typeof(GameObject) ? null
                         : type == typeof(Transform) ? child.transform : child.AddComponent(type);
-                    if (components != null && components.TryGetValue(name, out Type[] extra))
+                    // An array's items take the components named for the array.
+                    if (components != null && (components.TryGetValue(name, out Type[] extra)
+                        || (name.EndsWith("]") && components.TryGetValue(name.Substring(0, name.LastIndexOf('[')), out extra))))
                     {
                         foreach (Type t in extra)
                         {
