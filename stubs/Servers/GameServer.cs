@@ -20,7 +20,7 @@ using Servers.Proud;
 
 namespace Servers
 {
-    public sealed class GameServer : IDisposable
+    public sealed partial class GameServer : IDisposable
     {
         private readonly object m_Lock = new object();
         private readonly ProudServer m_Server = new ProudServer();
@@ -252,7 +252,8 @@ namespace Servers
                     break;
 
                 default:
-                    Console.WriteLine("[GameServer] no answer for request " + (int)rmiID + " from PID " + account.PID);
+                    if (!_DispatchMatch(host, account, rmiID, packet) && !_DispatchGoods(host, account, rmiID, packet) && !_DispatchSocial(host, account, rmiID, packet))
+                        Console.WriteLine("[GameServer] no answer for request " + (int)rmiID + " from PID " + account.PID);
                     break;
             }
         }
