@@ -68,7 +68,14 @@ public static class GameStart
         Engine.Reset("Main");
         s_frames = 0;
         foreach (Type type in SceneRoots)
-            Engine.CreateSceneRoot(type);
+        {
+            // A root whose scene values a view holds (Resources/SceneRoots/TYPE) is loaded from it.
+            Object view = Resources.Load("SceneRoots/" + type.Name);
+            if (view != null)
+                Object.Instantiate(view).name = type.Name;
+            else
+                Engine.CreateSceneRoot(type);
+        }
         // The in-game camera: GolfFollowCamera reads the Camera beside it in Awake.
         Engine.CreateSceneRoot(typeof(GolfFollowCamera), typeof(Camera));
 

@@ -45,6 +45,21 @@ namespace Servers
         [JsonIgnore]
         public int HeartBeatCount;
 
+        // The match jobs: the place in the victory chest order table.
+        public int VictoryChestOrder;
+
+        [JsonIgnore]
+        public int AccrueTrophy
+        {
+            get
+            {
+                int sum = 0;
+                foreach (CPlayerStageRecordInfo record in StageRecords)
+                    sum += record.i32AccrueTrophy;
+                return sum;
+            }
+        }
+
         [JsonIgnore]
         public int Trophy
         {
