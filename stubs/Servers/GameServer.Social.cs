@@ -1,8 +1,15 @@
 // Part of the game server stand-in (the real game server is not available here): the requests of
 // the main menu's social jobs: Facebook and friends, gift box, ranking, profiles, options, push.
+// Friends are the accounts linked to the Facebook ids the client lists; gifts wait in the
+// receiver's inbox, with the send and open intervals of the common config (hours); rewards are
+// the reward table's rows, each given at most its RewardCount times.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using GALNEVEX.NetworkCommon;
 using MiniGolfKing.Protocol;
 using Nettention.Proud;
+using ReferenceTable;
 
 namespace Servers
 {
@@ -13,9 +20,251 @@ namespace Servers
         {
             switch ((int)rmiID)
             {
+                case (int)C2GSProtocol.InterlockFacebookReq:
+                    _OnInterlockFacebook(host, account, (Pack_InterlockFacebook)packet ?? new Pack_InterlockFacebook());
+                    return true;
+
+                case (int)C2GSProtocol.SendGiftAndInviteReq:
+                    _OnSendGift(host, account, (Pack_SendGiftAndInviteReq)packet ?? new Pack_SendGiftAndInviteReq());
+                    return true;
+
+                case (int)C2GSProtocol.OpenGiftAndSendReq:
+                    _OnOpenGift(host, account, (Pack_OpenGiftAndSendReq)packet ?? new Pack_OpenGiftAndSendReq());
+                    return true;
+
+                case (int)C2GSProtocol.PlayerRewardReq:
+                    return _OnSocialReward(host, account, (Pack_PlayerRewardReq)packet ?? new Pack_PlayerRewardReq());
+
                 default:
                     return false;
             }
+        }
+
+        /// <summary>What the main menu's social panels read after login: rewards given, division, season.</summary>
+        private void _OnLoginSocial(HostID host, PlayerAccount account)
+        {
+            Pack_PlayerRewardInfo rewards = new Pack_PlayerRewardInfo();
+            foreach (KeyValuePair<int, int> pair in account.RewardCounts)
+            {
+                CPlayerRewardInfo info = new CPlayerRewardInfo();
+                info.i32RewardID = pair.Key;
+                info.i32Count = pair.Value;
+                rewards.listPlayerRewardInfo.Add(info);
+            }
+            _Send(host, rewards);
+        }
+
+        //////////////////////////////////////////////////////////////////////////
+        // Facebook
+
+        /// <summary>
+        /// A Facebook id that another account holds switches the client to that account; a free one
+        /// links this account (one that holds another id is refused).
+        /// </summary>
+        private void _OnInterlockFacebook(HostID host, PlayerAccount account, Pack_InterlockFacebook req)
+        {
+            Pack_ResultInterlockFacebook ack = new Pack_ResultInterlockFacebook();
+            PlayerAccount owner = string.IsNullOrEmpty(req.strFacebookUserID) ? null
+                : m_Accounts.Values.FirstOrDefault(a => a.FacebookUserID == req.strFacebookUserID);
+            if (owner == null && string.IsNullOrEmpty(account.FacebookUserID) && !string.IsNullOrEmpty(req.strFacebookUserID))
+            {
+                owner = account;
+                owner.FacebookUserID = req.strFacebookUserID;
+                owner.FacebookFullName = (req.strFacebookFirstName + " " + req.strFacebookLastName).Trim();
+                Console.WriteLine("[GameServer] PID " + account.PID + " linked to Facebook " + req.strFacebookUserID);
+                _GiveInviteRewards(owner);
+            }
+
+            if (owner == null)
+            {
+                ack.eErrroCode = EErrorCode.Invalid;
+            }
+            else
+            {
+                ack.eErrroCode = EErrorCode.Success;
+                ack.i64InterlockedPID = owner.PID;
+                ack.strAccessKey = owner.AccessKey;
+            }
+            _Send(host, ack);
+        }
+
+        /// <summary>Each player who invited this Facebook id gets an install bonus from the new player.</summary>
+        private void _GiveInviteRewards(PlayerAccount joined)
+        {
+            foreach (PlayerAccount inviter in m_Accounts.Values)
+            {
+                if (inviter == joined || !inviter.InvitedFacebookUserIDs.Remove(joined.FacebookUserID))
+                    continue;
+                _MakeFriends(inviter, joined);
+                _AddGift(inviter, joined, EFriendGiftType.InviteReward);
+            }
+        }
+
+        //////////////////////////////////////////////////////////////////////////
+        // Friends and gifts
+
+        /// <summary>The two accounts are each other's friends (as Facebook friends are); the other is told when online.</summary>
+        private void _MakeFriends(PlayerAccount account, PlayerAccount other)
+        {
+            if (!account.FriendPIDs.Contains(other.PID))
+                account.FriendPIDs.Add(other.PID);
+            if (other.FriendPIDs.Contains(account.PID))
+                return;
+            other.FriendPIDs.Add(account.PID);
+            if (other.Host == HostID.HostID_None)
+                return;
+            CFriendInfo ticks = _FriendTicks(other, account.PID);
+            CFriendInfoWithNickName info = new CFriendInfoWithNickName();
+            info.i64PID = account.PID;
+            info.strFacebookUserID = account.FacebookUserID;
+            info.strFacebookFullName = account.FacebookFullName;
+            info.i64LastGiftSendTimeTick = ticks.i64LastGiftSendTimeTick;
+            info.i64LastGiftOpenTimeTick = ticks.i64LastGiftOpenTimeTick;
+            Pack_FriendInfo notify = new Pack_FriendInfo();
+            notify.listAddFriendInfo.Add(info);
+            _Send(other.Host, notify);
+        }
+
+        /// <summary>This account's friend entry for a friend: when it last sent them a gift and opened one of theirs.</summary>
+        private static CFriendInfo _FriendTicks(PlayerAccount account, long friendPID)
+        {
+            CFriendInfo ticks = account.FriendGiftTicks.FirstOrDefault(f => f.i64PID == friendPID);
+            if (ticks == null)
+            {
+                ticks = new CFriendInfo();
+                ticks.i64PID = friendPID;
+                account.FriendGiftTicks.Add(ticks);
+            }
+            return ticks;
+        }
+
+        /// <summary>The friend entry as the client reads it: the friend's ids with this account's ticks.</summary>
+        private static CFriendInfo _FriendInfo(PlayerAccount account, PlayerAccount friend)
+        {
+            CFriendInfo info = _FriendTicks(account, friend.PID);
+            info.strFacebookUserID = friend.FacebookUserID;
+            return info;
+        }
+
+        /// <summary>Whether a gift interval (hours, from the common config) has passed since the tick.</summary>
+        private static bool _IntervalPassed(long tick, string intervalName)
+        {
+            return new DateTime(tick).AddHours(_ConfigInt(intervalName, 0)) <= DateTime.UtcNow;
+        }
+
+        /// <summary>A gift from the sender into the receiver's inbox (while it has room), the receiver told when online.</summary>
+        private void _AddGift(PlayerAccount receiver, PlayerAccount sender, EFriendGiftType type)
+        {
+            if (receiver.Gifts.Count >= _ConfigInt("GiftBoxSize", 50))
+                return;
+            CFriendGiftInfo gift = new CFriendGiftInfo();
+            gift.i64FriendPID = sender.PID;
+            gift.eGiftType = type;
+            receiver.Gifts.Add(gift);
+            if (receiver.Host == HostID.HostID_None)
+                return;
+            Pack_FriendGiftInfo notify = new Pack_FriendGiftInfo();
+            notify.listAddGiftInfo.Add(gift);
+            _Send(receiver.Host, notify);
+        }
+
+        /// <summary>
+        /// A gift to each listed friend whose send interval has passed (others are refused: Invalid when
+        /// none is sent); the Facebook ids invited are kept for the install bonus.
+        /// </summary>
+        private void _OnSendGift(HostID host, PlayerAccount account, Pack_SendGiftAndInviteReq req)
+        {
+            Pack_ResultSendGiftAndInvite ack = new Pack_ResultSendGiftAndInvite();
+            foreach (long pid in req.bIsAll ? account.FriendPIDs.ToList() : req.listFriendPID)
+            {
+                PlayerAccount friend;
+                CFriendInfo ticks = _FriendTicks(account, pid);
+                if (!account.FriendPIDs.Contains(pid) || !m_Accounts.TryGetValue(pid, out friend) || !_IntervalPassed(ticks.i64LastGiftSendTimeTick, "GiftSendInterval"))
+                    continue;
+                ticks.i64LastGiftSendTimeTick = DateTime.UtcNow.Ticks;
+                _AddGift(friend, account, EFriendGiftType.Gift);
+                ack.listSendFriendInfo.Add(_FriendInfo(account, friend));
+            }
+            foreach (string id in req.listFriendFacebookUserID.Where(id => !account.InvitedFacebookUserIDs.Contains(id)))
+                account.InvitedFacebookUserIDs.Add(id);
+            ack.listInviteFacebookUserID.AddRange(req.listFriendFacebookUserID);
+            ack.eErrorCode = ack.listSendFriendInfo.Count > 0 || req.listFriendFacebookUserID.Count > 0 ? EErrorCode.Success : EErrorCode.Invalid;
+            _Send(host, ack);
+        }
+
+        /// <summary>
+        /// Opens the listed gifts (all with bIsAll) whose sender's open interval has passed: a gift is
+        /// worth GiftCoinAmount coins, an install bonus InviteRewardCoinAmount; opening a gift sends one
+        /// back when the send interval allows. Invalid when none is opened.
+        /// </summary>
+        private void _OnOpenGift(HostID host, PlayerAccount account, Pack_OpenGiftAndSendReq req)
+        {
+            Pack_ResultOpenGiftAndSend ack = new Pack_ResultOpenGiftAndSend();
+            List<CFriendGiftInfo> asked = req.bIsAll ? account.Gifts.ToList() : req.listOpenGiftInfo;
+            foreach (CFriendGiftInfo wanted in asked)
+            {
+                CFriendGiftInfo gift = account.Gifts.FirstOrDefault(g => g.i64FriendPID == wanted.i64FriendPID && g.eGiftType == wanted.eGiftType);
+                CFriendInfo ticks = _FriendTicks(account, wanted.i64FriendPID);
+                if (gift == null || (gift.eGiftType == EFriendGiftType.Gift && !_IntervalPassed(ticks.i64LastGiftOpenTimeTick, "GiftOpenInterval")))
+                    continue;
+                account.Gifts.Remove(gift);
+                account.Coin += _ConfigInt(gift.eGiftType == EFriendGiftType.Gift ? "GiftCoinAmount" : "InviteRewardCoinAmount", 0);
+                ack.listOpenGiftInfo.Add(gift);
+                if (gift.eGiftType != EFriendGiftType.Gift)
+                    continue;
+                ticks.i64LastGiftOpenTimeTick = DateTime.UtcNow.Ticks;
+
+                PlayerAccount friend;
+                if (m_Accounts.TryGetValue(gift.i64FriendPID, out friend) && account.FriendPIDs.Contains(friend.PID) && _IntervalPassed(ticks.i64LastGiftSendTimeTick, "GiftSendInterval"))
+                {
+                    ticks.i64LastGiftSendTimeTick = DateTime.UtcNow.Ticks;
+                    _AddGift(friend, account, EFriendGiftType.Gift);
+                }
+                if (friend != null)
+                    ack.listSendFriendInfo.Add(_FriendInfo(account, friend));
+            }
+            ack.eErrorCode = ack.listOpenGiftInfo.Count > 0 ? EErrorCode.Success : EErrorCode.Invalid;
+            _Send(host, ack);
+            if (ack.listOpenGiftInfo.Count > 0)
+                _Send(host, _PlayerInfo(account));
+        }
+
+        //////////////////////////////////////////////////////////////////////////
+        // Rewards
+
+        /// <summary>
+        /// The rewards of these jobs (review, fan page, Facebook login): the reward row of that id, given
+        /// at most its RewardCount times (then Reward_Request_Count_Limit). Other rewards: false.
+        /// </summary>
+        private bool _OnSocialReward(HostID host, PlayerAccount account, Pack_PlayerRewardReq req)
+        {
+            CRefReward reward = CReferenceManager.Instance.GetRefRewards().Values.FirstOrDefault(r => r.ID == req.i32RewardID);
+            if (reward == null || (reward.RewardType != (byte)EPlayerRewardType.Review && reward.RewardType != (byte)EPlayerRewardType.FanPageLink && reward.RewardType != (byte)EPlayerRewardType.FacebookLogin))
+                return false;
+
+            Pack_ResultPlayerReward ack = new Pack_ResultPlayerReward();
+            ack.eRewardType = (EPlayerRewardType)reward.RewardType;
+            ack.cPlayerRewardInfo.i32RewardID = reward.ID;
+            int count;
+            account.RewardCounts.TryGetValue(reward.ID, out count);
+            if (count >= reward.RewardCount)
+            {
+                ack.eErrorCode = EErrorCode.Reward_Request_Count_Limit;
+                ack.cPlayerRewardInfo.i32Count = count;
+                _Send(host, ack);
+                return true;
+            }
+
+            account.RewardCounts[reward.ID] = ++count;
+            if (reward.ItemType == (byte)EItemType.Coin)
+                account.Coin += reward.ItemAmount;
+            else if (reward.ItemType == (byte)EItemType.Cash)
+                account.Cash += reward.ItemAmount;
+            ack.eErrorCode = EErrorCode.Success;
+            ack.cPlayerRewardInfo.i32Count = count;
+            _Send(host, ack);
+            _Send(host, _PlayerInfo(account));
+            return true;
         }
     }
 }

@@ -323,6 +323,8 @@ namespace Servers
             foreach (KeyValuePair<EPlayerConfigType, int> pair in account.Config)
                 config.DicConfig.Add(pair.Key, pair.Value);
             _Send(host, config);
+
+            _OnLoginSocial(host, account);
         }
 
         /// <summary>A new account seeded from the tables' common config (NRU_* entries).</summary>
@@ -485,13 +487,8 @@ namespace Servers
             {
                 if (other == account || string.IsNullOrEmpty(other.FacebookUserID) || !req.listFriendFacebookUserID.Contains(other.FacebookUserID))
                     continue;
-                if (!account.FriendPIDs.Contains(other.PID))
-                    account.FriendPIDs.Add(other.PID);
-
-                CFriendInfo friend = new CFriendInfo();
-                friend.i64PID = other.PID;
-                friend.strFacebookUserID = other.FacebookUserID;
-                ack.listFriendInfo.Add(friend);
+                _MakeFriends(account, other);
+                ack.listFriendInfo.Add(_FriendInfo(account, other));
             }
             ack.listFriendGiftInfo.AddRange(account.Gifts);
             _Send(host, ack);

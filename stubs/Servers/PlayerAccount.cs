@@ -37,6 +37,14 @@ namespace Servers
         public List<CFriendGiftInfo> Gifts = new List<CFriendGiftInfo>();
         public Dictionary<EPlayerConfigType, int> Config = new Dictionary<EPlayerConfigType, int>();
 
+        // Facebook and friends, gift box, ranking, options (issue 13): for each friend, when this player
+        // last sent them a gift and opened one of theirs; the Facebook ids invited; rewards given (id:
+        // times); the league division.
+        public List<CFriendInfo> FriendGiftTicks = new List<CFriendInfo>();
+        public List<string> InvitedFacebookUserIDs = new List<string>();
+        public Dictionary<int, int> RewardCounts = new Dictionary<int, int>();
+        public byte DivisionID = 1;
+
         /// <summary>Game-server host id of the live connection, or HostID_None.</summary>
         [JsonIgnore]
         public Nettention.Proud.HostID Host = Nettention.Proud.HostID.HostID_None;

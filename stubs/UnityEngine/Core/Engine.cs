@@ -674,7 +674,7 @@ namespace UnityEngine
             if (value == null)
                 return null;
             Type t = value.GetType();
-            if (t.IsValueType || value is string || value is Delegate)
+            if ((t.IsValueType && !IsSerializableStruct(t)) || value is string || value is Delegate)
                 return value;
             if (value is Object obj)
                 return map.TryGetValue(obj, out object mapped) ? mapped : obj;
@@ -717,6 +717,12 @@ namespace UnityEngine
             return value;
         }
 
+        // The game's own [Serializable] structs, whose fields Unity serializes as a class's.
+        private static bool IsSerializableStruct(Type t)
+        {
+            return t.IsValueType && t.IsSerializable && !t.IsPrimitive && !t.IsEnum && t.Assembly != typeof(object).Assembly && t.Assembly != typeof(Object).Assembly;
+        }
+
         private static bool IsCoreType(Type t)
         {
             return t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour);
@@ -752,14 +758,16 @@ namespace UnityEngine
 
         // Gives each serialized field of the object that is still null a blank placeholder, as loading a
         // scene or view would (see DESIGN.md). lengths: array/list lengths named by a view file;
-        // components: component types that a view file puts on a field's placeholder child.
+        // components: component types that a view file puts on a field's placeholder child. Both are keyed
+        // by the placeholder's path under the view's root ("field", "field/inner"); a placeholder that
+        // the view names gets its own fields filled whatever the depth.
         internal static void FillFields(object target, int depth, Dictionary<string, int> lengths, Dictionary<string, Type[]> components = null)
         {
             Transform owner = target is Component c ? c.transform : null;
             FillFields(target, owner, depth, lengths, components);
         }
 
-        private static void FillFields(object target, Transform owner, int depth, Dictionary<string, int> lengths, Dictionary<string, Type[]> components = null)
+        private static void FillFields(object target, Transform owner, int depth, Dictionary<string, int> lengths, Dictionary<string, Type[]> components = null, string prefix = "")
         {
             for (Type t = target.GetType(); t != null && !IsCoreType(t); t = t.BaseType)
             {
@@ -770,7 +778,7 @@ namespace UnityEngine
                     object value = f.GetValue(target);
                     try
                     {
-                        object filled = Placeholder(f.FieldType, f.Name, value, owner, depth, lengths, components);
+                        object filled = Placeholder(f.FieldType, f.Name, value, owner, depth, lengths, components, prefix);
                         if (!ReferenceEquals(filled, value))
                             f.SetValue(target, filled);
                     }
@@ -783,7 +791,7 @@ namespace UnityEngine
             }
         }
 
-        private static object Placeholder(Type type, string name, object value, Transform owner, int depth, Dictionary<string, int> lengths, Dictionary<string, Type[]> components = null)
+        private static object Placeholder(Type type, string name, object value, Transform owner, int depth, Dictionary<string, int> lengths, Dictionary<string, Type[]> components = null, string prefix = "")
         {
             if (type == typeof(string))
                 return value ?? "";
@@ -792,13 +800,13 @@ namespace UnityEngine
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 int length = 0;
-                bool given = lengths != null && lengths.TryGetValue(name, out length);
+                bool given = lengths != null && lengths.TryGetValue(prefix + name, out length);
                 if (value != null && (!given || ((ICollection)value).Count >= length))
                     return value;
                 IList list = type.IsArray ? Array.CreateInstance(element, length) : (IList)Activator.CreateInstance(type);
                 for (int i = 0; i < length; i++)
                 {
-                    object item = Placeholder(element, name + "[" + i + "]", null, owner, depth, null, components);
+                    object item = Placeholder(element, name + "[" + i + "]", null, owner, depth, lengths, components, prefix);
                     if (type.IsArray)
                         list[i] = item;
                     else
@@ -819,8 +827,10 @@ namespace UnityEngine
                     Component added = type == typeof(GameObject) ? null
                         : type == typeof(Transform) ? child.transform : child.AddComponent(type);
                     // An array's items take the components named for the array.
-                    if (components != null && (components.TryGetValue(name, out Type[] extra)
-                        || (name.EndsWith("]") && components.TryGetValue(name.Substring(0, name.LastIndexOf('[')), out extra))))
+                    Type[] extra = null;
+                    bool named = components != null && (components.TryGetValue(prefix + name, out extra)
+                        || (name.EndsWith("]") && components.TryGetValue(prefix + name.Substring(0, name.LastIndexOf('[')), out extra)));
+                    if (named)
                     {
                         foreach (Type t in extra)
                         {
@@ -829,7 +839,7 @@ namespace UnityEngine
                         }
                     }
                     foreach (Component c in child.m_components.ToArray())
-                        FillFields(c, depth - 1, null);
+                        FillFields(c, child.transform, named ? Math.Max(depth - 1, 1) : depth - 1, lengths, components, prefix + name + "/");
                     return type == typeof(GameObject) ? child : (object)added;
                 }
                 if (type.IsAbstract)
@@ -838,9 +848,11 @@ namespace UnityEngine
                 asset.name = name;
                 return asset;
             }
-            if (!type.IsValueType && IsSerializableType(type, false) && depth > 0)
+            if ((!type.IsValueType || IsSerializableStruct(type)) && IsSerializableType(type, false) && depth > 0)
             {
-                FillFields(value ?? (value = Activator.CreateInstance(type, true)), owner, depth - 1, null);
+                // A struct is filled in a copy of its box, which the caller then sets.
+                value = value == null ? Activator.CreateInstance(type, true) : type.IsValueType ? System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(value) : value;
+                FillFields(value, owner, depth - 1, lengths, components, prefix);
             }
             return value;
         }

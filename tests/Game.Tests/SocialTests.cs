@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The main menu's social jobs through the start: Facebook link, friends and account switch, the
+    /// gift box, ranks, profiles, options, the rate and update prompts, push; two or three players
+    /// on one server, each with their own PlayerPrefs.
+    /// </summary>
+    public class SocialTests : StartRun, IDisposable
+    {
+        const string Main = "PrefabManager/m_tfParent/PanelMain(Clone)/";
+        const string Bottom = "PrefabManager/m_tfParent/PanelMainBottom(Clone)/";
+        const string Gift = "PrefabManager/m_tfParent/PanelGiftBox(Clone)/";
+        const string Login = "wait 400\nclick " + Main + "m_FacebookLoginBtn\nwait 30\n";
+        const string Reconnect = "wait 400\nclick " + Bottom + "m_GiftBoxBtn\nwait 10\nclick " + Gift + "objGuest/BtnConnectToFacebook\nwait 30\n";
+        static readonly string[] Alex = { "FB_STANDIN_USER", "1001:Alex Kim", "FB_STANDIN_FRIENDS", "2002:Bo Lee" };
+        static readonly string[] Bo = { "FB_STANDIN_USER", "2002:Bo Lee", "FB_STANDIN_FRIENDS", "1001:Alex Kim" };
+
+        /// <summary>Runs the start as one player, whose PlayerPrefs are kept between that player's runs.</summary>
+        string RunAs(string player, string commands, params string[] environment)
+        {
+            string own = m_prefsFile + "." + player;
+            File.WriteAllText(m_prefsFile, File.Exists(own) ? File.ReadAllText(own) : "{\"tutorialstep\":4}");
+            string output = RunStart(commands, environment);
+            File.Copy(m_prefsFile, own, true);
+            return output;
+        }
+
+        public new void Dispose()
+        {
+            foreach (string player in new[] { "alex", "bo", "new" })
+                File.Delete(m_prefsFile + "." + player);
+            base.Dispose();
+        }
+
+        [Fact]
+        public void FacebookLoginLinksAndShowsTheFriendAnotherPlayersIdSwitchesAndACancelChangesNothing()
+        {
+            RunAs("bo", Login + "quit\n", Bo);
+
+            string cancelled = RunAs("alex", Login + "show\nquit\n");
+            Assert.Contains(Main + "m_FacebookLoginBtn sprite BtnFacebookLogin", cancelled);
+            Assert.Contains(Main + "m_LabelUserName label \"10002\"", cancelled);
+
+            string linked = RunAs("alex", Login + "show\nclick " + Bottom + "m_GiftBoxBtn\nwait 10\nclick " + Gift + "objTab/BtnSendRequest\nwait 10\nshow\nquit\n", Alex);
+            string[] shows = linked.Split("--- show");
+            Assert.Contains("[GameServer] PID 10002 linked to Facebook 1001", linked);
+            Assert.DoesNotContain(Main + "m_FacebookLoginBtn", shows[1]);
+            Assert.Contains(Main + "m_LabelUserName label \"Alex\"", shows[1]);
+            Assert.Contains(Gift + "uiSendRequest/uiGrid/000/labelName label \"Bo Lee\"", shows[2]);
+
+            string switched = RunAs("new", Login + "wait 400\nshow\nquit\n", Bo);
+            Assert.Contains("[GameServer] PID 10001 logged in", switched);
+            Assert.Contains(Main + "m_LabelUserName label \"Bo Lee\"", switched);
+            Assert.Contains("\"atunity5\":\"10001\"", File.ReadAllText(m_prefsFile + ".new"));
+        }
+
+        [Fact]
+        public void AGiftIsOpenedAndSentBackAndWithinTheIntervalTheSenderCanOnlyAccept()
+        {
+            const string SendTab = "click " + Gift + "objTab/BtnSendRequest\nwait 10\n";
+            const string InBox = SendTab + "click " + Gift + "objTab/BtnInBox\nwait 10\n";
+            const string Row = Gift + "uiInBox/EnoughGiftInbox/uiGrid/000/";
+            RunAs("bo", Login + "quit\n", Bo);
+
+            string sent = RunAs("alex", Login + "click " + Bottom + "m_GiftBoxBtn\nwait 10\n" + SendTab + "click " + Gift + "uiSendRequest/uiGrid/000/toggleCheck\nclick " + Gift + "uiSendRequest/BtnSendRequest\nwait 10\nshow\nquit\n", Alex);
+            Assert.DoesNotContain(Gift + "uiSendRequest/uiGrid/000/labelName", sent);
+
+            string opened = RunAs("bo", Reconnect + InBox + "show\nclick " + Row + "BtnAcceptSend\nwait 10\nshow\nquit\n", Bo);
+            string[] shows = opened.Split("--- show");
+            Assert.Contains(Row + "labelTop label \"Alex Kim\"", shows[1]);
+            Assert.Contains(Row + "labelBottom label \"100\"", shows[1]);
+            Assert.Contains("m_LabelCoin label \"1,600\"", shows[2]);
+            Assert.Contains(Gift + "uiInBox/EnoughGiftInbox/labelGiftCount label \"Gift: 0/50\"", shows[2]);
+
+            string back = RunAs("alex", Reconnect + InBox + "show\n" + SendTab + "show\nquit\n", Alex);
+            shows = back.Split("--- show");
+            Assert.Contains(Row + "labelTop label \"Bo Lee\"", shows[1]);
+            Assert.Contains(Row + "BtnAccept sprite BtnAccept", shows[1]);
+            Assert.DoesNotContain(Row + "BtnAcceptSend", shows[1]);
+            Assert.DoesNotContain("uiSendRequest/uiGrid/000/labelName", shows[2]);
+        }
+    }
+}
