@@ -221,15 +221,6 @@ namespace Servers
                     _OnAttachEquip(host, account, (Pack_AttachEquipItem)packet);
                     break;
 
-                case (int)C2GSProtocol.SyncShopReq:
-                    {
-                        // No purchase limits are kept, so nothing is restricted.
-                        Pack_ResultSyncShop reply = new Pack_ResultSyncShop();
-                        reply.eErrorCode = EErrorCode.Success;
-                        _Send(host, reply);
-                    }
-                    break;
-
                 case (int)C2GSProtocol.FriendInfoReq:
                     _OnFriendInfo(host, account, (Pack_FriendListReq)packet ?? new Pack_FriendListReq());
                     break;
@@ -300,6 +291,7 @@ namespace Servers
             _Send(host, ack);
 
             // What the title waits for before IsLoggedIn: player, equipment, chests, stage records.
+            _ChargeFreeChests(account);
             _Send(host, _PlayerInfo(account));
 
             Pack_EquipItem equips = new Pack_EquipItem();
@@ -323,6 +315,7 @@ namespace Servers
             foreach (KeyValuePair<EPlayerConfigType, int> pair in account.Config)
                 config.DicConfig.Add(pair.Key, pair.Value);
             _Send(host, config);
+            _OnLoginGoods(host, account);
         }
 
         /// <summary>A new account seeded from the tables' common config (NRU_* entries).</summary>

@@ -45,6 +45,22 @@ namespace Servers
         [JsonIgnore]
         public int HeartBeatCount;
 
+        // The main menu's goods jobs (issue 12): gem chest, shop, rewards, popup gifts.
+        public int GemChestAmount;
+        public int GemChestStageID;
+        public long NextCurationTimeTick;
+        public List<CShopCurationInfo> Curations = new List<CShopCurationInfo>();
+        public List<CShopOfferInfo> Offers = new List<CShopOfferInfo>();
+        /// <summary>Products bought that cannot be bought again (Repurchaseable 0).</summary>
+        public List<int> BoughtProductIDs = new List<int>();
+        /// <summary>Purchase tokens handed out by BuyProductCheck and not yet used.</summary>
+        public List<long> PurchaseTokens = new List<long>();
+        /// <summary>Store order ids whose receipts were credited.</summary>
+        public List<string> UsedOrderIDs = new List<string>();
+        public Dictionary<int, CPlayerRewardInfo> Rewards = new Dictionary<int, CPlayerRewardInfo>();
+        public Dictionary<int, long> RewardTimeTicks = new Dictionary<int, long>();
+        public List<CPopUpGiftInfo> PopUpGifts = new List<CPopUpGiftInfo>();
+
         [JsonIgnore]
         public int Trophy
         {

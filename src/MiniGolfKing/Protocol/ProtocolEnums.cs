@@ -108,15 +108,16 @@ namespace MiniGolfKing.Protocol
     }
 
     /// <summary>
-    /// The tables' ItemType column is cast to this, so the tables use these numbers.
+    /// The tables' ItemType column is cast to this, so the tables use these numbers (ShopManager
+    /// reads a product's ItemType 3 as a chest, PanelPopupCommonMoney 1 as coins).
     /// </summary>
     public enum EItemType
     {
         None = 0,
         Coin,
         Cash,
-        Equip,
         Chest,
+        Equip,
     }
 
     /// <summary>
