@@ -303,11 +303,20 @@ public static class GameStart
             Collect(t.GetChild(i), list);
     }
 
+    // root/child/...; an object after siblings of its name gets "#N" (N from 2) so that each has a path.
     private static string PathOf(Transform t)
     {
-        StringBuilder sb = new StringBuilder(t.name);
-        for (Transform p = t.parent; p != null; p = p.parent)
-            sb.Insert(0, p.name + "/");
+        StringBuilder sb = new StringBuilder();
+        for (Transform p = t; p != null; p = p.parent)
+        {
+            int same = 1;
+            for (int i = 0; p.parent != null && p.parent.GetChild(i) != p; i++)
+            {
+                if (p.parent.GetChild(i).name == p.name)
+                    same++;
+            }
+            sb.Insert(0, p.name + (same > 1 ? "#" + same : "") + (p == t ? "" : "/"));
+        }
         return sb.ToString();
     }
 }

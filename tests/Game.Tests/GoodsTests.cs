@@ -61,6 +61,36 @@ namespace Game.Tests
             Assert.Equal(1200, (long)Account()["Coin"]);
         }
 
+        [Fact]
+        public void EquipsAnotherBallAndClubAndUpgradesAClubOnlyWithEnoughCoins()
+        {
+            const string Equip = "PrefabManager/m_tfParent/PanelEquipment(Clone)/";
+            const string Popup = "click PrefabManager/m_tfParent/PanelPopupEquip(Clone)/m_btnUpgrade\nwait 30\n";
+            const string Select = "click PrefabManager/m_tfParent/PanelPopupEquipCompare(Clone)/m_btnSelect\nwait 30\n";
+            ReturningPlayer();
+            string[] shows = RunStart("wait 500\n" + OpenFreeChest + "click PrefabManager/m_tfParent/PanelMainBottom(Clone)/m_EquipBtn\nwait 60\n"
+                // The starter driver has the cards and the coins (20) for level 2.
+                + "click " + Equip + "m_equippedDriver/btnDefault\nwait 10\nclick " + Equip + "m_equippedDriver/btnUpgradeSelected\nwait 30\n" + Popup + "show\n"
+                + "click " + Equip + "m_BallGroup/m_ParnetGrid/m_BaseClubItem(Clone)#2\nwait 30\n" + Select
+                + "click " + Equip + "m_DriverGroup/m_ParnetGrid/m_BaseClubItem(Clone)#2\nwait 30\n" + Select
+                // The long driver's level 2 costs 5000 coins.
+                + "click " + Equip + "m_equippedDriver/btnDefault\nwait 10\nclick " + Equip + "m_equippedDriver/btnUpgradeSelected\nwait 30\n" + Popup + "show\nquit\n").Split("--- show");
+
+            Assert.Contains("PanelEquipLevelup(Clone)/m_ItemName label \"Starter Driver\"", shows[2]);
+            Assert.Contains("PanelEquipLevelup(Clone)/m_CurrentLv label \"2\"", shows[2]);
+            Assert.Contains(Top + "m_LabelCoin label \"1,080\"", shows[2]);
+            Assert.Contains(Equip + "m_equippedBall/labelEquipName label \"Spin Ball\"", shows[3]);
+            Assert.Contains(Equip + "m_equippedDriver/labelEquipName label \"Long Driver\"", shows[3]);
+            Assert.Contains("PanelPopupCommon(Clone)/m_NoticeLabel label \"Not enough coins. Buy more in the shop?\"", shows[3]);
+            Assert.Contains(Top + "m_LabelCoin label \"1,080\"", shows[3]);
+
+            string next = RunStart("wait 500\nclick PrefabManager/m_tfParent/PanelMainBottom(Clone)/m_EquipBtn\nwait 60\nshow\nquit\n");
+            Assert.Contains(Top + "m_LabelCoin label \"1,080\"", next);
+            Assert.Contains(Equip + "m_equippedBall/labelEquipName label \"Spin Ball\"", next);
+            Assert.Contains(Equip + "m_equippedDriver/labelEquipName label \"Long Driver\"", next);
+            Assert.Contains(Equip + "m_DriverGroup/m_ParnetGrid/m_BaseClubItem(Clone)/labelLevel label \"2\"", next);
+        }
+
         static string CardsOf(JsonObject account)
         {
             string cards = "";

@@ -829,7 +829,7 @@ namespace UnityEngine
                         }
                     }
                     foreach (Component c in child.m_components.ToArray())
-                        FillFields(c, depth - 1, null);
+                        FillFields(c, depth - 1, lengths, components);
                     return type == typeof(GameObject) ? child : (object)added;
                 }
                 if (type.IsAbstract)
@@ -840,7 +840,15 @@ namespace UnityEngine
             }
             if (!type.IsValueType && IsSerializableType(type, false) && depth > 0)
             {
-                FillFields(value ?? (value = Activator.CreateInstance(type, true)), owner, depth - 1, null);
+                // Its fields are the owner's own level; their placeholders go under an object of the
+                // field's name, as a scene nests them.
+                Transform holder = owner;
+                if (owner != null)
+                {
+                    holder = new GameObject(name).transform;
+                    holder.SetParent(owner, false);
+                }
+                FillFields(value ?? (value = Activator.CreateInstance(type, true)), holder, depth, lengths, components);
             }
             return value;
         }
