@@ -1,6 +1,17 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
+using GALNEVEX.NetworkCommon;
+using MiniGolfKing.Client;
+using MiniGolfKing.Protocol;
+using Nettention.Proud;
+using Prime31;
+using Servers;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -91,12 +102,161 @@ namespace Game.Tests
             Assert.Contains(Equip + "m_DriverGroup/m_ParnetGrid/m_BaseClubItem(Clone)/labelLevel label \"2\"", next);
         }
 
+        [Fact]
+        public void BuysCoinsWithGoldBarsAndAnUnpaidStorePurchaseChangesNothing()
+        {
+            const string Shop = "PrefabManager/m_tfParent/PanelShop(Clone)/m_TrParent/";
+            ReturningPlayer();
+            string[] shows = RunStart("wait 500\nclick PrefabManager/m_tfParent/PanelMainBottom(Clone)/m_ShopBtn\nwait 60\nshow\n"
+                + "click " + Shop + "01/m_TrParent/01/m_BuyObject\nwait 30\nclick PrefabManager/m_tfParent/PanelPopupCommonMoney(Clone)/BtnBuy\nwait 60\nshow\n"
+                + "click " + Shop + "02/m_TrParent/01/m_BuyMoneyBtn\nwait 60\nshow\nquit\n").Split("--- show");
+
+            Assert.Contains(Shop + "01/m_TrParent/01/m_ItemName label \"Pile of Coins\"", shows[1]);
+            Assert.Contains(Shop + "01/m_TrParent/01/m_PriceCount label \"10\"", shows[1]);
+            Assert.Contains(Shop + "02/m_TrParent/01/m_PriceMoneyCount label \"US$ 4.99\"", shows[1]);
+            // 1000 coins for 10 gold bars, taken once.
+            Assert.Contains(Top + "m_LabelCoin label \"2,000\"", shows[2]);
+            Assert.Contains(Top + "m_LabelCash label \"20\"", shows[2]);
+            // The store answers unpaid: the server's token was given, no receipt came, nothing changed.
+            Assert.Contains(Top + "m_LabelCoin label \"2,000\"", shows[3]);
+            Assert.Contains(Top + "m_LabelCash label \"20\"", shows[3]);
+            JsonObject account = Account();
+            Assert.Equal(2000, (long)account["Coin"]);
+            Assert.Equal(20, (long)account["Cash"]);
+            Assert.Single((JsonArray)account["PurchaseTokens"]);
+            Assert.Empty((JsonArray)account["UsedOrderIDs"]);
+        }
+
         static string CardsOf(JsonObject account)
         {
             string cards = "";
             foreach (JsonNode equip in (JsonArray)account["Equips"])
                 cards += "[" + equip["i32RefEquipID"] + "," + equip["i32CardAmount"] + "]";
             return cards;
+        }
+    }
+
+    /// <summary>
+    /// The rules the goods jobs rest on, asked of the game server stand-in as the game's network
+    /// manager asks: a cost taken once, a chest's timer, a store receipt credited once.
+    /// </summary>
+    public class GoodsRuleTests : IDisposable
+    {
+        readonly StandInServers m_servers;
+        readonly List<CPacket> m_replies = new List<CPacket>();
+        readonly PlayerAccount m_account;
+
+        public GoodsRuleTests()
+        {
+            Engine.Reset();
+            m_servers = StandInServers.Start(null, 0, true, null);
+            if (CProtocolMethodManager.Instance.FindProtocolClassType(ESessionType.Client, EServerType.Game, EServerType.None) == null)
+                Assert.True(CNetworkManager.Instance.Initialize());
+            CNetworkManager manager = CNetworkManager.Instance;
+            manager.JoinServerCompleteEvent = (info, reply) => m_replies.Add(new Pack_ResultJoinStage());
+            manager.LoginAckEvent = p => m_replies.Add(p);
+            manager.LevelUpEquipItemAckEvent = p => m_replies.Add(p);
+            manager.OpeningVictoryTreasureChestAckEvent = p => m_replies.Add(p);
+            manager.OpenTreasureChestAckEvent = p => m_replies.Add(p);
+            manager.BuyProductCheckAckEvent = p => m_replies.Add(p);
+            manager.BuyProductAckEvent = p => m_replies.Add(p);
+            Assert.True(manager.Connect(EServerType.Game, "127.0.0.1", m_servers.GamePort));
+            Reply<Pack_ResultJoinStage>(null);
+            m_account = m_servers.Game.FindAccount(Reply<Pack_ResultLogin>(new Pack_Login()).i64PID);
+        }
+
+        public void Dispose()
+        {
+            GoogleIABStandIn.SetPaid(false);
+            CNetworkManager.Instance.Disconnect();
+            m_servers.Dispose();
+            Engine.Reset();
+        }
+
+        /// <summary>Sends the request (none: only waits) and gives the next reply of that type.</summary>
+        T Reply<T>(IPacket request) where T : CPacket
+        {
+            int count = m_replies.OfType<T>().Count();
+            if (request != null)
+                Assert.True(CNetworkManager.Instance.SendMessage(request));
+            Stopwatch watch = Stopwatch.StartNew();
+            while (m_replies.OfType<T>().Count() == count && watch.ElapsedMilliseconds < 5000)
+            {
+                CNetworkManager.Instance.Update();
+                Thread.Sleep(5);
+            }
+            return m_replies.OfType<T>().ElementAt(count);
+        }
+
+        [Fact]
+        public void ALevelAndAChestOpenedNowAreEachPaidOnceAndAChestWaitsForItsTimer()
+        {
+            m_account.Equips.First(e => e.i32RefEquipID == 201).i32CardAmount = 3;
+            m_account.VictoryChests.Add(new CVictoryTreasureChest { i32ChestID = 2, btSlot = 0, i32StageID = 1 });
+            Pack_LevelUpEquipItem levelUp = new Pack_LevelUpEquipItem { i32RefEquipID = 201 };
+            Assert.Equal(EErrorCode.Success, Reply<Pack_ResultLevelUpEquipItem>(levelUp).eErrorCode);
+            // The same request again: the cards left (1) are short of level 3's (4); nothing more is taken.
+            Assert.Equal(EErrorCode.Invalid, Reply<Pack_ResultLevelUpEquipItem>(levelUp).eErrorCode);
+            Assert.Equal(980, m_account.Coin);
+            Assert.Equal(1, m_account.Equips.First(e => e.i32RefEquipID == 201).i32CardAmount);
+            Assert.Equal(2, m_account.Equips.First(e => e.i32RefEquipID == 201).btLevel);
+
+            // The silver chest unlocks in 180 minutes; one chest unlocks at a time, and before its
+            // time it opens only when asked to open now, for 30 gold bars (the time left's price).
+            Pack_OpeningVictoryTreasureChest unlock = new Pack_OpeningVictoryTreasureChest { btSlot = 0 };
+            Assert.Equal(EErrorCode.Success, Reply<Pack_ResultOpeningVictoryTreasureChest>(unlock).eErrorCode);
+            Assert.InRange(new TimeSpan(m_account.VictoryChests[0].i64OpenTimeTick - DateTime.UtcNow.Ticks).TotalMinutes, 179, 180);
+            Assert.Equal(EErrorCode.Invalid, Reply<Pack_ResultOpeningVictoryTreasureChest>(unlock).eErrorCode);
+            Pack_OpenTreasureChest open = new Pack_OpenTreasureChest { eChestType = ETreasureChestType.Victory, btSlot = 0 };
+            Assert.Equal(EErrorCode.Invalid, Reply<Pack_ResultOpenTreasureChest>(open).eErrorCode);
+            open.bIsDirectlyOpen = true;
+            Pack_ResultOpenTreasureChest opened = Reply<Pack_ResultOpenTreasureChest>(open);
+            Assert.Equal(EErrorCode.Success, opened.eErrorCode);
+            Assert.Equal(2, opened.cReward.i32ChestID);
+            Assert.Equal(12, opened.cReward.DicRewardEquipCard.Values.Sum());
+            Assert.Equal(30 - 30 + 5, m_account.Cash);
+            Assert.Equal(980 + 200, m_account.Coin);
+            Assert.Equal(EErrorCode.Invalid, Reply<Pack_ResultOpenTreasureChest>(open).eErrorCode);
+        }
+
+        [Fact]
+        public void AStoreReceiptIsCreditedOnceForTheTokenTheServerGave()
+        {
+            Pack_BuyProductCheck check = new Pack_BuyProductCheck();
+            check.cBuyInfo.i32RefShopProductID = 201;
+            check.cBuyInfo.i32RefShopSectionID = 2;
+            long token = Reply<Pack_ResultBuyProductCheck>(check).i64PurchaseToken;
+
+            // The store takes payment only on this test's own call.
+            GoogleIABStandIn.SetPaid(true);
+            GooglePurchase purchase = null;
+            Action<GooglePurchase> onPurchase = p => purchase = p;
+            GoogleIABManager.purchaseSucceededEvent += onPurchase;
+            try
+            {
+                GoogleIAB.init(string.Empty);
+                GoogleIAB.purchaseProduct("minigolf.gem80", token.ToString());
+                for (int i = 0; i < 10 && purchase == null; i++)
+                    Engine.Step();
+            }
+            finally
+            {
+                GoogleIABManager.purchaseSucceededEvent -= onPurchase;
+            }
+            InAppManager.PurchasedProductInfo bought = new InAppManager.PurchasedProductInfo { purchaseData = purchase.originalJson, signature = purchase.signature };
+
+            Pack_BuyProduct buy = new Pack_BuyProduct();
+            buy.cBuyInfo.i32RefShopProductID = 201;
+            buy.cBuyInfo.i32RefShopSectionID = 2;
+            buy.cBuyInfo.i64PurchaseToken = token;
+            buy.cBuyInfo.strOrderID = purchase.orderId;
+            buy.cBuyInfo.strPurchaseInfo = bought.GetReceipt().Replace(token.ToString(), (token + 1).ToString());
+            Assert.Equal(EErrorCode.Shop_Error_Invalid_Purchase_Info, Reply<Pack_ResultBuyProduct>(buy).eErrorCode);
+            buy.cBuyInfo.strPurchaseInfo = bought.GetReceipt();
+            Assert.Equal(EErrorCode.Success, Reply<Pack_ResultBuyProduct>(buy).eErrorCode);
+            Assert.Equal(EErrorCode.Shop_Error_Already_Used_Receipt, Reply<Pack_ResultBuyProduct>(buy).eErrorCode);
+            Assert.Equal(30 + 80, m_account.Cash);
+            Assert.Equal(499, m_account.PaymentAmount);
         }
     }
 }
