@@ -127,6 +127,41 @@ namespace Game.Tests
             Assert.Empty((JsonArray)account["UsedOrderIDs"]);
         }
 
+        [Fact]
+        public void RewardedVideoGivesItsCoinsAndWithNoAdTheNoticeShows()
+        {
+            string video = "wait 500\nclick " + Main + "m_VideoAd\nwait 120\nshow\nquit\n";
+            ReturningPlayer();
+            string watched = RunStart(video);
+            Assert.Contains("PanelPopupVideoAd(Clone)/m_labelRewardCountCenter label \"x100\"", watched);
+            Assert.Contains(Top + "m_LabelCoin label \"1,100\"", watched);
+            Assert.Contains("[GameServer] PID 10001 ad ViewVideo Success at RewardCenter", watched);
+
+            string noAd = RunStart(video, "FYBER_STANDIN_NO_ADS", "1");
+            Assert.Contains("PanelPopupCommon(Clone)/m_NoticeLabel label \"No video is available now. Please try again later.\"", noAd);
+            Assert.Contains(Top + "m_LabelCoin label \"1,100\"", noAd);
+            Assert.Contains("[GameServer] PID 10001 ad ViewVideo NotSending at RewardCenter", noAd);
+            Assert.Equal(1100, (long)Account()["Coin"]);
+            Assert.Equal(1, (int)Account()["Rewards"]["4"]["i32Count"]);
+        }
+
+        [Fact]
+        public void ServerGiftPopsUpAtTheMainMenuAndIsTakenOnce()
+        {
+            ReturningPlayer();
+            RunStart("wait 400\nquit\n");
+            JsonObject account = Account();
+            account["PopUpGifts"] = JsonNode.Parse("[{\"i64GiftID\":1,\"ePopUpGiftType\":0,\"eItemType\":2,\"i32ItemValue\":50}]");
+            SaveAccount(account);
+
+            string[] shows = RunStart("wait 500\nshow\nclick PrefabManager/m_tfParent/PanelPopupCommonMoney(Clone)/BtnRewardOk\nwait 60\nshow\nquit\n").Split("--- show");
+            Assert.Contains("PanelPopupCommonMoney(Clone)/labelCount label \"50\"", shows[1]);
+            Assert.Contains(Top + "m_LabelCash label \"80\"", shows[2]);
+            Assert.DoesNotContain("PanelPopupCommonMoney", shows[2]);
+            Assert.Equal(80, (long)Account()["Cash"]);
+            Assert.Empty((JsonArray)Account()["PopUpGifts"]);
+        }
+
         static string CardsOf(JsonObject account)
         {
             string cards = "";
@@ -160,6 +195,7 @@ namespace Game.Tests
             manager.OpenTreasureChestAckEvent = p => m_replies.Add(p);
             manager.BuyProductCheckAckEvent = p => m_replies.Add(p);
             manager.BuyProductAckEvent = p => m_replies.Add(p);
+            manager.RewardAckEvent = p => m_replies.Add(p);
             Assert.True(manager.Connect(EServerType.Game, "127.0.0.1", m_servers.GamePort));
             Reply<Pack_ResultJoinStage>(null);
             m_account = m_servers.Game.FindAccount(Reply<Pack_ResultLogin>(new Pack_Login()).i64PID);
@@ -217,6 +253,17 @@ namespace Game.Tests
             Assert.Equal(30 - 30 + 5, m_account.Cash);
             Assert.Equal(980 + 200, m_account.Coin);
             Assert.Equal(EErrorCode.Invalid, Reply<Pack_ResultOpenTreasureChest>(open).eErrorCode);
+        }
+
+        [Fact]
+        public void AVideoRewardIsGivenOnlyAsOftenAsItsTableAllows()
+        {
+            Pack_PlayerRewardReq video = new Pack_PlayerRewardReq { i32RewardID = (int)CommonDefine.eRewardType.VideoADInMainMenu };
+            for (int i = 1; i <= 3; i++)
+                Assert.Equal(i, Reply<Pack_ResultPlayerReward>(video).cPlayerRewardInfo.i32Count);
+            Assert.Equal(EErrorCode.Reward_Request_Count_Limit, Reply<Pack_ResultPlayerReward>(video).eErrorCode);
+            Assert.Equal(EErrorCode.Invalid, Reply<Pack_ResultPlayerReward>(new Pack_PlayerRewardReq { i32RewardID = 99 }).eErrorCode);
+            Assert.Equal(1000 + 3 * 100, m_account.Coin);
         }
 
         [Fact]
