@@ -759,8 +759,9 @@ namespace UnityEngine
         // Gives each serialized field of the object that is still null a blank placeholder, as loading a
         // scene or view would (see DESIGN.md). lengths: array/list lengths named by a view file;
         // components: component types that a view file puts on a field's placeholder child. Both are keyed
-        // by the placeholder's path under the view's root ("field", "field/inner"); a placeholder that
-        // the view names gets its own fields filled whatever the depth.
+        // by the placeholder's path under the view's root ("field", "field/inner"), or by the field's
+        // name alone at any depth; a placeholder that the view names gets its own fields filled
+        // whatever the depth.
         internal static void FillFields(object target, int depth, Dictionary<string, int> lengths, Dictionary<string, Type[]> components = null)
         {
             Transform owner = target is Component c ? c.transform : null;
@@ -800,7 +801,7 @@ namespace UnityEngine
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 int length = 0;
-                bool given = lengths != null && lengths.TryGetValue(prefix + name, out length);
+                bool given = lengths != null && (lengths.TryGetValue(prefix + name, out length) || lengths.TryGetValue(name, out length));
                 if (value != null && (!given || ((ICollection)value).Count >= length))
                     return value;
                 IList list = type.IsArray ? Array.CreateInstance(element, length) : (IList)Activator.CreateInstance(type);
@@ -828,8 +829,9 @@ namespace UnityEngine
                         : type == typeof(Transform) ? child.transform : child.AddComponent(type);
                     // An array's items take the components named for the array.
                     Type[] extra = null;
-                    bool named = components != null && (components.TryGetValue(prefix + name, out extra)
-                        || (name.EndsWith("]") && components.TryGetValue(prefix + name.Substring(0, name.LastIndexOf('[')), out extra)));
+                    string bare = name.EndsWith("]") ? name.Substring(0, name.LastIndexOf('[')) : name;
+                    bool named = components != null && (components.TryGetValue(prefix + name, out extra) || components.TryGetValue(prefix + bare, out extra)
+                        || components.TryGetValue(bare, out extra));
                     if (named)
                     {
                         foreach (Type t in extra)
@@ -850,9 +852,17 @@ namespace UnityEngine
             }
             if ((!type.IsValueType || IsSerializableStruct(type)) && IsSerializableType(type, false) && depth > 0)
             {
-                // A struct is filled in a copy of its box, which the caller then sets.
+                // A struct is filled in a copy of its box, which the caller then sets. Its fields are the
+                // owner's own level; their placeholders go under an object of the field's name, as a
+                // scene nests them.
                 value = value == null ? Activator.CreateInstance(type, true) : type.IsValueType ? System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(value) : value;
-                FillFields(value, owner, depth - 1, lengths, components, prefix);
+                Transform holder = owner;
+                if (owner != null)
+                {
+                    holder = new GameObject(name).transform;
+                    holder.SetParent(owner, false);
+                }
+                FillFields(value, holder, depth, lengths, components, owner != null ? prefix + name + "/" : prefix);
             }
             return value;
         }
