@@ -256,7 +256,8 @@ public static class GameStart
         return null;
     }
 
-    // The active objects that draw something, by path, with their label text, sprite or texture.
+    // The active objects that draw something, by path, with their label text, sprite or texture, or
+    // their place in the world.
     public static List<string> Shown()
     {
         List<string> lines = new List<string>();
@@ -275,6 +276,10 @@ public static class GameStart
                 else if (widget is UITexture texture && texture.mainTexture != null)
                     lines.Add(path + " texture " + texture.mainTexture.name);
             }
+            // A 3D object (a ball, say) draws at its place in the world.
+            Renderer renderer = t.gameObject.GetComponent<Renderer>();
+            if (renderer != null && renderer.enabled)
+                lines.Add(PathOf(t) + " at " + t.position);
         }
         return lines;
     }

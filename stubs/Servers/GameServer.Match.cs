@@ -211,9 +211,9 @@ namespace Servers
             match.IsEnded = true;
 
             long aiPID = match.Opponent.i64PID;
-            EMatchResultType type = isLeft ? EMatchResultType.Lose : MatchWinner(account.PID, aiPID, result);
+            EMatchResultType type = isLeft ? EMatchResultType.Lose : _MatchWinner(account.PID, aiPID, result);
             bool holeIn = result.listPlayerHoleIn.Contains(account.PID);
-            Pack_EndMatch end = PayResult(account, CReferenceManager.Instance.FindRefStage(match.StageID), type, holeIn, result.i32Stroke);
+            Pack_EndMatch end = _PayResult(account, CReferenceManager.Instance.FindRefStage(match.StageID), type, holeIn, result.i32Stroke);
             end.bIsLeftStage = isLeft;
             foreach (KeyValuePair<long, Dictionary<EJewelType, int>> pair in result.DicPlayerJewelScore)
                 end.DicPlayerJewelScore[pair.Key] = pair.Value;
@@ -224,7 +224,7 @@ namespace Servers
         }
 
         /// <summary>The result of a match for pid against opponent from the client's report.</summary>
-        public static EMatchResultType MatchWinner(long pid, long opponent, CResultAIMultiMatch result)
+        private static EMatchResultType _MatchWinner(long pid, long opponent, CResultAIMultiMatch result)
         {
             bool mine = result.listPlayerHoleIn.Contains(pid);
             bool theirs = result.listPlayerHoleIn.Contains(opponent);
@@ -250,7 +250,7 @@ namespace Servers
         /// level, the stage and match records, the next stage unlocked by trophies, and a victory chest
         /// in a free slot on a win.
         /// </summary>
-        public Pack_EndMatch PayResult(PlayerAccount account, CRefStage stage, EMatchResultType type, bool holeIn, int stroke)
+        private Pack_EndMatch _PayResult(PlayerAccount account, CRefStage stage, EMatchResultType type, bool holeIn, int stroke)
         {
             Pack_EndMatch end = new Pack_EndMatch();
             end.eErrorCode = EErrorCode.Success;
