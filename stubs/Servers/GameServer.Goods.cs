@@ -81,11 +81,21 @@ namespace Servers
             gifts.listPopUpGiftInfo.AddRange(account.PopUpGifts);
             _Send(host, gifts);
 
+            _SendOffers(host, account, true);
+        }
+
+        /// <summary>Works the shop offers out again (a stage opened, the coins changed): those new
+        /// since are sent as activated and, with sync, the ones kept as the shop's offers.</summary>
+        private void _SendOffers(HostID host, PlayerAccount account, bool sync)
+        {
             List<CShopOfferInfo> before = new List<CShopOfferInfo>(account.Offers);
             _UpdateOffers(account);
-            Pack_SyncShopOfferInfo offers = new Pack_SyncShopOfferInfo();
-            offers.listShopOfferInfo.AddRange(account.Offers.Where(before.Contains));
-            _Send(host, offers);
+            if (sync)
+            {
+                Pack_SyncShopOfferInfo offers = new Pack_SyncShopOfferInfo();
+                offers.listShopOfferInfo.AddRange(account.Offers.Where(before.Contains));
+                _Send(host, offers);
+            }
             foreach (CShopOfferInfo offer in account.Offers.Where(o => !before.Contains(o)))
             {
                 Pack_ActiveOfferInfo active = new Pack_ActiveOfferInfo();

@@ -220,6 +220,7 @@ namespace Servers
 
             Console.WriteLine("[GameServer] PID " + account.PID + " " + (isLeft ? "left" : "ended") + " the AI match: " + type + ", trophies " + end.i32OffsetTrophy + ", coins " + end.i32OffsetCoin);
             _SendRecords(host, account);
+            _SendOffers(host, account, false);
             _Send(host, end);
         }
 
