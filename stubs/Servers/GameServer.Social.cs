@@ -52,6 +52,22 @@ namespace Servers
                 rewards.listPlayerRewardInfo.Add(info);
             }
             _Send(host, rewards);
+
+            Pack_PlayerMyDivisionInfo division = new Pack_PlayerMyDivisionInfo();
+            division.i64PID = account.PID;
+            division.btDivisionID = account.DivisionID;
+            _Send(host, division);
+
+            // A league season is a week from Monday 00:00 UTC, numbered from the first Monday of 2001.
+            DateTime start = DateTime.UtcNow.Date.AddDays(-(((int)DateTime.UtcNow.DayOfWeek + 6) % 7));
+            CRankingSeasonInfo season = new CRankingSeasonInfo();
+            season.eRankingType = ERankingType.League;
+            season.i32SeasonNum = (int)((start - new DateTime(2001, 1, 1)).TotalDays / 7) + 1;
+            season.i64StartSeasonTimeTick = start.Ticks;
+            season.i64EndSeasonTimeTick = start.AddDays(7).Ticks;
+            Pack_RankingSeasonInfoForUser seasons = new Pack_RankingSeasonInfoForUser();
+            seasons.listRankingSeasonInfo.Add(season);
+            _Send(host, seasons);
         }
 
         //////////////////////////////////////////////////////////////////////////

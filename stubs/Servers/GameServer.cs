@@ -496,14 +496,20 @@ namespace Servers
 
         private void _OnSearchRank(HostID host, PlayerAccount account, Pack_SearchRankForUser req)
         {
-            // Every account, by trophies, then PID.
+            // The accounts of the ranking (league: the player's division; friends: the player and
+            // friends; global: all), by trophies, then PID.
+            IEnumerable<PlayerAccount> players = m_Accounts.Values;
+            if (req.eRankingType == ERankingType.League)
+                players = players.Where(a => a.DivisionID == account.DivisionID);
+            else if (req.eRankingType == ERankingType.Friend)
+                players = players.Where(a => a == account || account.FriendPIDs.Contains(a.PID));
             Pack_ResultSearchRankForUser ack = new Pack_ResultSearchRankForUser();
             ack.cResultSearchRank.eErrorCode = EErrorCode.Success;
             ack.cResultSearchRank.eRankingType = req.eRankingType;
             ack.cResultSearchRank.i64PID = account.PID;
 
             int rank = 0;
-            foreach (PlayerAccount other in m_Accounts.Values.OrderByDescending(a => a.Trophy).ThenBy(a => a.PID))
+            foreach (PlayerAccount other in players.OrderByDescending(a => a.Trophy).ThenBy(a => a.PID))
             {
                 CRankPlayerInfo info = new CRankPlayerInfo();
                 info.eRankingType = req.eRankingType;
@@ -512,6 +518,8 @@ namespace Servers
                 info.strFacebookUserID = other.FacebookUserID;
                 info.strFacebookFirstName = other.FacebookFullName;
                 info.strCountryCode = other.CountryCode;
+                info.btDivisionID = other.DivisionID;
+                info.i32MyLeagueID = other.DivisionID;
                 info.i32Rank = ++rank;
                 info.i64Score = other.Trophy;
                 ack.cResultSearchRank.listRankPlayerInfo.Add(info);

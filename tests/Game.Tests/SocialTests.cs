@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using MiniGolfKing.Protocol;
+using Servers;
 using Xunit;
 
 namespace Game.Tests
@@ -16,6 +21,8 @@ namespace Game.Tests
         const string Gift = "PrefabManager/m_tfParent/PanelGiftBox(Clone)/";
         const string Login = "wait 400\nclick " + Main + "m_FacebookLoginBtn\nwait 30\n";
         const string Reconnect = "wait 400\nclick " + Bottom + "m_GiftBoxBtn\nwait 10\nclick " + Gift + "objGuest/BtnConnectToFacebook\nwait 30\n";
+        const string SendTab = "click " + Gift + "objTab/BtnSendRequest\nwait 10\n";
+        const string InBox = SendTab + "click " + Gift + "objTab/BtnInBox\nwait 10\n";
         static readonly string[] Alex = { "FB_STANDIN_USER", "1001:Alex Kim", "FB_STANDIN_FRIENDS", "2002:Bo Lee" };
         static readonly string[] Bo = { "FB_STANDIN_USER", "2002:Bo Lee", "FB_STANDIN_FRIENDS", "1001:Alex Kim" };
 
@@ -27,6 +34,19 @@ namespace Game.Tests
             string output = RunStart(commands, environment);
             File.Copy(m_prefsFile, own, true);
             return output;
+        }
+
+        /// <summary>Saved players for the server (the access key "kept", as ReturningPlayer's), each with one stage record.</summary>
+        void Seed(params PlayerAccount[] players)
+        {
+            File.WriteAllText(m_playersFile, JsonSerializer.Serialize(players, new JsonSerializerOptions { IncludeFields = true }));
+        }
+
+        static PlayerAccount Player(long pid, int trophies, byte division = 1, string facebook = "", string name = "")
+        {
+            PlayerAccount player = new PlayerAccount { PID = pid, AccessKey = "kept", FacebookUserID = facebook, FacebookFullName = name, MaxUnlockStageID = 1, DivisionID = division };
+            player.StageRecords.Add(new CPlayerStageRecordInfo { i64PID = pid, i32StageID = 1, i32Trophy = trophies });
+            return player;
         }
 
         public new void Dispose()
@@ -61,8 +81,6 @@ namespace Game.Tests
         [Fact]
         public void AGiftIsOpenedAndSentBackAndWithinTheIntervalTheSenderCanOnlyAccept()
         {
-            const string SendTab = "click " + Gift + "objTab/BtnSendRequest\nwait 10\n";
-            const string InBox = SendTab + "click " + Gift + "objTab/BtnInBox\nwait 10\n";
             const string Row = Gift + "uiInBox/EnoughGiftInbox/uiGrid/000/";
             RunAs("bo", Login + "quit\n", Bo);
 
@@ -82,6 +100,51 @@ namespace Game.Tests
             Assert.Contains(Row + "BtnAccept sprite BtnAccept", shows[1]);
             Assert.DoesNotContain(Row + "BtnAcceptSend", shows[1]);
             Assert.DoesNotContain("uiSendRequest/uiGrid/000/labelName", shows[2]);
+        }
+    
+
+        [Fact]
+        public void RanksFollowTrophiesThenPidTheLeagueHoldsTheDivisionAndARowOpensThatPlayersProfile()
+        {
+            const string Rank = "PrefabManager/m_tfParent/PanelRank(Clone)/";
+            const string League = Rank + "m_RankListObj/m_LeagueRankObject/m_LeagueParentGrid/";
+            Seed(Player(10001, 5), Player(10002, 30, 1, "2002", "Bo Lee"), Player(10003, 30), Player(10004, 99, 2));
+            ReturningPlayer();
+
+            string output = RunStart("wait 400\nclick " + Bottom + "m_RankBtn\nwait 30\nshow\nclick " + League + "001\nwait 30\nclick " + Rank + "m_GlobalBtn\nwait 30\nshow\nquit\n");
+            string[] shows = output.Split("--- show");
+
+            Assert.Contains(League + "001/m_ProfileName label \"Bo Lee\"", shows[1]);
+            Assert.Contains(League + "001/m_RecordNum label \"30\"", shows[1]);
+            Assert.Contains(League + "002/m_ProfileName label \"10003\"", shows[1]);
+            Assert.Contains(League + "003/m_ProfileFrame sprite ProfileFrameMe", shows[1]);
+            Assert.DoesNotContain("label \"10004\"", shows[1]);
+            Assert.Contains(Rank + "m_MyRankEmblemName label \"Bronze League\"", shows[1]);
+            Assert.Equal(new[] { "10004", "Bo Lee", "10003", "10001" }, Regex.Matches(shows[2], "m_GlobalBaseItem\\(Clone\\)/m_ProfileName label \"([^\"]*)\"").Select(m => m.Groups[1].Value));
+            Assert.Contains("PanelPopupProfileRival(Clone)/m_PlayerName label \"Bo Lee\"", shows[2]);
+            Assert.Contains("PanelPopupProfileRival(Clone)/m_TrophyCount label \"30\"", shows[2]);
+        }
+
+        [Fact]
+        public void AGiftFromAFriendWhoseLastGiftWasOpenedWithinTheIntervalWaitsAndCannotBeOpened()
+        {
+            const string Box = Gift + "uiInBox/EnoughGiftInbox/";
+            PlayerAccount alex = Player(10001, 0, 1, "1001", "Alex Kim");
+            alex.FriendPIDs.Add(10002);
+            alex.FriendGiftTicks.Add(new CFriendInfo { i64PID = 10002, i64LastGiftOpenTimeTick = DateTime.UtcNow.AddHours(-1).Ticks });
+            alex.Gifts.Add(new CFriendGiftInfo { i64FriendPID = 10002, eGiftType = EFriendGiftType.Gift });
+            Seed(alex, Player(10002, 0, 1, "2002", "Bo Lee"));
+            ReturningPlayer();
+
+            string output = RunStart(Reconnect + InBox + "show\nclick " + Box + "BtnAcceptSendAll\nwait 10\nshow\nquit\n", Alex);
+            string[] shows = output.Split("--- show");
+
+            Assert.Contains(Box + "uiGrid/000/labelTop label \"Bo Lee\"", shows[1]);
+            Assert.Contains(Box + "uiGrid/000/BtnCoolDown sprite BtnCoolDown", shows[1]);
+            Assert.Contains(Box + "uiGrid/000/labelCoolDown label \"22H 59M\"", shows[1]);
+            Assert.DoesNotContain(Box + "uiGrid/000/BtnAccept", shows[1]);
+            Assert.Contains(Box + "labelGiftCount label \"Gift: 1/50\"", shows[2]);
+            Assert.Contains("m_LabelCoin label \"500\"", shows[2]);
         }
     }
 }
