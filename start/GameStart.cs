@@ -238,12 +238,17 @@ public static class GameStart
         return true;
     }
 
-    // The active object at the path root/child/..., or null.
+    // The active object at the path root/child/... (PATH#N: the N-th of that path, as `show` lists them), or null.
     public static GameObject Find(string path)
     {
+        int hash = path.LastIndexOf('#'), index;
+        if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out index))
+            index = 1;
+        else
+            path = path.Substring(0, hash);
         foreach (Transform t in ActiveTransforms())
         {
-            if (PathOf(t) == path)
+            if (PathOf(t) == path && --index == 0)
                 return t.gameObject;
         }
         return null;

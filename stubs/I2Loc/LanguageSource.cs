@@ -101,6 +101,11 @@ namespace I2.Loc
                 index = 0;
             }
             translation = translations[index];
+            // A term with no text in that language shows the first language's, as I2 falls back by default.
+            if (string.IsNullOrEmpty(translation))
+            {
+                translation = translations[0];
+            }
             return true;
         }
 

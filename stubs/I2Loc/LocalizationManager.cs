@@ -70,6 +70,7 @@ namespace I2.Loc
         /// <summary>Names of the languages of all sources, each once, in source order.</summary>
         public static List<string> GetAllLanguages(bool SkipDisabled = true)
         {
+            InitializeIfNeeded();
             var languages = new List<string>();
             foreach (LanguageSource source in SourcesSnapshot())
             {

@@ -146,5 +146,35 @@ namespace Game.Tests
             Assert.Contains(Box + "labelGiftCount label \"Gift: 1/50\"", shows[2]);
             Assert.Contains("m_LabelCoin label \"500\"", shows[2]);
         }
+    
+
+        [Fact]
+        public void OptionsSwitchSoundAndPushChangeTheLanguageShowTermsCreditsMailAndGiveTheFanPageRewardOnce()
+        {
+            const string Option = "PrefabManager/m_tfParent/PanelPopupSettings(Clone)/";
+            const string Language = "PrefabManager/m_tfParent/PanelPopupSettingsLanguage(Clone)/";
+            ReturningPlayer();
+
+            string output = RunStart("wait 400\nclick " + Main + "m_OptionBtn\nwait 10\nclick " + Option + "ToggleSoundSFX\nclick " + Option + "TogglePush\nwait 10\nshow\n"
+                + "click " + Option + "ToggleSoundSFX\nclick " + Option + "btnLanguage\nwait 10\nclick " + Language + "transItemRoot/objListItem(Clone)#2\nclick " + Language + "btnClose\nclick " + Option + "btnLanguage\nwait 10\nshow\n"
+                + "click " + Language + "btnClose\nclick " + Option + "btnTerms\nclick " + Option + "btnCredit\nclick " + Option + "btnFAQ\n"
+                + "click " + Option + "btnFacebookLink\nwait 40\nshow\nclick " + Option + "btnFacebookLink\nwait 10\nclick " + Option + "btnFacebookLink\nwait 10\nshow\nquit\n", "FB_STANDIN_USER", "1001:Alex Kim");
+            string[] shows = output.Split("--- show");
+
+            Assert.Contains(Option + "ToggleSoundSFX sprite ToggleOff", shows[1]);
+            Assert.Contains(Option + "TogglePush sprite ToggleOff", shows[1]);
+            Assert.Contains(Option + "ToggleSoundSFX sprite ToggleOn", shows[2]);
+            Assert.Equal(1, Prefs()["SoundSfx"].GetInt32());
+            Assert.Equal(0, Prefs()["Push"].GetInt32());
+            Assert.Contains("\"Config\":{\"Push\":0}", File.ReadAllText(m_playersFile));
+            Assert.Contains(Language + "transItemRoot/objListItem(Clone)/labelName label \"Anglais\"", shows[2]);
+            Assert.Contains("PanelPopupSettingsTerms(Clone)/wrapContentsTerms/TermsLine0 label \"Terms of Service\"", shows[3]);
+            Assert.Contains("PanelPopupSettingsCredits(Clone)/Credits label", shows[3]);
+            Assert.Contains("Application.OpenURL mailto:support%40helpdesk.example?subject=%5BAOS%5D%5Bv.1.01.01.000003%5D%5B10001%5D", output);
+            Assert.Contains(Option + "FanPageReward/FanPageRewardAmount label \"10\"", shows[3]);
+            Assert.Contains(Option + "FanPageRewarded/FanPageRewardedAmount label \"Liked\"", shows[4]);
+            Assert.Contains("m_LabelCash label \"40\"", shows[4]);
+            Assert.Equal(2, Regex.Matches(output, "Application.OpenURL https://www.facebook.example/minigolf").Count);
+        }
     }
 }

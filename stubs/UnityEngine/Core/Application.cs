@@ -44,8 +44,10 @@ namespace UnityEngine
             }
         }
 
+        // No browser or store here: the URL is printed.
         public static void OpenURL(string url)
         {
+            Engine.Log("Application.OpenURL " + url);
         }
 
         public static void ExternalEval(string script)
