@@ -8,6 +8,12 @@ public class GCMManager : MonoBehaviour {
  
 	static GCMManager   m_instance  = null;
 
+	/// <summary>
+	/// Address of the push server's registration page; a setting, so a start or a test can point it
+	/// elsewhere.
+	/// </summary>
+	public static string PushServerURL = "http://203.0.113.10:20000/pushReg.aspx";
+
 	private string m_gameCode     = "YOUR_GAME_CODE";
  	
  	private string m_secretKey	 = "YOUR_SECRET_KEY";
@@ -105,9 +111,7 @@ public class GCMManager : MonoBehaviour {
 		wwwForm.AddField("secretKey", secretKey );
  
 
-		string serverURL = "http://203.0.113.10:20000/pushReg.aspx";
-
-        WWW www = new WWW(serverURL, wwwForm);
+        WWW www = new WWW(PushServerURL, wwwForm);
 
 		yield return www;
 

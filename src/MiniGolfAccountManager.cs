@@ -294,6 +294,7 @@ public class MiniGolfAccountManager
     {
         m_isLoggedIn = true;
         Save(packet.i64PID, packet.strAccessKey);
+        GCMManager.Setup(packet.i64PID.ToString());
 
         System.DateTime dateTimeFromServer = new System.DateTime(packet.i64CurServerTimeTick);
         // Offset from local UTC to server time; adding it to DateTime.UtcNow gives server time.

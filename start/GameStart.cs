@@ -33,6 +33,7 @@ public static class GameStart
     {
         servers = StandInServers.Start(dataFolder, 0, playersFile);
         CNetworkManager.ResourceServerURL = servers.ResourceServerUrl;
+        GCMManager.PushServerURL = servers.Push.Url;
         PlayerPrefs.filePath = string.IsNullOrEmpty(prefsFile) ? DefaultPrefsFile : prefsFile;
         CreateScene();
         return servers;
@@ -60,6 +61,7 @@ public static class GameStart
         typeof(UIPopupPanelManager),
         typeof(AdJustManager),
         typeof(GolfBallController),
+        typeof(PushManager),
     };
 
     // Empties the engine and creates the scene's root objects.
@@ -71,6 +73,8 @@ public static class GameStart
             Engine.CreateSceneRoot(type);
         // The in-game camera: GolfFollowCamera reads the Camera beside it in Awake.
         Engine.CreateSceneRoot(typeof(GolfFollowCamera), typeof(Camera));
+        // Push registration: the plugin answers the object that GCMManager names after itself.
+        Engine.CreateSceneRoot(typeof(GCMManager), typeof(GcmPlugin));
 
         // The maps the code loads as scenes by name: each scene's content is the view of that name
         // under Resources/Scenes.

@@ -66,7 +66,9 @@ namespace Servers
         /// </summary>
         public string LocalFileName = null;
 
-        public bool RecommendUpdate = false;
+        /// <summary>The reply recommends (does not force) an update; its default is the variable
+        /// RESOURCE_STANDIN_RECOMMEND_UPDATE being "1".</summary>
+        public bool RecommendUpdate = Environment.GetEnvironmentVariable("RESOURCE_STANDIN_RECOMMEND_UPDATE") == "1";
 
         /// <summary>Non-zero: the reply carries this error code and nothing else.</summary>
         public EErrorCode ErrorCode = EErrorCode.Success;

@@ -1,6 +1,6 @@
 // Entry of the server stand-ins (the game's real servers are not available here) for the start and
-// the tests: starts the game server stand-in and the resource server with its file host on free
-// loopback ports, the resource server naming the game server's port in its reply.
+// the tests: starts the game server stand-in, the resource server with its file host and the push
+// server on free loopback ports, the resource server naming the game server's port in its reply.
 using System;
 using System.IO;
 
@@ -20,6 +20,9 @@ namespace Servers
         public GameServer Game { get; private set; }
 
         public ResourceServer Resource { get; private set; }
+
+        /// <summary>The push server's registration page, to assign to GCMManager.PushServerURL.</summary>
+        public PushServer Push { get; private set; }
 
         private StandInServers()
         {
@@ -71,6 +74,8 @@ namespace Servers
             servers.Resource = new ResourceServer(dataFolder);
             servers.Resource.GameServerPort = servers.GamePort;
             servers.Resource.Start();
+            servers.Push = new PushServer();
+            servers.Push.Start(_FreePort());
             return servers;
         }
 
@@ -90,6 +95,8 @@ namespace Servers
                 Resource.Dispose();
             if (Game != null)
                 Game.Dispose();
+            if (Push != null)
+                Push.Dispose();
         }
     }
 }

@@ -176,5 +176,32 @@ namespace Game.Tests
             Assert.Contains("m_LabelCash label \"40\"", shows[4]);
             Assert.Equal(2, Regex.Matches(output, "Application.OpenURL https://www.facebook.example/minigolf").Count);
         }
+    
+
+        [Fact]
+        public void ARecommendedUpdateShowsTheUpdateButtonThatOpensTheMarket()
+        {
+            ReturningPlayer();
+
+            string output = RunStart("wait 400\nshow\nclick " + Main + "m_btnUpdateApp\nwait 5\nquit\n", "RESOURCE_STANDIN_RECOMMEND_UPDATE", "1");
+
+            Assert.Contains(Main + "m_btnUpdateApp sprite BtnUpdateApp", output);
+            Assert.Contains("Application.OpenURL market://details?id=com.example.minigolf", output);
+        }
+
+        [Fact]
+        public void AfterLoginThePushRegistrationReachesThePushServerAndTheDeviceIdTheGameServer()
+        {
+            ReturningPlayer();
+
+            string output = RunStart("wait 400\nshow\nquit\n");
+
+            string id = Prefs()["SaveRegisterId"].GetString();
+            Assert.StartsWith("YOUR_GCM_SENDER_ID:", id);
+            Assert.Contains("[PushServer] player 10001 registered push id " + id, output);
+            Assert.Equal(1, Prefs()["IosDeviceToken"].GetInt32());
+            Assert.Contains("\"DeviceID\":\"" + id + "\"", File.ReadAllText(m_playersFile));
+            Assert.DoesNotContain(Main + "m_btnUpdateApp", output);
+        }
     }
 }
