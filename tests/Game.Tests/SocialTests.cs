@@ -94,12 +94,16 @@ namespace Game.Tests
             Assert.Contains("m_LabelCoin label \"1,600\"", shows[2]);
             Assert.Contains(Gift + "uiInBox/EnoughGiftInbox/labelGiftCount label \"Gift: 0/50\"", shows[2]);
 
-            string back = RunAs("alex", Reconnect + InBox + "show\n" + SendTab + "show\nquit\n", Alex);
+            string back = RunAs("alex", Reconnect + InBox + "show\n" + SendTab + "show\nclick " + Gift + "objTab/BtnInBox\nwait 10\nclick " + Row + "BtnAccept\nwait 10\nshow\nquit\n", Alex);
             shows = back.Split("--- show");
             Assert.Contains(Row + "labelTop label \"Bo Lee\"", shows[1]);
             Assert.Contains(Row + "BtnAccept sprite BtnAccept", shows[1]);
             Assert.DoesNotContain(Row + "BtnAcceptSend", shows[1]);
             Assert.DoesNotContain("uiSendRequest/uiGrid/000/labelName", shows[2]);
+            Assert.Contains("m_LabelCoin label \"1,600\"", shows[3]);
+            // Opening within Alex's send interval sends nothing back: Bo's inbox stays empty.
+            PlayerAccount bo = JsonSerializer.Deserialize<PlayerAccount[]>(File.ReadAllText(m_playersFile), new JsonSerializerOptions { IncludeFields = true }).Single(p => p.PID == 10001);
+            Assert.Empty(bo.Gifts);
         }
     
 
