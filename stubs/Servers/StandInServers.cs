@@ -21,7 +21,7 @@ namespace Servers
 
         public ResourceServer Resource { get; private set; }
 
-        /// <summary>The push server's registration page, to assign to GCMManager.PushServerURL.</summary>
+        /// <summary>The push server; its Url is the value for GCMManager.PushServerURL.</summary>
         public PushServer Push { get; private set; }
 
         private StandInServers()
