@@ -249,8 +249,10 @@ namespace Servers
         // Rewards
 
         /// <summary>
-        /// The rewards of these jobs (review, fan page, Facebook login): the reward row of that id, given
-        /// at most its RewardCount times (then Reward_Request_Count_Limit). Other rewards: false.
+        /// The rewards of these jobs (review, fan page, Facebook login): the reward row of that id, whose
+        /// goods are given at most its RewardCount times; a request past that is answered with the count
+        /// and no goods (the client asks for the Facebook reward on every link, and takes a reward
+        /// error as the video ads' limit). Other rewards: false.
         /// </summary>
         private bool _OnSocialReward(HostID host, PlayerAccount account, Pack_PlayerRewardReq req)
         {
@@ -258,28 +260,26 @@ namespace Servers
             if (reward == null || (reward.RewardType != (byte)EPlayerRewardType.Review && reward.RewardType != (byte)EPlayerRewardType.FanPageLink && reward.RewardType != (byte)EPlayerRewardType.FacebookLogin))
                 return false;
 
-            Pack_ResultPlayerReward ack = new Pack_ResultPlayerReward();
-            ack.eRewardType = (EPlayerRewardType)reward.RewardType;
-            ack.cPlayerRewardInfo.i32RewardID = reward.ID;
             int count;
             account.RewardCounts.TryGetValue(reward.ID, out count);
-            if (count >= reward.RewardCount)
+            bool given = count < reward.RewardCount;
+            if (given)
             {
-                ack.eErrorCode = EErrorCode.Reward_Request_Count_Limit;
-                ack.cPlayerRewardInfo.i32Count = count;
-                _Send(host, ack);
-                return true;
+                account.RewardCounts[reward.ID] = ++count;
+                if (reward.ItemType == (byte)EItemType.Coin)
+                    account.Coin += reward.ItemAmount;
+                else if (reward.ItemType == (byte)EItemType.Cash)
+                    account.Cash += reward.ItemAmount;
             }
 
-            account.RewardCounts[reward.ID] = ++count;
-            if (reward.ItemType == (byte)EItemType.Coin)
-                account.Coin += reward.ItemAmount;
-            else if (reward.ItemType == (byte)EItemType.Cash)
-                account.Cash += reward.ItemAmount;
+            Pack_ResultPlayerReward ack = new Pack_ResultPlayerReward();
             ack.eErrorCode = EErrorCode.Success;
+            ack.eRewardType = (EPlayerRewardType)reward.RewardType;
+            ack.cPlayerRewardInfo.i32RewardID = reward.ID;
             ack.cPlayerRewardInfo.i32Count = count;
             _Send(host, ack);
-            _Send(host, _PlayerInfo(account));
+            if (given)
+                _Send(host, _PlayerInfo(account));
             return true;
         }
     }
