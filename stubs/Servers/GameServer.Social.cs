@@ -53,21 +53,62 @@ namespace Servers
             }
             _Send(host, rewards);
 
+            // A league season is a week from Monday 00:00 UTC, numbered from the first Monday of 2001.
+            DateTime start = DateTime.UtcNow.Date.AddDays(-(((int)DateTime.UtcNow.DayOfWeek + 6) % 7));
+            int seasonNum = (int)((start - new DateTime(2001, 1, 1)).TotalDays / 7) + 1;
+            if (account.LeagueSeasonNum != 0 && account.LeagueSeasonNum < seasonNum)
+                _EndLeagueSeason(host, account);
+            account.LeagueSeasonNum = seasonNum;
+
             Pack_PlayerMyDivisionInfo division = new Pack_PlayerMyDivisionInfo();
             division.i64PID = account.PID;
             division.btDivisionID = account.DivisionID;
             _Send(host, division);
 
-            // A league season is a week from Monday 00:00 UTC, numbered from the first Monday of 2001.
-            DateTime start = DateTime.UtcNow.Date.AddDays(-(((int)DateTime.UtcNow.DayOfWeek + 6) % 7));
             CRankingSeasonInfo season = new CRankingSeasonInfo();
             season.eRankingType = ERankingType.League;
-            season.i32SeasonNum = (int)((start - new DateTime(2001, 1, 1)).TotalDays / 7) + 1;
+            season.i32SeasonNum = seasonNum;
             season.i64StartSeasonTimeTick = start.Ticks;
             season.i64EndSeasonTimeTick = start.AddDays(7).Ticks;
             Pack_RankingSeasonInfoForUser seasons = new Pack_RankingSeasonInfoForUser();
             seasons.listRankingSeasonInfo.Add(season);
             _Send(host, seasons);
+        }
+
+        /// <summary>
+        /// The first login after the player's league season ended: the player's league (division) as
+        /// it ranks now, by trophies then PID; the player moves up a division within its promotion
+        /// range, down from its demotion rank.
+        /// </summary>
+        private void _EndLeagueSeason(HostID host, PlayerAccount account)
+        {
+            Pack_ResultPrevMyLeagueRankInfo result = new Pack_ResultPrevMyLeagueRankInfo();
+            result.btPrevDivisionID = account.DivisionID;
+            result.i32PrevMyLeagueID = account.DivisionID;
+            int rank = 0, myRank = 0;
+            foreach (PlayerAccount other in m_Accounts.Values.Where(a => a.DivisionID == account.DivisionID).OrderByDescending(a => a.Trophy).ThenBy(a => a.PID))
+            {
+                CPrevMyLeagueRankHistory history = new CPrevMyLeagueRankHistory();
+                history.btDivisionID = other.DivisionID;
+                history.i32MyLeagueID = other.DivisionID;
+                history.i32Rank = ++rank;
+                history.i64PID = other.PID;
+                history.i32Level = other.Level;
+                history.strFacebookUserID = other.FacebookUserID;
+                history.strFacebookFirstName = other.FacebookFullName;
+                history.strCountryCode = other.CountryCode;
+                history.i64TotalWinningCoin = other.MatchRecord.i64AccrueWinningCoin;
+                result.listResultPrevMyLeagueRankInfo.Add(history);
+                if (other == account)
+                    myRank = rank;
+            }
+
+            CRefLeagueDivision division = CReferenceManager.Instance.FindRefLeagueDivision(account.DivisionID);
+            if (division != null && division.LeaguePromotionRange >= myRank && CReferenceManager.Instance.FindRefLeagueDivision(account.DivisionID + 1) != null)
+                account.DivisionID++;
+            else if (division != null && division.LeagueDemotionRange != 0 && division.LeagueDemotionRange <= myRank && account.DivisionID > 1)
+                account.DivisionID--;
+            _Send(host, result);
         }
 
         //////////////////////////////////////////////////////////////////////////

@@ -39,11 +39,12 @@ namespace Servers
 
         // Facebook and friends, gift box, ranking, options (issue 13): for each friend, when this player
         // last sent them a gift and opened one of theirs; the Facebook ids invited; rewards given (id:
-        // times); the league division.
+        // times); the league division and the league season it was last in.
         public List<CFriendInfo> FriendGiftTicks = new List<CFriendInfo>();
         public List<string> InvitedFacebookUserIDs = new List<string>();
         public Dictionary<int, int> RewardCounts = new Dictionary<int, int>();
         public byte DivisionID = 1;
+        public int LeagueSeasonNum;
 
         /// <summary>Game-server host id of the live connection, or HostID_None.</summary>
         [JsonIgnore]

@@ -42,6 +42,12 @@ namespace Game.Tests
             File.WriteAllText(m_playersFile, JsonSerializer.Serialize(players, new JsonSerializerOptions { IncludeFields = true }));
         }
 
+        /// <summary>The player as the server saved it.</summary>
+        PlayerAccount Saved(long pid)
+        {
+            return JsonSerializer.Deserialize<PlayerAccount[]>(File.ReadAllText(m_playersFile), new JsonSerializerOptions { IncludeFields = true }).Single(p => p.PID == pid);
+        }
+
         static PlayerAccount Player(long pid, int trophies, byte division = 1, string facebook = "", string name = "")
         {
             PlayerAccount player = new PlayerAccount { PID = pid, AccessKey = "kept", FacebookUserID = facebook, FacebookFullName = name, MaxUnlockStageID = 1, DivisionID = division };
@@ -102,8 +108,7 @@ namespace Game.Tests
             Assert.DoesNotContain("uiSendRequest/uiGrid/000/labelName", shows[2]);
             Assert.Contains("m_LabelCoin label \"1,600\"", shows[3]);
             // Opening within Alex's send interval sends nothing back: Bo's inbox stays empty.
-            PlayerAccount bo = JsonSerializer.Deserialize<PlayerAccount[]>(File.ReadAllText(m_playersFile), new JsonSerializerOptions { IncludeFields = true }).Single(p => p.PID == 10001);
-            Assert.Empty(bo.Gifts);
+            Assert.Empty(Saved(10001).Gifts);
         }
     
 
@@ -127,6 +132,29 @@ namespace Game.Tests
             Assert.Equal(new[] { "10004", "Bo Lee", "10003", "10001" }, Regex.Matches(shows[2], "m_GlobalBaseItem\\(Clone\\)/m_ProfileName label \"([^\"]*)\"").Select(m => m.Groups[1].Value));
             Assert.Contains("PanelPopupProfileRival(Clone)/m_PlayerName label \"Bo Lee\"", shows[2]);
             Assert.Contains("PanelPopupProfileRival(Clone)/m_TrophyCount label \"30\"", shows[2]);
+        }
+
+        [Fact]
+        public void AfterTheLeagueSeasonTheWeekResultShowsTheLeagueAndTheTopPlayerMovesUpADivision()
+        {
+            const string Week = "PrefabManager/m_tfParent/PanelRankResultWeek(Clone)/";
+            const string Division = "PrefabManager/m_tfParent/PanelRankResultWeekDivision(Clone)/";
+            DateTime monday = DateTime.UtcNow.Date.AddDays(-(((int)DateTime.UtcNow.DayOfWeek + 6) % 7));
+            PlayerAccount[] players = { Player(10001, 50), Player(10002, 30, 1, "2002", "Bo Lee"), Player(10003, 10) };
+            foreach (PlayerAccount player in players)
+                player.LeagueSeasonNum = (int)((monday - new DateTime(2001, 1, 1)).TotalDays / 7);
+            Seed(players);
+            ReturningPlayer();
+
+            string output = RunStart("wait 400\nshow\nclick " + Week + "m_OkBtnObj\nwait 60\nshow\nquit\n");
+            string[] shows = output.Split("--- show");
+
+            Assert.Contains(Week + "m_RankName label \"Bronze League\"", shows[1]);
+            Assert.Contains(Week + "m_LeaguePanel/m_LeagueParentGrid/001/m_ProfileFrame sprite ProfileFrameMe", shows[1]);
+            Assert.Contains(Week + "m_LeaguePanel/m_LeagueParentGrid/002/m_ProfileName label \"Bo Lee\"", shows[1]);
+            Assert.Contains(Division + "m_DivisionUp sprite DivisionUp", shows[2]);
+            Assert.Contains(Division + "m_CurrentDivision[1] sprite DivisionCurrent", shows[2]);
+            Assert.Equal(2, Saved(10001).DivisionID);
         }
 
         [Fact]
