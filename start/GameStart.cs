@@ -183,13 +183,18 @@ public static class GameStart
                 case "back":
                     Back();
                     return true;
+                case "pause":
+                case "resume":
+                    // The app goes to the background or comes back (OnApplicationPause).
+                    Engine.ApplicationPause(parts[0] == "pause");
+                    return true;
                 case "wait":
                     Wait(int.Parse(parts[1]));
                     return true;
                 case "quit":
                     return false;
                 default:
-                    output.WriteLine("unknown command: " + parts[0] + " (show, click PATH, touch X Y, drag X1 Y1 X2 Y2, back, wait N, quit)");
+                    output.WriteLine("unknown command: " + parts[0] + " (show, click PATH, touch X Y, drag X1 Y1 X2 Y2, back, pause, resume, wait N, quit)");
                     return true;
             }
         }

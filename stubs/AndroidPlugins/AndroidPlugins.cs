@@ -52,8 +52,9 @@ public static class AndroidPlugins
             Notifications.Add(new Notification { Seconds = Convert.ToInt64(args[1]), Title = (string)args[2], Content = (string)args[3], ID = Convert.ToInt32(args[4]) });
             Console.WriteLine("[LocalPush] in " + args[1] + " s: " + args[2] + ": " + args[3]);
         }
-        else if (method == "CancelNotification")
+        else if (method == "CancelNotification" && Notifications.Count > 0)
         {
+            Console.WriteLine("[LocalPush] " + Notifications.Count + " cancelled");
             Notifications.Clear();
         }
         return null;

@@ -222,11 +222,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AfterLoginThePushRegistrationReachesThePushServerAndTheDeviceIdTheGameServer()
+        public void PushRegistrationReachesThePushServerAndLocalNotificationsAreScheduledInTheBackground()
         {
             ReturningPlayer();
 
-            string output = RunStart("wait 400\nshow\nquit\n");
+            string output = RunStart("wait 400\nshow\nresume\npause\nwait 5\nresume\nclick " + Main + "m_OptionBtn\nwait 10\nclick PrefabManager/m_tfParent/PanelPopupSettings(Clone)/TogglePush\npause\nwait 5\nquit\n");
 
             string id = Prefs()["SaveRegisterId"].GetString();
             Assert.StartsWith("YOUR_GCM_SENDER_ID:", id);
@@ -234,6 +234,10 @@ namespace Game.Tests
             Assert.Equal(1, Prefs()["IosDeviceToken"].GetInt32());
             Assert.Contains("\"DeviceID\":\"" + id + "\"", File.ReadAllText(m_playersFile));
             Assert.DoesNotContain(Main + "m_btnUpdateApp", output);
+            // In the background the local notifications are scheduled (none with push off), back they are cancelled.
+            Assert.Equal(3, Regex.Matches(output, @"\[LocalPush\] in \d+ s: MiniGolf King: ").Count);
+            Assert.Contains("[LocalPush] in 86400 s: MiniGolf King: Your friends are waiting on the green!", output);
+            Assert.Contains("[LocalPush] 3 cancelled", output);
         }
     }
 }
