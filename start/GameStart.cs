@@ -33,6 +33,7 @@ public static class GameStart
     {
         servers = StandInServers.Start(dataFolder, 0, playersFile);
         CNetworkManager.ResourceServerURL = servers.ResourceServerUrl;
+        GCMManager.PushServerURL = servers.Push.Url;
         PlayerPrefs.filePath = string.IsNullOrEmpty(prefsFile) ? DefaultPrefsFile : prefsFile;
         CreateScene();
         return servers;
@@ -60,6 +61,7 @@ public static class GameStart
         typeof(UIPopupPanelManager),
         typeof(AdJustManager),
         typeof(GolfBallController),
+        typeof(PushManager),
     };
 
     // Empties the engine and creates the scene's root objects.
@@ -78,6 +80,8 @@ public static class GameStart
         }
         // The in-game camera: GolfFollowCamera reads the Camera beside it in Awake.
         Engine.CreateSceneRoot(typeof(GolfFollowCamera), typeof(Camera));
+        // Push registration: the plugin answers the object that GCMManager names after itself.
+        Engine.CreateSceneRoot(typeof(GCMManager), typeof(GcmPlugin));
 
         // The maps the code loads as scenes by name: each scene's content is the view of that name
         // under Resources/Scenes.
@@ -186,13 +190,18 @@ public static class GameStart
                 case "back":
                     Back();
                     return true;
+                case "pause":
+                case "resume":
+                    // The app goes to the background or comes back (OnApplicationPause).
+                    Engine.ApplicationPause(parts[0] == "pause");
+                    return true;
                 case "wait":
                     Wait(int.Parse(parts[1]));
                     return true;
                 case "quit":
                     return false;
                 default:
-                    output.WriteLine("unknown command: " + parts[0] + " (show, click PATH, touch X Y, drag X1 Y1 X2 Y2, back, wait N, quit)");
+                    output.WriteLine("unknown command: " + parts[0] + " (show, click PATH, touch X Y, drag X1 Y1 X2 Y2, back, pause, resume, wait N, quit)");
                     return true;
             }
         }

@@ -19,56 +19,73 @@ namespace Game.Tests
             return float.Parse(Regex.Match(show, Regex.Escape(MyBall) + @"\([-0-9.]+, [-0-9.]+, ([-0-9.]+)\)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        const string Ready = "PanelInGameUI(Clone)/m_ClickArea sprite";
+
         [Fact]
         public void PlaysAMatchAgainstTheAIThroughItsResultBackToTheMainMenu()
         {
             ReturningPlayer();
+            using (Session start = StartSession())
+            {
+                start.Until("wait 60\n", s => s.Contains("PanelMainTop(Clone)/m_LabelCoin"));
+                start.Show(Stage);
+                string matched = start.Until("wait 60\n", s => s.Contains("PanelVsMatching(Clone)/m_P2Name"));
+                Assert.Matches("PanelVsMatching\\(Clone\\)/m_P2Name label \"(Mia|Noah|Emma)\"", matched);
+                Assert.Contains(MyBall + "(1.0, 0.2, 0.0)", start.Until("wait 60\n", s => s.Contains(Ready)));
 
-            string output = RunStart("wait 500\n" + Stage + "wait 300\nshow\nwait 600\nshow\ndrag 640 360 640 300\nwait 1300\nshow\n"
-                + "drag 640 360 640 200\nwait 1500\nshow\nwait 600\nclick PrefabManager/m_tfParent/PanelResult(Clone)/m_btnContinue\nwait 300\nshow\nquit\n");
-            string[] shows = output.Split("--- show");
+                // A short drag, the AI's stroke, then a long drag: the ball moves by other amounts.
+                start.Show("drag 640 360 640 300\nwait 30\n");
+                string second = start.Until("wait 60\n", s => s.Contains(Ready) && s.Contains(Top + "m_P1CenterStroke label \"2\""));
+                Assert.Contains(Top + "m_P2CenterStroke label \"1\"", second);
+                float first = BallZ(second);
+                Assert.True(first < -10f, "the first shot did not fly: " + first);
+                start.Show("drag 640 360 640 200\nwait 30\n");
+                float moved = BallZ(start.Until("wait 60\n", s => s.Contains(Top + "m_P2CenterStroke label \"2\"") || s.Contains("PanelResult(Clone)"))) - first;
+                Assert.NotEqual(first, moved, 1);
 
-            Assert.Matches("PanelVsMatching\\(Clone\\)/m_P2Name label \"(Mia|Noah|Emma)\"", shows[1]);
-            Assert.Contains(MyBall + "(1.0, 0.2, 0.0)", shows[2]);
-            // The first shot went down the course; the AI has played its first stroke and the second
-            // shot, a longer drag, moved the ball by another amount.
-            float first = BallZ(shows[3]);
-            Assert.True(first < -10f, "the first shot did not fly: " + first);
-            Assert.Contains(Top + "m_P2CenterStroke label \"1\"", shows[3]);
-            Assert.Contains("PanelResult(Clone)/m_btnContinue sprite", shows[4]);
+                // The AI's last stroke ends the match; the result waits for Continue.
+                start.Until("wait 60\n", s => s.Contains("PanelResult(Clone)/m_btnContinue sprite"));
+                string menu = start.Until("click PrefabManager/m_tfParent/PanelResult(Clone)/m_btnContinue\nwait 60\n", s => s.Contains("PanelMainTop(Clone)/m_LabelCoin"), 5);
 
-            // The server's result: the entry fee taken once, the prize or refund and the trophies paid,
-            // as the main menu shows them after Continue.
-            Match result = Regex.Match(output, @"ended the AI match: (Win|Lose|Draw), trophies (-?\d+), coins (\d+)");
-            Assert.True(result.Success, "the match did not end");
-            int coins = 1000 - 50 + int.Parse(result.Groups[3].Value);
-            Assert.Contains("PanelMainTop(Clone)/m_LabelCoin label \"" + coins.ToString("n0") + "\"", shows[5]);
-            Assert.Contains("PanelMain(Clone)/m_TrophyPointLabel label \"" + result.Groups[2].Value + "\"", shows[5]);
-            Assert.Equal(coins, (long)Prefs2Account()["Coin"]);
+                // The server's result: the entry fee taken once, the prize or refund and the trophies
+                // paid, as the main menu shows them after Continue.
+                Match result = Regex.Match(start.Output.ToString(), @"ended the AI match: (Win|Lose|Draw), trophies (-?\d+), coins (\d+)");
+                Assert.True(result.Success, "the match did not end");
+                int coins = 1000 - 50 + int.Parse(result.Groups[3].Value);
+                Assert.Contains("PanelMainTop(Clone)/m_LabelCoin label \"" + coins.ToString("n0") + "\"", menu);
+                Assert.Contains("PanelMain(Clone)/m_TrophyPointLabel label \"" + result.Groups[2].Value + "\"", menu);
+                Assert.Equal(coins, (long)Account()["Coin"]);
+            }
         }
 
         [Fact]
         public void CancelWhileMatchingThenATooShortDragAndAForfeitFromThePausePopup()
         {
             ReturningPlayer();
+            using (Session start = StartSession())
+            {
+                start.Until("wait 60\n", s => s.Contains("PanelMainTop(Clone)/m_LabelCoin"));
+                start.Show(Stage + "wait 60\n");
+                // The cancel closes the matching without taking the fee.
+                string cancelled = start.Show("click PrefabManager/m_tfParent/PanelVsMatching(Clone)/m_CancelObject\nwait 120\n");
+                Assert.DoesNotContain("PanelVsMatching(Clone)", cancelled);
+                Assert.Contains("PanelMainTop(Clone)/m_LabelCoin label \"1,000\"", cancelled);
 
-            string[] shows = RunStart("wait 500\n" + Stage + "wait 60\nclick PrefabManager/m_tfParent/PanelVsMatching(Clone)/m_CancelObject\nwait 120\nshow\n"
-                + Stage + "wait 900\ndrag 640 360 640 345\nwait 300\nshow\nback\nwait 30\nshow\n"
-                + "click PrefabManager/m_tfParent/PanelPopupPause(Clone)/m_BtnQuit\nwait 600\nshow\nquit\n").Split("--- show");
-
-            // The cancel closes the matching without taking the fee.
-            Assert.DoesNotContain("PanelVsMatching(Clone)", shows[1]);
-            Assert.Contains("PanelMainTop(Clone)/m_LabelCoin label \"1,000\"", shows[1]);
-            // A drag too short to count leaves the ball and the turn as they were.
-            Assert.Contains(MyBall + "(1.0, 0.2, 0.0)", shows[2]);
-            Assert.Contains(Top + "m_P2CenterStroke label \"0\"", shows[2]);
-            Assert.Contains("PanelPopupPause(Clone)/m_BtnQuit sprite", shows[3]);
-            // The forfeit is a loss: the fee is gone and the result shows.
-            Assert.Contains("PanelResult(Clone)/m_P1Name label", shows[4]);
-            Assert.Equal(950, (long)Prefs2Account()["Coin"]);
+                start.Show(Stage);
+                start.Until("wait 60\n", s => s.Contains(Ready));
+                // A drag too short to count leaves the ball and the turn as they were.
+                string shortDrag = start.Show("drag 640 360 640 345\nwait 120\n");
+                Assert.Contains(MyBall + "(1.0, 0.2, 0.0)", shortDrag);
+                Assert.Contains(Top + "m_P2CenterStroke label \"0\"", shortDrag);
+                Assert.Contains("PanelPopupPause(Clone)/m_BtnQuit sprite", start.Show("back\nwait 30\n"));
+                // The forfeit is a loss: the fee is gone and the result shows.
+                start.Until("click PrefabManager/m_tfParent/PanelPopupPause(Clone)/m_BtnQuit\nwait 60\n", s => s.Contains("PanelResult(Clone)/m_P1Name label"), 5);
+                Assert.Contains("left the AI match: Lose", start.Output.ToString());
+                Assert.Equal(950, (long)Account()["Coin"]);
+            }
         }
 
-        System.Text.Json.Nodes.JsonNode Prefs2Account()
+        System.Text.Json.Nodes.JsonNode Account()
         {
             return System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(m_playersFile))[0];
         }

@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using MiniGolfKing.Protocol;
+using Servers;
 using Xunit;
 
 namespace Game.Tests
@@ -16,6 +21,8 @@ namespace Game.Tests
         const string Gift = "PrefabManager/m_tfParent/PanelGiftBox(Clone)/";
         const string Login = "wait 400\nclick " + Main + "m_FacebookLoginBtn\nwait 30\n";
         const string Reconnect = "wait 400\nclick " + Bottom + "m_GiftBoxBtn\nwait 10\nclick " + Gift + "objGuest/BtnConnectToFacebook\nwait 30\n";
+        const string SendTab = "click " + Gift + "objTab/BtnSendRequest\nwait 10\n";
+        const string InBox = SendTab + "click " + Gift + "objTab/BtnInBox\nwait 10\n";
         static readonly string[] Alex = { "FB_STANDIN_USER", "1001:Alex Kim", "FB_STANDIN_FRIENDS", "2002:Bo Lee" };
         static readonly string[] Bo = { "FB_STANDIN_USER", "2002:Bo Lee", "FB_STANDIN_FRIENDS", "1001:Alex Kim" };
 
@@ -27,6 +34,25 @@ namespace Game.Tests
             string output = RunStart(commands, environment);
             File.Copy(m_prefsFile, own, true);
             return output;
+        }
+
+        /// <summary>Saved players for the server (the access key "kept", as ReturningPlayer's), each with one stage record.</summary>
+        void Seed(params PlayerAccount[] players)
+        {
+            File.WriteAllText(m_playersFile, JsonSerializer.Serialize(players, new JsonSerializerOptions { IncludeFields = true }));
+        }
+
+        /// <summary>The player as the server saved it.</summary>
+        PlayerAccount Saved(long pid)
+        {
+            return JsonSerializer.Deserialize<PlayerAccount[]>(File.ReadAllText(m_playersFile), new JsonSerializerOptions { IncludeFields = true }).Single(p => p.PID == pid);
+        }
+
+        static PlayerAccount Player(long pid, int trophies, byte division = 1, string facebook = "", string name = "")
+        {
+            PlayerAccount player = new PlayerAccount { PID = pid, AccessKey = "kept", FacebookUserID = facebook, FacebookFullName = name, MaxUnlockStageID = 1, DivisionID = division };
+            player.StageRecords.Add(new CPlayerStageRecordInfo { i64PID = pid, i32StageID = 1, i32Trophy = trophies });
+            return player;
         }
 
         public new void Dispose()
@@ -61,8 +87,6 @@ namespace Game.Tests
         [Fact]
         public void AGiftIsOpenedAndSentBackAndWithinTheIntervalTheSenderCanOnlyAccept()
         {
-            const string SendTab = "click " + Gift + "objTab/BtnSendRequest\nwait 10\n";
-            const string InBox = SendTab + "click " + Gift + "objTab/BtnInBox\nwait 10\n";
             const string Row = Gift + "uiInBox/EnoughGiftInbox/uiGrid/000/";
             RunAs("bo", Login + "quit\n", Bo);
 
@@ -76,12 +100,144 @@ namespace Game.Tests
             Assert.Contains("m_LabelCoin label \"1,600\"", shows[2]);
             Assert.Contains(Gift + "uiInBox/EnoughGiftInbox/labelGiftCount label \"Gift: 0/50\"", shows[2]);
 
-            string back = RunAs("alex", Reconnect + InBox + "show\n" + SendTab + "show\nquit\n", Alex);
+            string back = RunAs("alex", Reconnect + InBox + "show\n" + SendTab + "show\nclick " + Gift + "objTab/BtnInBox\nwait 10\nclick " + Row + "BtnAccept\nwait 10\nshow\nquit\n", Alex);
             shows = back.Split("--- show");
             Assert.Contains(Row + "labelTop label \"Bo Lee\"", shows[1]);
             Assert.Contains(Row + "BtnAccept sprite BtnAccept", shows[1]);
             Assert.DoesNotContain(Row + "BtnAcceptSend", shows[1]);
             Assert.DoesNotContain("uiSendRequest/uiGrid/000/labelName", shows[2]);
+            Assert.Contains("m_LabelCoin label \"1,600\"", shows[3]);
+            // Opening within Alex's send interval sends nothing back: Bo's inbox stays empty.
+            Assert.Empty(Saved(10001).Gifts);
+        }
+    
+
+        [Fact]
+        public void RanksFollowTrophiesThenPidTheLeagueHoldsTheDivisionAndARowOpensThatPlayersProfile()
+        {
+            const string Rank = "PrefabManager/m_tfParent/PanelRank(Clone)/";
+            const string League = Rank + "m_RankListObj/m_LeagueRankObject/m_LeagueParentGrid/";
+            Seed(Player(10001, 5), Player(10002, 30, 1, "2002", "Bo Lee"), Player(10003, 30), Player(10004, 99, 2));
+            ReturningPlayer();
+
+            string output = RunStart("wait 400\nclick " + Bottom + "m_RankBtn\nwait 30\nshow\nclick " + League + "001\nwait 30\nclick " + Rank + "m_GlobalBtn\nwait 30\nshow\nquit\n");
+            string[] shows = output.Split("--- show");
+
+            Assert.Contains(League + "001/m_ProfileName label \"Bo Lee\"", shows[1]);
+            Assert.Contains(League + "001/m_RecordNum label \"30\"", shows[1]);
+            Assert.Contains(League + "002/m_ProfileName label \"10003\"", shows[1]);
+            Assert.Contains(League + "003/m_ProfileFrame sprite ProfileFrameMe", shows[1]);
+            Assert.DoesNotContain("label \"10004\"", shows[1]);
+            Assert.Contains(Rank + "m_MyRankEmblemName label \"Bronze League\"", shows[1]);
+            Assert.Equal(new[] { "10004", "Bo Lee", "10003", "10001" }, Regex.Matches(shows[2], "m_GlobalBaseItem\\(Clone\\)(?:#\\d+)?/m_ProfileName label \"([^\"]*)\"").Select(m => m.Groups[1].Value));
+            Assert.Contains("PanelPopupProfileRival(Clone)/m_PlayerName label \"Bo Lee\"", shows[2]);
+            Assert.Contains("PanelPopupProfileRival(Clone)/m_TrophyCount label \"30\"", shows[2]);
+        }
+
+        [Fact]
+        public void AfterTheLeagueSeasonTheWeekResultShowsTheLeagueAndTheTopPlayerMovesUpADivision()
+        {
+            const string Week = "PrefabManager/m_tfParent/PanelRankResultWeek(Clone)/";
+            const string Division = "PrefabManager/m_tfParent/PanelRankResultWeekDivision(Clone)/";
+            DateTime monday = DateTime.UtcNow.Date.AddDays(-(((int)DateTime.UtcNow.DayOfWeek + 6) % 7));
+            PlayerAccount[] players = { Player(10001, 50), Player(10002, 30, 1, "2002", "Bo Lee"), Player(10003, 10) };
+            foreach (PlayerAccount player in players)
+                player.LeagueSeasonNum = (int)((monday - new DateTime(2001, 1, 1)).TotalDays / 7);
+            Seed(players);
+            ReturningPlayer();
+
+            string output = RunStart("wait 400\nshow\nclick " + Week + "m_OkBtnObj\nwait 60\nshow\nquit\n");
+            string[] shows = output.Split("--- show");
+
+            Assert.Contains(Week + "m_RankName label \"Bronze League\"", shows[1]);
+            Assert.Contains(Week + "m_LeaguePanel/m_LeagueParentGrid/001/m_ProfileFrame sprite ProfileFrameMe", shows[1]);
+            Assert.Contains(Week + "m_LeaguePanel/m_LeagueParentGrid/002/m_ProfileName label \"Bo Lee\"", shows[1]);
+            Assert.Contains(Division + "m_DivisionUp sprite DivisionUp", shows[2]);
+            Assert.Contains(Division + "m_CurrentDivision[1] sprite DivisionCurrent", shows[2]);
+            Assert.Equal(2, Saved(10001).DivisionID);
+        }
+
+        [Fact]
+        public void AGiftFromAFriendWhoseLastGiftWasOpenedWithinTheIntervalWaitsAndCannotBeOpened()
+        {
+            const string Box = Gift + "uiInBox/EnoughGiftInbox/";
+            PlayerAccount alex = Player(10001, 0, 1, "1001", "Alex Kim");
+            alex.FriendPIDs.Add(10002);
+            alex.FriendGiftTicks.Add(new CFriendInfo { i64PID = 10002, i64LastGiftOpenTimeTick = DateTime.UtcNow.AddHours(-1).Ticks });
+            alex.Gifts.Add(new CFriendGiftInfo { i64FriendPID = 10002, eGiftType = EFriendGiftType.Gift });
+            Seed(alex, Player(10002, 0, 1, "2002", "Bo Lee"));
+            ReturningPlayer();
+
+            string output = RunStart(Reconnect + InBox + "show\nclick " + Box + "BtnAcceptSendAll\nwait 10\nshow\nquit\n", Alex);
+            string[] shows = output.Split("--- show");
+
+            Assert.Contains(Box + "uiGrid/000/labelTop label \"Bo Lee\"", shows[1]);
+            Assert.Contains(Box + "uiGrid/000/BtnCoolDown sprite BtnCoolDown", shows[1]);
+            Assert.Contains(Box + "uiGrid/000/labelCoolDown label \"22H 59M\"", shows[1]);
+            Assert.DoesNotContain(Box + "uiGrid/000/BtnAccept", shows[1]);
+            Assert.Contains(Box + "labelGiftCount label \"Gift: 1/50\"", shows[2]);
+            Assert.Contains("m_LabelCoin label \"500\"", shows[2]);
+        }
+    
+
+        [Fact]
+        public void OptionsSwitchSoundAndPushChangeTheLanguageShowTermsCreditsMailAndGiveTheFanPageRewardOnce()
+        {
+            const string Option = "PrefabManager/m_tfParent/PanelPopupSettings(Clone)/";
+            const string Language = "PrefabManager/m_tfParent/PanelPopupSettingsLanguage(Clone)/";
+            ReturningPlayer();
+
+            string output = RunStart("wait 400\nclick " + Main + "m_OptionBtn\nwait 10\nclick " + Option + "toggleSoundSFX/ToggleSoundSFX\nclick " + Option + "toggleGCM/TogglePush\nwait 10\nshow\n"
+                + "click " + Option + "toggleSoundSFX/ToggleSoundSFX\nclick " + Option + "btnLanguage\nwait 10\nclick " + Language + "transItemRoot/objListItem(Clone)#2\nclick " + Language + "btnClose\nclick " + Option + "btnLanguage\nwait 10\nshow\n"
+                + "click " + Language + "btnClose\nclick " + Option + "btnTerms\nclick " + Option + "btnCredit\nclick " + Option + "btnFAQ\n"
+                + "click " + Option + "btnFacebookLink\nwait 40\nshow\nclick " + Option + "btnFacebookLink\nwait 10\nclick " + Option + "btnFacebookLink\nwait 10\nshow\nquit\n", "FB_STANDIN_USER", "1001:Alex Kim");
+            string[] shows = output.Split("--- show");
+
+            Assert.Contains(Option + "toggleSoundSFX/ToggleSoundSFX sprite ToggleOff", shows[1]);
+            Assert.Contains(Option + "toggleGCM/TogglePush sprite ToggleOff", shows[1]);
+            Assert.Contains(Option + "toggleSoundSFX/ToggleSoundSFX sprite ToggleOn", shows[2]);
+            Assert.Equal(1, Prefs()["SoundSfx"].GetInt32());
+            Assert.Equal(0, Prefs()["Push"].GetInt32());
+            Assert.Contains("\"Config\":{\"Push\":0}", File.ReadAllText(m_playersFile));
+            Assert.Contains(Language + "transItemRoot/objListItem(Clone)/labelName label \"Anglais\"", shows[2]);
+            Assert.Contains("PanelPopupSettingsTerms(Clone)/wrapContentsTerms/TermsLine0 label \"Terms of Service\"", shows[3]);
+            Assert.Contains("PanelPopupSettingsCredits(Clone)/Credits label", shows[3]);
+            Assert.Contains("Application.OpenURL mailto:support%40helpdesk.example?subject=%5BAOS%5D%5Bv.1.01.01.000003%5D%5B10001%5D", output);
+            Assert.Contains(Option + "adUnits[1]/FanPageReward/FanPageRewardAmount label \"10\"", shows[3]);
+            Assert.Contains(Option + "adUnits[2]/FanPageRewarded/FanPageRewardedAmount label \"Liked\"", shows[4]);
+            Assert.Contains("m_LabelCash label \"40\"", shows[4]);
+            Assert.Equal(2, Regex.Matches(output, "Application.OpenURL https://www.facebook.example/minigolf").Count);
+        }
+    
+
+        [Fact]
+        public void ARecommendedUpdateShowsTheUpdateButtonThatOpensTheMarket()
+        {
+            ReturningPlayer();
+
+            string output = RunStart("wait 400\nshow\nclick " + Main + "m_btnUpdateApp\nwait 5\nquit\n", "RESOURCE_STANDIN_RECOMMEND_UPDATE", "1");
+
+            Assert.Contains(Main + "m_btnUpdateApp sprite BtnUpdateApp", output);
+            Assert.Contains("Application.OpenURL market://details?id=com.example.minigolf", output);
+        }
+
+        [Fact]
+        public void PushRegistrationReachesThePushServerAndLocalNotificationsAreScheduledInTheBackground()
+        {
+            ReturningPlayer();
+
+            string output = RunStart("wait 400\nshow\nresume\npause\nwait 5\nresume\nclick " + Main + "m_OptionBtn\nwait 10\nclick PrefabManager/m_tfParent/PanelPopupSettings(Clone)/toggleGCM/TogglePush\npause\nwait 5\nquit\n");
+
+            string id = Prefs()["SaveRegisterId"].GetString();
+            Assert.StartsWith("YOUR_GCM_SENDER_ID:", id);
+            Assert.Contains("[PushServer] player 10001 registered push id " + id, output);
+            Assert.Equal(1, Prefs()["IosDeviceToken"].GetInt32());
+            Assert.Contains("\"DeviceID\":\"" + id + "\"", File.ReadAllText(m_playersFile));
+            Assert.DoesNotContain(Main + "m_btnUpdateApp", output);
+            // In the background the local notifications are scheduled (none with push off), back they are cancelled.
+            Assert.Equal(3, Regex.Matches(output, @"\[LocalPush\] in \d+ s: Mini Golf: ").Count);
+            Assert.Contains("[LocalPush] in 86400 s: Mini Golf: Your friends are waiting on the green!", output);
+            Assert.Contains("[LocalPush] 3 cancelled", output);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Game.Tests
             File.WriteAllText(m_prefsFile, "{\"atunity5\":\"10001\",\"ataccesskey\":\"kept\",\"tutorialstep\":4}");
         }
 
-        protected string RunStart(string commands, params string[] environment)
+        private ProcessStartInfo StartInfo(string[] environment)
         {
             ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Start.dll") + "\" --prefs \"" + m_prefsFile + "\" --players \"" + m_playersFile + "\"");
             info.RedirectStandardInput = true;
@@ -36,14 +36,78 @@ namespace Game.Tests
             info.UseShellExecute = false;
             for (int i = 0; i + 1 < environment.Length; i += 2)
                 info.Environment[environment[i]] = environment[i + 1];
+            return info;
+        }
 
-            using (Process process = Process.Start(info))
+        protected string RunStart(string commands, params string[] environment)
+        {
+            using (Process process = Process.Start(StartInfo(environment)))
             {
                 process.StandardInput.Write(commands);
                 process.StandardInput.Close();
                 System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
                 Assert.True(output.Wait(TimeSpan.FromSeconds(120)) && process.WaitForExit(10000), "the start did not end");
                 return output.Result;
+            }
+        }
+
+        /// <summary>A start fed a few commands at a time, for runs whose timing the server or the AI decides.</summary>
+        protected Session StartSession(params string[] environment)
+        {
+            return new Session(Process.Start(StartInfo(environment)));
+        }
+
+        protected sealed class Session : IDisposable
+        {
+            private readonly Process m_process;
+
+            /// <summary>Everything the start has printed so far.</summary>
+            public readonly System.Text.StringBuilder Output = new System.Text.StringBuilder();
+
+            internal Session(Process process)
+            {
+                m_process = process;
+            }
+
+            /// <summary>Runs the commands, then `show`; returns what it shows.</summary>
+            public string Show(string commands)
+            {
+                m_process.StandardInput.Write(commands + "show\n");
+                m_process.StandardInput.Flush();
+                System.Text.StringBuilder shown = null;
+                while (true)
+                {
+                    System.Threading.Tasks.Task<string> read = m_process.StandardOutput.ReadLineAsync();
+                    Assert.True(read.Wait(TimeSpan.FromSeconds(60)) && read.Result != null, "the start stopped answering");
+                    Output.AppendLine(read.Result);
+                    if (read.Result.StartsWith("--- show"))
+                        shown = new System.Text.StringBuilder();
+                    else if (shown != null && read.Result == "---")
+                        return shown.ToString();
+                    else if (shown != null)
+                        shown.AppendLine(read.Result);
+                }
+            }
+
+            /// <summary>Runs the commands and `show` again and again until what it shows passes the test.</summary>
+            public string Until(string commands, Func<string, bool> done, int tries = 40)
+            {
+                for (int i = 0; i < tries; i++)
+                {
+                    string shown = Show(commands);
+                    if (done(shown))
+                        return shown;
+                }
+                throw new Xunit.Sdk.XunitException("not shown after " + tries + " tries of: " + commands);
+            }
+
+            public void Dispose()
+            {
+                m_process.StandardInput.Write("quit\n");
+                m_process.StandardInput.Close();
+                Output.Append(m_process.StandardOutput.ReadToEnd());
+                m_process.WaitForExit(10000);
+                m_process.Dispose();
             }
         }
 
