@@ -298,8 +298,10 @@ namespace Servers
             equips.listEquipItemInfo.AddRange(account.Equips);
             _Send(host, equips);
 
+            // Every victory slot, the free ones empty: the client adds a won chest into its slot.
             Pack_VictoryTreasureChestInfo chests = new Pack_VictoryTreasureChestInfo();
-            chests.listVictoryTreasureChestInfo.AddRange(account.VictoryChests);
+            for (byte slot = 0; slot < VictoryChestSlots; slot++)
+                chests.listVictoryTreasureChestInfo.Add(account.VictoryChests.FirstOrDefault(c => c.btSlot == slot) ?? new CVictoryTreasureChest { btSlot = slot });
             _Send(host, chests);
 
             Pack_PlayerStageRecordInfo records = new Pack_PlayerStageRecordInfo();

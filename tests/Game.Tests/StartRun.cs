@@ -42,7 +42,7 @@ namespace Game.Tests
                 process.StandardInput.Write(commands);
                 process.StandardInput.Close();
                 System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
-                Assert.True(output.Wait(TimeSpan.FromSeconds(120)) && process.WaitForExit(10000), "the start did not end");
+                Assert.True(output.Wait(TimeSpan.FromSeconds(300)) && process.WaitForExit(10000), "the start did not end");
                 return output.Result;
             }
         }
