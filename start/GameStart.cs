@@ -28,11 +28,16 @@ public static class GameStart
 
     // Starts the server stand-ins on free loopback ports, points the resource-server setting at them,
     // sets where PlayerPrefs are kept (null: the default file) and creates the scene. playersFile: where
-    // the game server keeps its players (null: its setting or default file).
-    public static StandInServers Start(string prefsFile = null, string dataFolder = null, string playersFile = null)
+    // the game server keeps its players (null: its setting or default file). serversUrl: the resource
+    // server of stand-ins that another start runs; the setting points at it and none are started.
+    public static StandInServers Start(string prefsFile = null, string dataFolder = null, string playersFile = null, string serversUrl = null)
     {
-        servers = StandInServers.Start(dataFolder, 0, playersFile);
-        CNetworkManager.ResourceServerURL = servers.ResourceServerUrl;
+        if (string.IsNullOrEmpty(serversUrl))
+        {
+            servers = StandInServers.Start(dataFolder, 0, playersFile);
+            Console.WriteLine("[Start] server stand-ins at " + servers.ResourceServerUrl);
+        }
+        CNetworkManager.ResourceServerURL = servers != null ? servers.ResourceServerUrl : serversUrl;
         PlayerPrefs.filePath = string.IsNullOrEmpty(prefsFile) ? DefaultPrefsFile : prefsFile;
         CreateScene();
         return servers;

@@ -1,7 +1,9 @@
-// The start's entry: `dotnet run --project start [--prefs FILE] [--players FILE]`, then typed commands on
+// The start's entry: `dotnet run --project start [--prefs FILE] [--players FILE] [--servers URL]`, then typed commands on
 // standard input (show, click PATH, touch X Y, drag X1 Y1 X2 Y2, back, wait N, quit). PlayerPrefs are kept
 // in the user's data folder unless --prefs or the MINIGOLF_PREFS variable names a file; the game server's
-// players likewise, unless --players or the GAME_STANDIN_PLAYERS variable names a file.
+// players likewise, unless --players or the GAME_STANDIN_PLAYERS variable names a file. --servers URL (or
+// the MINIGOLF_SERVERS variable) uses the server stand-ins of another start, whose resource server is at
+// URL (it prints it), instead of starting its own.
 using System;
 
 public static class Program
@@ -10,15 +12,18 @@ public static class Program
     {
         string prefs = Environment.GetEnvironmentVariable("MINIGOLF_PREFS");
         string players = null;
+        string serversUrl = Environment.GetEnvironmentVariable("MINIGOLF_SERVERS");
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--prefs")
                 prefs = args[i + 1];
             if (args[i] == "--players")
                 players = args[i + 1];
+            if (args[i] == "--servers")
+                serversUrl = args[i + 1];
         }
         Console.Out.Flush();
-        GameStart.Start(prefs, null, players);
+        GameStart.Start(prefs, null, players, serversUrl);
         try
         {
             GameStart.Run(Console.In, Console.Out, true);

@@ -1,8 +1,11 @@
 // Part of the game server stand-in (the real game server is not available here): the requests of
 // the match jobs: stage pick, matching, turns, the end of a match and its result. A player who joins
-// a stage waits the stage's MatchingPeriod; then an AI from the AI tables (RefAiAbility for the
-// stage, a name from RefDummyAIData) is the opponent. An AI match is played on the client, which
-// reports its end; the server decides the winner from the report and pays the result.
+// a stage waits the stage's MatchingPeriod; another player who joins the same stage in that time is
+// the opponent, else an AI from the AI tables (RefAiAbility for the stage, a name from
+// RefDummyAIData). An AI match is played on the client, which reports its end; the server decides
+// the winner from the report and pays the result. A match of two players runs its turns on the
+// server: each turn's result (or time-out) is handed to the other player, whose ack starts the next
+// turn; the two clients stream each turn to each other through the match's P2P group.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +32,28 @@ namespace Servers
             public bool IsEnded;
             public CRefAiAbility AI;
             public CPlayerProfileInfo Opponent;
+            public PlayerMatch Pair;
+        }
+
+        /// <summary>A match of two players, shared by both players' MatchState.</summary>
+        private sealed class PlayerMatch
+        {
+            /// <summary>The two players; the first plays the odd turns.</summary>
+            public long[] PIDs;
+            public int StageID;
+            public HostID Group;
+            public int MaxStroke;
+            /// <summary>The turn being played, from 1 (0 until both are ready).</summary>
+            public int Turn;
+            public HashSet<long> Ready = new HashSet<long>();
+            /// <summary>The current turn's result or time-out went to the other player.</summary>
+            public bool IsReported;
+            /// <summary>Hole-ins, the last reported jewel scores and the stroke, as an AI match's report holds them.</summary>
+            public CResultAIMultiMatch Result = new CResultAIMultiMatch();
+
+            public long CurrentPID { get { return PIDs[(Turn - 1) % 2]; } }
+
+            public long Other(long pid) { return PIDs[0] == pid ? PIDs[1] : PIDs[0]; }
         }
 
         private readonly Dictionary<long, MatchState> m_Matches = new Dictionary<long, MatchState>();
@@ -66,8 +91,47 @@ namespace Servers
                 case (int)C2GSProtocol.ReadyToStartMatchAck:
                     {
                         MatchState match;
-                        if (m_Matches.TryGetValue(account.PID, out match) && match.IsStarted && !match.IsEnded)
+                        if (!m_Matches.TryGetValue(account.PID, out match) || !match.IsStarted || match.IsEnded)
+                            return true;
+                        if (match.Pair == null)
                             _Send(host, _StartTurn(account.PID, 1, 1));
+                        else if (match.Pair.Ready.Add(account.PID) && match.Pair.Ready.Count == 2)
+                            _NextTurn(match.Pair);
+                    }
+                    return true;
+
+                case (int)C2GSProtocol.NotifySwingPlayer:
+                    {
+                        PlayerMatch pair = _TurnOf(account.PID);
+                        if (pair != null)
+                            Console.WriteLine("[GameServer] PID " + account.PID + " swings (turn " + pair.Turn + ")");
+                    }
+                    return true;
+
+                case (int)C2GSProtocol.NotifyResultPlayerTurn:
+                    _OnResultPlayerTurn(account.PID, ((Pack_ResultPlayerTurn)packet ?? new Pack_ResultPlayerTurn()).cResultPlayerTurn);
+                    return true;
+
+                case (int)C2GSProtocol.NotifyMatchPlayerTimeOut:
+                    {
+                        PlayerMatch pair = _TurnOf(account.PID);
+                        if (pair == null)
+                            return true;
+                        pair.IsReported = true;
+                        Console.WriteLine("[GameServer] PID " + account.PID + " let turn " + pair.Turn + " time out");
+                        Pack_ResultOpponentPlayerTurn timeOut = new Pack_ResultOpponentPlayerTurn();
+                        timeOut.eErrorCode = EErrorCode.Match_Error_Turn_TimeOut;
+                        _SendTo(pair.Other(account.PID), timeOut);
+                    }
+                    return true;
+
+                case (int)C2GSProtocol.ResultOpponentPlayerTurnAck:
+                    {
+                        MatchState match;
+                        PlayerMatch pair = m_Matches.TryGetValue(account.PID, out match) && !match.IsEnded ? match.Pair : null;
+                        // The other player has seen the turn: the next one starts, or the match ends.
+                        if (pair != null && pair.IsReported && pair.CurrentPID != account.PID)
+                            _NextTurn(pair);
                     }
                     return true;
 
@@ -80,7 +144,13 @@ namespace Servers
                     return true;
 
                 case (int)C2GSProtocol.NotifyLeaveStage:
-                    _OnEndAIMatch(host, account, new CResultAIMultiMatch(), true);
+                    {
+                        MatchState match;
+                        if (m_Matches.TryGetValue(account.PID, out match) && match.Pair != null && !match.IsEnded)
+                            _EndPlayerMatch(match.Pair, account.PID);
+                        else
+                            _OnEndAIMatch(host, account, new CResultAIMultiMatch(), true);
+                    }
                     return true;
 
                 case (int)C2GSProtocol.NotifyLeaveResultEndMatch:
@@ -114,6 +184,19 @@ namespace Servers
             match.MapIDs = maps;
             m_Matches[account.PID] = match;
             long pid = account.PID;
+
+            // Someone who waits for the same stage, with a map in common, is the opponent.
+            foreach (KeyValuePair<long, MatchState> waiting in m_Matches)
+            {
+                PlayerAccount other;
+                if (waiting.Key != pid && waiting.Value.StageID == stage.ID && !waiting.Value.IsStarted && waiting.Value.MapIDs.Intersect(maps).Any()
+                    && m_Accounts.TryGetValue(waiting.Key, out other) && other.Host != HostID.HostID_None)
+                {
+                    _StartPlayerMatch(waiting.Key, pid);
+                    return;
+                }
+            }
+            Console.WriteLine("[GameServer] PID " + pid + " waits for a match on stage " + stage.ID);
             double seconds = MatchingSeconds ?? stage.MatchingPeriod;
             match.MatchingTimer = new Timer(_ => { lock (m_Lock) _StartAIMatch(pid, match); }, null, TimeSpan.FromSeconds(seconds), Timeout.InfiniteTimeSpan);
         }
@@ -170,6 +253,152 @@ namespace Servers
             }
             _Send(account.Host, ready);
             _Save();
+        }
+
+        /// <summary>
+        /// Two players wait for one stage: both pay the entry fee, join one P2P group and get the same
+        /// map, preset and random values; the one who waited longer plays first.
+        /// </summary>
+        private void _StartPlayerMatch(long firstPID, long secondPID)
+        {
+            MatchState[] matches = { m_Matches[firstPID], m_Matches[secondPID] };
+            PlayerAccount[] accounts = { m_Accounts[firstPID], m_Accounts[secondPID] };
+            if (matches[0].MatchingTimer != null)
+                matches[0].MatchingTimer.Dispose();
+
+            CRefStage stage = CReferenceManager.Instance.FindRefStage(matches[0].StageID);
+            PlayerMatch pair = new PlayerMatch();
+            pair.PIDs = new long[] { firstPID, secondPID };
+            pair.StageID = stage.ID;
+            int mapID = _PickMap(stage, matches[0].MapIDs.Intersect(matches[1].MapIDs).ToList());
+            // The client's round ends its strokes at the same table value.
+            pair.MaxStroke = CReferenceManager.Instance.FindRefStageMap(mapID).MaxStrokeCnt;
+            pair.Group = m_Server.CreateP2PGroup(new HostID[] { accounts[0].Host, accounts[1].Host }, null);
+
+            List<short> randomValues = new List<short>();
+            for (int i = 0; i < RandomValueCount; i++)
+                randomValues.Add((short)m_Random.Next(10000));
+
+            for (int i = 0; i < 2; i++)
+            {
+                PlayerAccount account = accounts[i];
+                PlayerAccount opponent = accounts[1 - i];
+                matches[i].IsStarted = true;
+                matches[i].Pair = pair;
+                matches[i].Opponent = _Profile(opponent);
+                account.Coin -= stage.EntryFee;
+                _Send(account.Host, _PlayerInfo(account));
+
+                Pack_ReadyToStartMatch ready = new Pack_ReadyToStartMatch();
+                ready.i32StageID = stage.ID;
+                ready.i32StageMapID = mapID;
+                ready.i32PresetID = 1;
+                ready.i64CurTurnPlayerPID = firstPID;
+                ready.i32OpponentPlayerTrophy = opponent.Trophy;
+                ready.eAIType = EAIType.None;
+                ready.cOpponentPlayerProfileInfo = matches[i].Opponent;
+                ready.listRandomValue.AddRange(randomValues);
+                ready.listOpponentAttachEquipItemInfo.AddRange(opponent.Equips.Where(e => e.bIsAttached));
+                _Send(account.Host, ready);
+            }
+            Console.WriteLine("[GameServer] PID " + firstPID + " and PID " + secondPID + " are matched on stage " + stage.ID + ", map " + mapID);
+            _Save();
+        }
+
+        /// <summary>The match whose current turn is pid's, while its result is still to come; else null.</summary>
+        private PlayerMatch _TurnOf(long pid)
+        {
+            MatchState match;
+            if (!m_Matches.TryGetValue(pid, out match) || match.IsEnded || match.Pair == null || match.Pair.Turn == 0)
+                return null;
+            return match.Pair.CurrentPID == pid && !match.Pair.IsReported ? match.Pair : null;
+        }
+
+        /// <summary>
+        /// The current player's result: hole-ins and jewel scores are kept for the end, and the
+        /// result goes to the other player as it was sent.
+        /// </summary>
+        private void _OnResultPlayerTurn(long pid, CResultPlayerTurn result)
+        {
+            PlayerMatch pair = _TurnOf(pid);
+            if (pair == null)
+            {
+                Console.WriteLine("[GameServer] PID " + pid + " reports a turn that is not its own; ignored");
+                return;
+            }
+            pair.IsReported = true;
+            foreach (KeyValuePair<long, CBallPath> ball in result.DicBallPath)
+            {
+                if (ball.Value.eBallState == EBallState.HoleIn && !pair.Result.listPlayerHoleIn.Contains(ball.Key))
+                    pair.Result.listPlayerHoleIn.Add(ball.Key);
+            }
+            foreach (CJewelScore score in result.listJewelScore)
+            {
+                Dictionary<EJewelType, int> scores;
+                if (!pair.Result.DicPlayerJewelScore.TryGetValue(score.i64PlayerPID, out scores))
+                    pair.Result.DicPlayerJewelScore[score.i64PlayerPID] = scores = new Dictionary<EJewelType, int>();
+                scores[score.eJewelType] = score.i32Score;
+            }
+            Console.WriteLine("[GameServer] PID " + pid + " played turn " + pair.Turn + (pair.Result.listPlayerHoleIn.Contains(pid) ? ": hole in" : ""));
+
+            Pack_ResultOpponentPlayerTurn relay = new Pack_ResultOpponentPlayerTurn();
+            relay.eErrorCode = EErrorCode.Success;
+            relay.cResultOpponentPlayerTurn = result;
+            _SendTo(pair.Other(pid), relay);
+        }
+
+        /// <summary>
+        /// The next turn to both players; the match ends after the last stroke's pair of turns, or
+        /// after the pair of turns in which someone holed in.
+        /// </summary>
+        private void _NextTurn(PlayerMatch pair)
+        {
+            if (pair.Turn >= pair.MaxStroke * 2 || (pair.Turn % 2 == 0 && pair.Result.listPlayerHoleIn.Count > 0))
+            {
+                _EndPlayerMatch(pair, 0);
+                return;
+            }
+            pair.Turn++;
+            pair.IsReported = false;
+            pair.Result.i32Stroke = (pair.Turn + 1) / 2;
+            Pack_StartPlayerTurn start = _StartTurn(pair.CurrentPID, pair.Result.i32Stroke, pair.Turn);
+            Console.WriteLine("[GameServer] turn " + pair.Turn + ": PID " + pair.CurrentPID);
+            foreach (long pid in pair.PIDs)
+                _SendTo(pid, start);
+        }
+
+        /// <summary>
+        /// The end of a match of two players, each paid its own result: the one who left loses, else
+        /// the one player who holed in wins, else the higher jewel score, else a draw.
+        /// </summary>
+        private void _EndPlayerMatch(PlayerMatch pair, long leftPID)
+        {
+            CRefStage stage = CReferenceManager.Instance.FindRefStage(pair.StageID);
+            foreach (long pid in pair.PIDs)
+            {
+                PlayerAccount account = m_Accounts[pid];
+                m_Matches[pid].IsEnded = true;
+                EMatchResultType type = leftPID != 0 ? (pid == leftPID ? EMatchResultType.Lose : EMatchResultType.Win) : _MatchWinner(pid, pair.Other(pid), pair.Result);
+                Pack_EndMatch end = _PayResult(account, stage, type, pair.Result.listPlayerHoleIn.Contains(pid), pair.Result.i32Stroke);
+                end.bIsLeftStage = leftPID != 0;
+                foreach (KeyValuePair<long, Dictionary<EJewelType, int>> scores in pair.Result.DicPlayerJewelScore)
+                    end.DicPlayerJewelScore[scores.Key] = scores.Value;
+
+                Console.WriteLine("[GameServer] PID " + pid + " " + (pid == leftPID ? "left" : "ended") + " the match with PID " + pair.Other(pid) + ": " + type + ", trophies " + end.i32OffsetTrophy + ", coins " + end.i32OffsetCoin);
+                if (account.Host == HostID.HostID_None)
+                    continue;
+                _SendRecords(account.Host, account);
+                _SendOffers(account.Host, account, false);
+                _Send(account.Host, end);
+            }
+            m_Server.DestroyP2PGroup(pair.Group);
+        }
+
+        private void _SendTo(long pid, CPacket packet)
+        {
+            PlayerAccount account;
+            if (m_Accounts.TryGetValue(pid, out account) && account.Host != HostID.HostID_None)
+                _Send(account.Host, packet);
         }
 
         /// <summary>One of the stage's maps that the client has, by the map group's probabilities.</summary>
@@ -346,10 +575,11 @@ namespace Servers
             List<CRefTreasureChestVariationGroup> variation = CReferenceManager.Instance.FindRefTreasureChestVariationGroup(order[account.VictoryChestOrder % order.Count].VariationGroupID);
             for (byte slot = 0; slot < VictoryChestSlots; slot++)
             {
-                if (variation != null && variation.Count > 0 && account.VictoryChests.All(c => c.btSlot != slot))
+                if (variation != null && variation.Count > 0 && account.VictoryChests.All(c => c.btSlot != slot || c.i32ChestID == 0))
                 {
                     chest.btSlot = slot;
                     chest.i32ChestID = (variation.FirstOrDefault(v => v.StageID == stageID) ?? variation[0]).ChestID;
+                    account.VictoryChests.RemoveAll(c => c.btSlot == slot);
                     account.VictoryChests.Add(chest);
                     account.VictoryChestOrder++;
                     break;

@@ -300,6 +300,13 @@ namespace Servers
 
             Pack_VictoryTreasureChestInfo chests = new Pack_VictoryTreasureChestInfo();
             chests.listVictoryTreasureChestInfo.AddRange(account.VictoryChests);
+            // Every slot goes out, a free one with no chest: the client keeps a slot for each and
+            // puts a won chest into its free one.
+            for (byte slot = 0; slot < VictoryChestSlots; slot++)
+            {
+                if (account.VictoryChests.All(c => c.btSlot != slot))
+                    chests.listVictoryTreasureChestInfo.Add(new CVictoryTreasureChest { btSlot = slot });
+            }
             _Send(host, chests);
 
             Pack_PlayerStageRecordInfo records = new Pack_PlayerStageRecordInfo();
