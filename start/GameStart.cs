@@ -28,12 +28,21 @@ public static class GameStart
 
     // Starts the server stand-ins on free loopback ports, points the resource-server setting at them,
     // sets where PlayerPrefs are kept (null: the default file) and creates the scene. playersFile: where
-    // the game server keeps its players (null: its setting or default file).
-    public static StandInServers Start(string prefsFile = null, string dataFolder = null, string playersFile = null)
+    // the game server keeps its players (null: its setting or default file). serversUrl: the addresses
+    // of stand-ins that another start runs (its resource server's, then its push server's, as it prints
+    // them); the settings point at them and none are started.
+    public static StandInServers Start(string prefsFile = null, string dataFolder = null, string playersFile = null, string serversUrl = null)
     {
-        servers = StandInServers.Start(dataFolder, 0, playersFile);
-        CNetworkManager.ResourceServerURL = servers.ResourceServerUrl;
-        GCMManager.PushServerURL = servers.Push.Url;
+        if (string.IsNullOrEmpty(serversUrl))
+        {
+            servers = StandInServers.Start(dataFolder, 0, playersFile);
+            serversUrl = servers.ResourceServerUrl + "," + servers.Push.Url;
+            Console.WriteLine("[Start] server stand-ins at " + serversUrl);
+        }
+        // The resource server's address, then the push server's.
+        string[] urls = serversUrl.Split(',');
+        CNetworkManager.ResourceServerURL = urls[0];
+        GCMManager.PushServerURL = urls[urls.Length - 1];
         PlayerPrefs.filePath = string.IsNullOrEmpty(prefsFile) ? DefaultPrefsFile : prefsFile;
         CreateScene();
         return servers;

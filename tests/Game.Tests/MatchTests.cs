@@ -104,6 +104,13 @@ namespace Game.Tests
         {
             System.IO.File.Delete(PlayerPrefs.filePath);
             Engine.Reset();
+            // The game's network object, made for the turn timer, left its handlers on the network
+            // manager, which outlives the engine's reset.
+            foreach (System.Reflection.FieldInfo f in typeof(MiniGolfKing.Client.CNetworkManager).GetFields())
+            {
+                if (typeof(System.Delegate).IsAssignableFrom(f.FieldType))
+                    f.SetValue(MiniGolfKing.Client.CNetworkManager.Instance, null);
+            }
         }
 
         static GolfPlayerManager TwoPlayers()
