@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -33,15 +34,18 @@ namespace Game.Tests
                 Assert.Matches("PanelVsMatching\\(Clone\\)/m_P2Name label \"(Mia|Noah|Emma)\"", matched);
                 Assert.Contains(MyBall + "(1.0, 0.2, 0.0)", start.Until("wait 60\n", s => s.Contains(Ready)));
 
-                // A short drag, the AI's stroke, then a long drag: the ball moves by other amounts.
-                start.Show("drag 640 360 640 300\nwait 30\n");
+                // A long drag, the AI's stroke, then a short one (a putt): the ball moves by other
+                // amounts.
+                start.Show("drag 640 360 632 180\nwait 30\n");
                 string second = start.Until("wait 60\n", s => s.Contains(Ready) && s.Contains(Top + "m_P1CenterStroke label \"2\""));
                 Assert.Contains(Top + "m_P2CenterStroke label \"1\"", second);
                 float first = BallZ(second);
-                Assert.True(first < -10f, "the first shot did not fly: " + first);
-                start.Show("drag 640 360 640 200\nwait 30\n");
-                float moved = BallZ(start.Until("wait 60\n", s => s.Contains(Top + "m_P2CenterStroke label \"2\"") || s.Contains("PanelResult(Clone)"))) - first;
-                Assert.NotEqual(first, moved, 1);
+                Assert.True(first < -15f, "the first shot did not fly: " + first);
+                start.Show("drag 640 360 640 300\nwait 30\n");
+                string putt = start.Until("wait 60\n", s => s.Contains(Top + "m_P2CenterStroke label \"2\"") || s.Contains("PanelResult(Clone)"));
+                // A holed ball is gone from the green: it went to the cup.
+                float moved = (putt.Contains(MyBall) ? BallZ(putt) : -25f) - first;
+                Assert.True(Math.Abs(moved) < Math.Abs(first) / 2, "the putt went as far as the drive: " + moved);
 
                 // The AI's last stroke ends the match; the result waits for Continue.
                 start.Until("wait 60\n", s => s.Contains("PanelResult(Clone)/m_btnContinue sprite"));
@@ -116,7 +120,7 @@ namespace Game.Tests
         static GolfPlayerManager TwoPlayers()
         {
             // The balls are the scene's, as the start loads them, built from the tables.
-            Object.Instantiate(Resources.Load("SceneRoots/GolfBallController"));
+            UnityEngine.Object.Instantiate(Resources.Load("SceneRoots/GolfBallController"));
             ReferenceTable.CReferenceManager.Instance.Load(System.IO.File.ReadAllBytes(System.IO.Path.Combine(Resources.folder, "Data", "table.bytes")));
             DataManager.Instance.Load();
             MiniGolfAccountManager.Instance.TutorialStep = CommonDefine.TutorialStepTypes.Complete;
