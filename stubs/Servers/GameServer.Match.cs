@@ -213,6 +213,7 @@ namespace Servers
             long aiPID = match.Opponent.i64PID;
             EMatchResultType type = isLeft ? EMatchResultType.Lose : _MatchWinner(account.PID, aiPID, result);
             bool holeIn = result.listPlayerHoleIn.Contains(account.PID);
+            int leagueRank = _League(account).IndexOf(account) + 1;
             Pack_EndMatch end = _PayResult(account, CReferenceManager.Instance.FindRefStage(match.StageID), type, holeIn, result.i32Stroke);
             end.bIsLeftStage = isLeft;
             foreach (KeyValuePair<long, Dictionary<EJewelType, int>> pair in result.DicPlayerJewelScore)
@@ -221,6 +222,7 @@ namespace Servers
             Console.WriteLine("[GameServer] PID " + account.PID + " " + (isLeft ? "left" : "ended") + " the AI match: " + type + ", trophies " + end.i32OffsetTrophy + ", coins " + end.i32OffsetCoin);
             _SendRecords(host, account);
             _SendOffers(host, account, false);
+            _SendRankChange(host, account, leagueRank);
             _Send(host, end);
         }
 

@@ -111,6 +111,31 @@ namespace Servers
             _Send(host, result);
         }
 
+        /// <summary>The player's league (its division) by trophies, then PID, as the ranks show it.</summary>
+        private List<PlayerAccount> _League(PlayerAccount account)
+        {
+            return m_Accounts.Values.Where(a => a.DivisionID == account.DivisionID).OrderByDescending(a => a.Trophy).ThenBy(a => a.PID).ToList();
+        }
+
+        /// <summary>
+        /// After a match that took the player up the league from oldRank: the rows the rank change
+        /// popup moves, the player above (if any), the player, and the player just passed.
+        /// </summary>
+        private void _SendRankChange(HostID host, PlayerAccount account, int oldRank)
+        {
+            List<PlayerAccount> league = _League(account);
+            int rank = league.IndexOf(account) + 1;
+            if (rank >= oldRank)
+                return;
+            Pack_ChangeMyRankInfo change = new Pack_ChangeMyRankInfo();
+            change.cChangeMyRankInfo.eRankingType = ERankingType.League;
+            change.cChangeMyRankInfo.i64PID = account.PID;
+            for (int i = Math.Max(0, rank - 2); i <= rank; i++)
+                change.cChangeMyRankInfo.listRankPlayerInfo.Add(_RankPlayerInfo(ERankingType.League, league[i], i + 1));
+            Console.WriteLine("[GameServer] PID " + account.PID + " moved up the league from " + oldRank + " to " + rank);
+            _Send(host, change);
+        }
+
         //////////////////////////////////////////////////////////////////////////
         // Facebook
 

@@ -505,21 +505,24 @@ namespace Servers
 
             int rank = 0;
             foreach (PlayerAccount other in players.OrderByDescending(a => a.Trophy).ThenBy(a => a.PID))
-            {
-                CRankPlayerInfo info = new CRankPlayerInfo();
-                info.eRankingType = req.eRankingType;
-                info.i64PID = other.PID;
-                info.i32Level = other.Level;
-                info.strFacebookUserID = other.FacebookUserID;
-                info.strFacebookFirstName = other.FacebookFullName;
-                info.strCountryCode = other.CountryCode;
-                info.btDivisionID = other.DivisionID;
-                info.i32MyLeagueID = other.DivisionID;
-                info.i32Rank = ++rank;
-                info.i64Score = other.Trophy;
-                ack.cResultSearchRank.listRankPlayerInfo.Add(info);
-            }
+                ack.cResultSearchRank.listRankPlayerInfo.Add(_RankPlayerInfo(req.eRankingType, other, ++rank));
             _Send(host, ack);
+        }
+
+        private static CRankPlayerInfo _RankPlayerInfo(ERankingType type, PlayerAccount other, int rank)
+        {
+            CRankPlayerInfo info = new CRankPlayerInfo();
+            info.eRankingType = type;
+            info.i64PID = other.PID;
+            info.i32Level = other.Level;
+            info.strFacebookUserID = other.FacebookUserID;
+            info.strFacebookFirstName = other.FacebookFullName;
+            info.strCountryCode = other.CountryCode;
+            info.btDivisionID = other.DivisionID;
+            info.i32MyLeagueID = other.DivisionID;
+            info.i32Rank = rank;
+            info.i64Score = other.Trophy;
+            return info;
         }
 
         //////////////////////////////////////////////////////////////////////////

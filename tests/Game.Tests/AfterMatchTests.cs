@@ -1,12 +1,15 @@
+using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
+using MiniGolfKing.Protocol;
+using Servers;
 using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>
     /// What a match against the AI adds to the main-menu jobs, run from the start as a returning
-    /// player: the ball spin popup on the player's turn.
+    /// player: the ball spin popup on the player's turn; the rank change and the profiles after a
+    /// win, the rate prompt and the recommended update on the stage select after the session's matches.
     /// </summary>
     public class AfterMatchTests : StartRun
     {
@@ -18,10 +21,21 @@ namespace Game.Tests
         const string Balls = Spin + "m_BallScroll/m_centerOnChild/";
         const string Ready = "PanelInGameUI(Clone)/m_ClickArea sprite";
         const string MyBall = "GolfBallController/m_MyBall/m_Renderer at ";
+        const string Result = "PrefabManager/m_tfParent/PanelResult(Clone)/";
+        const string RankChange = "PrefabManager/m_tfParent/PanelRankChange(Clone)/";
+        const string Rate = "PrefabManager/m_tfParent/PanelPopupRate(Clone)/";
+        const string Notice = "PrefabManager/m_tfParent/PanelPopupCommon(Clone)/";
+        const string Menu = "PanelMainTop(Clone)/m_LabelCoin";
+        const string OpenMarket = "Application.OpenURL market://details?id=com.example.minigolf";
 
-        JsonNode Account()
+        JsonNode Account(long pid = 10001)
         {
-            return JsonNode.Parse(System.IO.File.ReadAllText(m_playersFile))[0];
+            foreach (JsonNode account in JsonNode.Parse(System.IO.File.ReadAllText(m_playersFile)).AsArray())
+            {
+                if ((long)account["PID"] == pid)
+                    return account;
+            }
+            return null;
         }
 
         bool Attached(int equipID)
@@ -40,7 +54,7 @@ namespace Game.Tests
             ReturningPlayer();
             using (Session start = StartSession())
             {
-                start.Until("wait 60\n", s => s.Contains("PanelMainTop(Clone)/m_LabelCoin"));
+                start.Until("wait 60\n", s => s.Contains(Menu));
                 // The free chest gives a card of each equip of stage 1's chest group: the Spin Ball too.
                 start.Show("click " + Main + "m_FreeChestOpenBtn\nwait 120\nclick " + Chest + "m_ScreenOpenBtnOjbect\nwait 100\n");
                 start.Until("click " + Chest + "m_AniSkipBtn\nwait 100\n", s => !s.Contains("PanelOpenChest(Clone)"), 8);
@@ -70,6 +84,73 @@ namespace Game.Tests
                 start.Show("drag 640 360 640 300\nwait 30\n");
                 string shot = start.Until("wait 60\n", s => s.Contains(Top + "m_P2CenterStroke label \"1\""));
                 Assert.DoesNotContain(MyBall + "(1.0, 0.2, 0.0)", shot);
+            }
+        }
+
+        /// <summary>Another saved player of the first division, with trophies on stage 1.</summary>
+        static PlayerAccount Player(long pid, int trophies, string name = "")
+        {
+            PlayerAccount player = new PlayerAccount { PID = pid, AccessKey = "other", FacebookFullName = name, MaxUnlockStageID = 1 };
+            player.StageRecords.Add(new CPlayerStageRecordInfo { i64PID = pid, i32StageID = 1, i32Trophy = trophies });
+            return player;
+        }
+
+        [Fact]
+        public void AWinThatPassesALeaguePlayerShowsTheRankChangeThenTheSessionsMatchesBringTheRateAndUpdatePrompts()
+        {
+            // The new player (10004, no trophies) is third in the league; a win's 30 trophies pass Bo.
+            System.IO.File.WriteAllText(m_playersFile, JsonSerializer.Serialize(new[] { Player(10002, 20, "Bo Lee"), Player(10003, 100) }, new JsonSerializerOptions { IncludeFields = true }));
+            ReturningPlayer();
+            using (Session start = StartSession("RESOURCE_STANDIN_RECOMMEND_UPDATE", "1"))
+            {
+                // The stage select's first showing opens neither prompt, only the update button.
+                string menu = start.Until("wait 60\n", s => s.Contains(Menu));
+                Assert.Contains(Main + "m_btnUpdateApp sprite BtnUpdateApp", menu);
+                Assert.DoesNotContain(Rate, menu);
+                Assert.DoesNotContain(Notice, menu);
+
+                start.Show(Stage);
+                // The turn's club is picked once its name shows.
+                start.Until("wait 60\n", s => s.Contains(Ready) && s.Contains("m_LbClubName label"));
+                // The AI opponent's panel opens no profile: the code asks for one in matches against players only.
+                Assert.DoesNotContain("PanelPopupProfileRival", start.Show("click " + Top + "m_P2PlayerInfo\nwait 30\n"));
+
+                // A hole in one wins; the result shows the league rows around the player's new place.
+                start.Show("drag 640 360 634 178\nwait 30\n");
+                string result = start.Until("wait 120\n", s => s.Contains(Result + "m_btnContinue sprite"));
+                Assert.Contains("ended the AI match: Win", start.Output.ToString());
+                Assert.Contains(RankChange + "m_RankName label \"Bronze League\"", result);
+                Assert.Contains(RankChange + "m_Property[0]/m_ProfileName label \"10003\"", result);
+                Assert.Contains(RankChange + "m_MyProperty/m_RankNum label \"2\"", result);
+                Assert.Contains(RankChange + "m_MyProperty/m_RecordNum label \"30\"", result);
+                Assert.Contains(RankChange + "m_Property[1]/m_ProfileName label \"Bo Lee\"", result);
+                Assert.Contains(RankChange + "m_Property[1]/m_RankNum label \"3\"", result);
+                // A row opens that player's profile from the server.
+                string profile = start.Show("click " + RankChange + "m_Property[0]\nwait 30\n");
+                Assert.Contains("PanelPopupProfileRival(Clone)/m_UID label \"Game ID: 10003\"", profile);
+                Assert.Contains("PanelPopupProfileRival(Clone)/m_TrophyCount label \"100\"", profile);
+
+                // Back on the stage select after the session's first win: the rate prompt with its reward.
+                string rate = start.Until("click " + Result + "m_btnContinue\nwait 60\n", s => s.Contains(Menu), 5);
+                Assert.Contains(Rate + "m_Reward/m_labelReward label \"Enjoying the game? Rate it on Google Play!\"", rate);
+                Assert.Contains(Rate + "m_Reward/m_labelRewardNum label \"100\"", rate);
+                Assert.DoesNotContain(Notice, rate);
+                string rated = start.Show("click " + Rate + "m_btnRate\nwait 30\n");
+                Assert.Contains(OpenMarket, start.Output.ToString());
+                Assert.DoesNotContain(Rate, rated);
+                Assert.Contains("m_LabelCoin label \"1,150\"", rated);
+                Assert.Equal(1150, (long)Account(10004)["Coin"]);
+
+                // After the next match (forfeited) the recommended update asks, once; the rate prompt not again.
+                start.Show(Stage);
+                start.Until("wait 60\n", s => s.Contains(Ready));
+                start.Show("back\nwait 30\nclick PrefabManager/m_tfParent/PanelPopupPause(Clone)/m_BtnQuit\nwait 30\n");
+                start.Until("wait 120\n", s => s.Contains(Result + "m_btnContinue sprite"));
+                string update = start.Until("click " + Result + "m_btnContinue\nwait 60\n", s => s.Contains(Menu), 5);
+                Assert.Contains(Notice + "m_NoticeLabel label \"A new version is out. Update the game now?\"", update);
+                Assert.DoesNotContain(Rate, update);
+                start.Show("click " + Notice + "m_CenterOkBtn\nwait 30\n");
+                Assert.Equal(2, start.Output.ToString().Split(OpenMarket).Length - 1);
             }
         }
     }
