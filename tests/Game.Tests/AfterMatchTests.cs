@@ -117,7 +117,9 @@ namespace Game.Tests
 
                 // A hole in one wins; the result shows the league rows around the player's new place.
                 start.Show("drag 640 360 634 178\nwait 30\n");
-                string result = start.Until("wait 120\n", s => s.Contains(Result + "m_btnContinue sprite"));
+                start.Until("wait 120\n", s => s.Contains(Result + "m_btnContinue sprite"));
+                // The popup's clips move the rows: the player passed goes down to third.
+                string result = start.Until("wait 30\n", s => s.Contains(RankChange + "m_Property[1]/m_RankNum label \"3\""), 10);
                 Assert.Contains("ended the AI match: Win", start.Output.ToString());
                 Assert.Contains(RankChange + "m_RankName label \"Bronze League\"", result);
                 Assert.Contains(RankChange + "m_Property[0]/m_ProfileName label \"10003\"", result);
