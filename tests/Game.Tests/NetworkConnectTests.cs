@@ -101,6 +101,8 @@ namespace Game.Tests
                 {
                     Login(servers.GamePort, new Pack_Login(), logins);
                     Assert.Equal(EErrorCode.Success, logins[0].eErrorCode);
+                    // The player's info follows the login's answer; it is taken before the disconnect.
+                    Assert.True(Until(() => { CNetworkManager.Instance.Update(); return infos.Count > 0; }));
                     servers.Game.FindAccount(logins[0].i64PID).Coin = 777;
                     // A request after the change, so the server writes its players.
                     CNetworkManager.Instance.SendMessage(new Pack_TutorialStep { btTutorialStep = 3 });
