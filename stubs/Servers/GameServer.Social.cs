@@ -86,7 +86,7 @@ namespace Servers
             result.btPrevDivisionID = account.DivisionID;
             result.i32PrevMyLeagueID = account.DivisionID;
             int rank = 0, myRank = 0;
-            foreach (PlayerAccount other in m_Accounts.Values.Where(a => a.DivisionID == account.DivisionID).OrderByDescending(a => a.Trophy).ThenBy(a => a.PID))
+            foreach (PlayerAccount other in _League(account))
             {
                 CPrevMyLeagueRankHistory history = new CPrevMyLeagueRankHistory();
                 history.btDivisionID = other.DivisionID;
@@ -111,10 +111,16 @@ namespace Servers
             _Send(host, result);
         }
 
-        /// <summary>The player's league (its division) by trophies, then PID, as the ranks show it.</summary>
+        /// <summary>The players in rank order: by trophies, then PID.</summary>
+        private static List<PlayerAccount> _Ranked(IEnumerable<PlayerAccount> players)
+        {
+            return players.OrderByDescending(a => a.Trophy).ThenBy(a => a.PID).ToList();
+        }
+
+        /// <summary>The player's league (its division) in rank order.</summary>
         private List<PlayerAccount> _League(PlayerAccount account)
         {
-            return m_Accounts.Values.Where(a => a.DivisionID == account.DivisionID).OrderByDescending(a => a.Trophy).ThenBy(a => a.PID).ToList();
+            return _Ranked(m_Accounts.Values.Where(a => a.DivisionID == account.DivisionID));
         }
 
         /// <summary>

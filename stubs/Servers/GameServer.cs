@@ -493,18 +493,20 @@ namespace Servers
         {
             // The accounts of the ranking (league: the player's division; friends: the player and
             // friends; global: all), by trophies, then PID.
-            IEnumerable<PlayerAccount> players = m_Accounts.Values;
+            List<PlayerAccount> players;
             if (req.eRankingType == ERankingType.League)
-                players = players.Where(a => a.DivisionID == account.DivisionID);
+                players = _League(account);
             else if (req.eRankingType == ERankingType.Friend)
-                players = players.Where(a => a == account || account.FriendPIDs.Contains(a.PID));
+                players = _Ranked(m_Accounts.Values.Where(a => a == account || account.FriendPIDs.Contains(a.PID)));
+            else
+                players = _Ranked(m_Accounts.Values);
             Pack_ResultSearchRankForUser ack = new Pack_ResultSearchRankForUser();
             ack.cResultSearchRank.eErrorCode = EErrorCode.Success;
             ack.cResultSearchRank.eRankingType = req.eRankingType;
             ack.cResultSearchRank.i64PID = account.PID;
 
             int rank = 0;
-            foreach (PlayerAccount other in players.OrderByDescending(a => a.Trophy).ThenBy(a => a.PID))
+            foreach (PlayerAccount other in players)
                 ack.cResultSearchRank.listRankPlayerInfo.Add(_RankPlayerInfo(req.eRankingType, other, ++rank));
             _Send(host, ack);
         }

@@ -1,7 +1,4 @@
-using System.Text.Json;
-using System.Text.Json.Nodes;
-using MiniGolfKing.Protocol;
-using Servers;
+using System.Linq;
 using Xunit;
 
 namespace Game.Tests
@@ -28,24 +25,9 @@ namespace Game.Tests
         const string Menu = "PanelMainTop(Clone)/m_LabelCoin";
         const string OpenMarket = "Application.OpenURL market://details?id=com.example.minigolf";
 
-        JsonNode Account(long pid = 10001)
-        {
-            foreach (JsonNode account in JsonNode.Parse(System.IO.File.ReadAllText(m_playersFile)).AsArray())
-            {
-                if ((long)account["PID"] == pid)
-                    return account;
-            }
-            return null;
-        }
-
         bool Attached(int equipID)
         {
-            foreach (JsonNode equip in Account()["Equips"].AsArray())
-            {
-                if ((int)equip["i32RefEquipID"] == equipID)
-                    return (bool)equip["bIsAttached"];
-            }
-            return false;
+            return Saved(10001).Equips.Any(e => e.i32RefEquipID == equipID && e.bIsAttached);
         }
 
         [Fact]
@@ -87,19 +69,11 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Another saved player of the first division, with trophies on stage 1.</summary>
-        static PlayerAccount Player(long pid, int trophies, string name = "")
-        {
-            PlayerAccount player = new PlayerAccount { PID = pid, AccessKey = "other", FacebookFullName = name, MaxUnlockStageID = 1 };
-            player.StageRecords.Add(new CPlayerStageRecordInfo { i64PID = pid, i32StageID = 1, i32Trophy = trophies });
-            return player;
-        }
-
         [Fact]
         public void AWinThatPassesALeaguePlayerShowsTheRankChangeThenTheSessionsMatchesBringTheRateAndUpdatePrompts()
         {
             // The new player (10004, no trophies) is third in the league; a win's 30 trophies pass Bo.
-            System.IO.File.WriteAllText(m_playersFile, JsonSerializer.Serialize(new[] { Player(10002, 20, "Bo Lee"), Player(10003, 100) }, new JsonSerializerOptions { IncludeFields = true }));
+            Seed(Player(10002, 20, name: "Bo Lee"), Player(10003, 100));
             ReturningPlayer();
             using (Session start = StartSession("RESOURCE_STANDIN_RECOMMEND_UPDATE", "1"))
             {
@@ -141,7 +115,7 @@ namespace Game.Tests
                 Assert.Contains(OpenMarket, start.Output.ToString());
                 Assert.DoesNotContain(Rate, rated);
                 Assert.Contains("m_LabelCoin label \"1,150\"", rated);
-                Assert.Equal(1150, (long)Account(10004)["Coin"]);
+                Assert.Equal(1150, Saved(10004).Coin);
 
                 // After the next match (forfeited) the recommended update asks, once; the rate prompt not again.
                 start.Show(Stage);

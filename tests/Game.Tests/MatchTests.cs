@@ -58,7 +58,7 @@ namespace Game.Tests
                 int coins = 1000 - 50 + int.Parse(result.Groups[3].Value);
                 Assert.Contains("PanelMainTop(Clone)/m_LabelCoin label \"" + coins.ToString("n0") + "\"", menu);
                 Assert.Contains("PanelMain(Clone)/m_TrophyPointLabel label \"" + result.Groups[2].Value + "\"", menu);
-                Assert.Equal(coins, (long)Account()["Coin"]);
+                Assert.Equal(coins, Saved(10001).Coin);
             }
         }
 
@@ -85,13 +85,8 @@ namespace Game.Tests
                 // The forfeit is a loss: the fee is gone and the result shows.
                 start.Until("click PrefabManager/m_tfParent/PanelPopupPause(Clone)/m_BtnQuit\nwait 60\n", s => s.Contains("PanelResult(Clone)/m_P1Name label"), 5);
                 Assert.Contains("left the AI match: Lose", start.Output.ToString());
-                Assert.Equal(950, (long)Account()["Coin"]);
+                Assert.Equal(950, Saved(10001).Coin);
             }
-        }
-
-        System.Text.Json.Nodes.JsonNode Account()
-        {
-            return System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(m_playersFile))[0];
         }
     }
 

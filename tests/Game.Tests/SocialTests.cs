@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using MiniGolfKing.Protocol;
 using Servers;
@@ -34,25 +33,6 @@ namespace Game.Tests
             string output = RunStart(commands, environment);
             File.Copy(m_prefsFile, own, true);
             return output;
-        }
-
-        /// <summary>Saved players for the server (the access key "kept", as ReturningPlayer's), each with one stage record.</summary>
-        void Seed(params PlayerAccount[] players)
-        {
-            File.WriteAllText(m_playersFile, JsonSerializer.Serialize(players, new JsonSerializerOptions { IncludeFields = true }));
-        }
-
-        /// <summary>The player as the server saved it.</summary>
-        PlayerAccount Saved(long pid)
-        {
-            return JsonSerializer.Deserialize<PlayerAccount[]>(File.ReadAllText(m_playersFile), new JsonSerializerOptions { IncludeFields = true }).Single(p => p.PID == pid);
-        }
-
-        static PlayerAccount Player(long pid, int trophies, byte division = 1, string facebook = "", string name = "")
-        {
-            PlayerAccount player = new PlayerAccount { PID = pid, AccessKey = "kept", FacebookUserID = facebook, FacebookFullName = name, MaxUnlockStageID = 1, DivisionID = division };
-            player.StageRecords.Add(new CPlayerStageRecordInfo { i64PID = pid, i32StageID = 1, i32Trophy = trophies });
-            return player;
         }
 
         public new void Dispose()

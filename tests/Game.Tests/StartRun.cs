@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
+using MiniGolfKing.Protocol;
+using Servers;
 using Xunit;
 
 namespace Game.Tests
@@ -109,6 +112,27 @@ namespace Game.Tests
                 m_process.WaitForExit(10000);
                 m_process.Dispose();
             }
+        }
+
+        /// <summary>The game server's saved players before the start.</summary>
+        protected void Seed(params PlayerAccount[] players)
+        {
+            File.WriteAllText(m_playersFile, JsonSerializer.Serialize(players, new JsonSerializerOptions { IncludeFields = true }));
+        }
+
+        /// <summary>The player as the server saved it.</summary>
+        protected PlayerAccount Saved(long pid)
+        {
+            return JsonSerializer.Deserialize<PlayerAccount[]>(File.ReadAllText(m_playersFile), new JsonSerializerOptions { IncludeFields = true }).Single(p => p.PID == pid);
+        }
+
+        /// <summary>A saved player for the server (the access key "kept", as ReturningPlayer's) of that
+        /// division, with trophies on stage 1.</summary>
+        protected static PlayerAccount Player(long pid, int trophies, byte division = 1, string facebook = "", string name = "")
+        {
+            PlayerAccount player = new PlayerAccount { PID = pid, AccessKey = "kept", FacebookUserID = facebook, FacebookFullName = name, MaxUnlockStageID = 1, DivisionID = division };
+            player.StageRecords.Add(new CPlayerStageRecordInfo { i64PID = pid, i32StageID = 1, i32Trophy = trophies });
+            return player;
         }
 
         protected Dictionary<string, JsonElement> Prefs()
