@@ -70,6 +70,7 @@ public static class GameStart
         typeof(UIPopupPanelManager),
         typeof(AdJustManager),
         typeof(GolfBallController),
+        typeof(GolfEffectManager),
         typeof(PushManager),
     };
 
