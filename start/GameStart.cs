@@ -276,7 +276,7 @@ public static class GameStart
     }
 
     // The active objects that draw something, by path, with their label text, sprite or texture, or
-    // their place in the world.
+    // their place in the world (and size).
     public static List<string> Shown()
     {
         List<string> lines = new List<string>();
@@ -295,10 +295,10 @@ public static class GameStart
                 else if (widget is UITexture texture && texture.mainTexture != null)
                     lines.Add(path + " texture " + texture.mainTexture.name);
             }
-            // A 3D object (a ball, say) draws at its place in the world.
+            // A 3D object (a ball, say) draws at its place in the world, and at its size when it is not 1.
             Renderer renderer = t.gameObject.GetComponent<Renderer>();
             if (renderer != null && renderer.enabled)
-                lines.Add(PathOf(t) + " at " + t.position);
+                lines.Add(PathOf(t) + " at " + t.position + (Math.Abs(t.lossyScale.x - 1f) > 0.01f ? " size " + t.lossyScale.x.ToString("0.0#", System.Globalization.CultureInfo.InvariantCulture) : ""));
         }
         return lines;
     }

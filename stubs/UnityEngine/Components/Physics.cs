@@ -368,6 +368,15 @@ namespace UnityEngine
             Vector3 closest = ClosestPoint(box, sphere.center);
             Vector3 d = sphere.center - closest;
             float dist = d.magnitude;
+            if (dist > 1E-06f && dist < sphere.radius && sphere.center.y >= box.max.y)
+            {
+                // A sphere over the box's top that reaches it past an edge rests on the top: a ball
+                // rolls from one box onto another whose top is flush with it, not thrown up by the edge.
+                normal = Vector3.up;
+                depth = sphere.radius - (sphere.center.y - box.max.y);
+                point = closest;
+                return true;
+            }
             if (dist > 1E-06f)
             {
                 normal = d / dist;
