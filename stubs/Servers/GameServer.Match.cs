@@ -339,7 +339,14 @@ namespace Servers
                     pair.Result.DicPlayerJewelScore[score.i64PlayerPID] = scores = new Dictionary<EJewelType, int>();
                 scores[score.eJewelType] = score.i32Score;
             }
-            Console.WriteLine("[GameServer] PID " + pid + " played turn " + pair.Turn + (pair.Result.listPlayerHoleIn.Contains(pid) ? ": hole in" : ""));
+            // What the turn took or changed on the course (jewels and item boxes taken, obstacles hit,
+            // objects made) goes to the other player with the result; the log names it.
+            Console.WriteLine("[GameServer] PID " + pid + " played turn " + pair.Turn + (pair.Result.listPlayerHoleIn.Contains(pid) ? ": hole in" : "")
+                + (result.listObtainJewel.Count > 0 ? "; took " + string.Join(", ", result.listObtainJewel) : "")
+                + (result.listCollisionFixedObstacle.Count > 0 ? "; obstacles " + string.Join(", ", result.listCollisionFixedObstacle.Select(o => o.Key + ":" + o.Value)) : "")
+                + (result.listMoveObstaclePath.Count + result.listCreateJewelPath.Count + result.listCreateObstaclePath.Count + result.listCreateItemBoxPath.Count > 0
+                    ? "; moved or made " + string.Join(", ", result.listMoveObstaclePath.Select(o => o.i16ID).Concat(result.listCreateJewelPath.Select(j => j.i16ID)).Concat(result.listCreateObstaclePath.Select(o => o.i16ID)).Concat(result.listCreateItemBoxPath.Select(b => b.i16ID)))
+                    : ""));
 
             Pack_ResultOpponentPlayerTurn relay = new Pack_ResultOpponentPlayerTurn();
             relay.eErrorCode = EErrorCode.Success;

@@ -16,14 +16,14 @@ namespace Game.Tests
 {
     /// <summary>
     /// A match of two players, run as the README says: two starts, the second on the first's server
-    /// stand-ins; the pairing, a turn streamed to the other client, an emoticon, a time-out and the end
-    /// for both.
+    /// stand-ins; the pairing on the second stage, a turn streamed to the other client with the jewels
+    /// it took, an emoticon, a time-out and the end for both.
     /// </summary>
     public class OnlineMatchTests : StartRun
     {
         const string Menu = "PrefabManager/m_tfParent/PanelMain(Clone)/";
         const string Top = "PrefabManager/m_tfParent/PanelMiniGolfTop(Clone)/";
-        const string Stage = "click " + Menu + "m_ScrollViewObject/m_WrapStage/m_StageScrollObject[0]";
+        const string Stage = "click " + Menu + "m_ScrollViewObject/m_WrapStage/m_StageScrollObject[1]";
 
         readonly string m_prefsFile2 = Path.Combine(Path.GetTempPath(), "start-prefs2-" + System.Guid.NewGuid().ToString("N") + ".json");
 
@@ -108,38 +108,45 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TwoStartsArePairedSeeEachOthersTurnAndEmoticonAndTheMatchEndsForBoth()
+        public void TwoStartsArePairedSeeEachOthersTurnJewelsAndEmoticonAndTheMatchEndsForBoth()
         {
-            ReturningPlayer();
+            SecondStageOpen(2);
             File.WriteAllText(m_prefsFile2, "{\"atunity5\":\"10002\",\"ataccesskey\":\"kept\",\"tutorialstep\":4}");
             try
             {
                 using (Start first = new Start("--prefs \"" + m_prefsFile + "\" --players \"" + m_playersFile + "\""))
                 {
                     string url = first.WaitFor(@"server stand-ins at (\S+)").Groups[1].Value;
-                    first.WaitFor("new account 10001");
+                    first.WaitFor("PID 10001 logged in");
                     using (Start second = new Start("--prefs \"" + m_prefsFile2 + "\" --servers " + url))
                     {
                         first.ShowUntil(Menu + "m_ScrollViewObject");
                         second.ShowUntil(Menu + "m_ScrollViewObject");
                         // The two ask for the same stage within its MatchingPeriod: they are paired, no AI.
+                        first.Send("click " + Menu + "m_RightArrow");
+                        second.Send("click " + Menu + "m_RightArrow");
+                        first.Send("wait 60");
                         first.Send(Stage);
-                        first.WaitFor("PID 10001 waits for a match on stage 1");
+                        first.WaitFor("PID 10001 waits for a match on stage 2");
+                        second.Send("wait 60");
                         second.Send(Stage);
-                        first.WaitFor("PID 10001 and PID 10002 are matched on stage 1");
+                        first.WaitFor("PID 10001 and PID 10002 are matched on stage 2");
                         // The turn starts when both have loaded the round; the first's ball is ready
                         // after the intro.
                         first.WaitFor("turn 1: PID 10001", 40);
                         Assert.Contains(Top + "m_P2PlayerInfo/m_PlayerName label \"10002\"", first.ShowUntil(Top + "m_P1PlayerInfo/m_PlayerName label \"10001\""));
 
-                        // The first shoots; the second replays the shot from the stream and the result,
-                        // and then has its turn.
+                        // The first shoots down the line of its jewels; the second replays the shot from
+                        // the stream and the result, the jewels gone and scored, and then has its turn.
+                        Assert.Contains("/Wealth/Big1/Gem(Clone) at (1.0, 0.3, -10.0)", second.ShowUntil(Top + "m_P2PlayerInfo/m_Point label \"0\""));
                         first.Send("wait 960");
-                        first.Send("drag 640 360 640 300");
-                        first.WaitFor("PID 10001 played turn 1", 60);
-                        string shot = Regex.Match(first.ShowUntil("m_MyBall/m_Renderer at (1.0, 0.2, -1"), @"m_MyBall/m_Renderer at (\([^)]*\))").Groups[1].Value;
+                        first.Send("drag 640 360 640 200");
+                        first.WaitFor("PID 10001 played turn 1; took 1002, 1001", 60);
+                        string shot = Regex.Match(first.ShowUntil(Top + "m_P1PlayerInfo/m_Point label \"8\""), @"m_MyBall/m_Renderer at (\([^)]*\))").Groups[1].Value;
                         string seen = second.ShowUntil("GolfBallController/m_OpponentBall/m_Renderer at " + shot);
                         Assert.Contains(Top + "m_P2CenterStroke label \"1\"", seen);
+                        Assert.Contains(Top + "m_P2PlayerInfo/m_Point label \"8\"", seen);
+                        Assert.DoesNotContain("/Wealth/Big1/Gem", seen);
                         first.WaitFor("turn 2: PID 10002");
 
                         // An emoticon of the second shows over the second's name on the first.
@@ -156,15 +163,15 @@ namespace Game.Tests
                         first.Send("wait 30");
                         first.Send("click PrefabManager/m_tfParent/PanelPopupPause(Clone)/m_BtnQuit");
                         first.WaitFor("PID 10001 left the match with PID 10002: Lose, trophies 0, coins 0");
-                        first.WaitFor("PID 10002 ended the match with PID 10001: Win, trophies 30, coins 100");
+                        first.WaitFor("PID 10002 ended the match with PID 10001: Win, trophies 32, coins 200");
                         foreach (Start start in new[] { first, second })
                         {
                             start.ShowUntil("PanelResult(Clone)/m_btnContinue");
                             start.Send("wait 600");
                             start.Send("click PrefabManager/m_tfParent/PanelResult(Clone)/m_btnContinue");
                         }
-                        first.ShowUntil("PanelMainTop(Clone)/m_LabelCoin label \"950\"");
-                        Assert.Contains(Menu + "m_TrophyPointLabel label \"30\"", second.ShowUntil("PanelMainTop(Clone)/m_LabelCoin label \"1,050\""));
+                        first.ShowUntil("PanelMainTop(Clone)/m_LabelCoin label \"900\"");
+                        Assert.Contains(Menu + "m_TrophyPointLabel label \"152\"", second.ShowUntil("PanelMainTop(Clone)/m_LabelCoin label \"1,100\""));
                     }
                 }
             }

@@ -135,6 +135,30 @@ namespace Game.Tests
             return player;
         }
 
+        /// <summary>
+        /// Returning players (10001 on, as many as asked; the prefs are the first's) with the second
+        /// stage open: a first start makes the account with its starting equipment, which the others
+        /// copy, and each gets the trophies on stage 1 that open stage 2.
+        /// </summary>
+        protected void SecondStageOpen(int players = 1)
+        {
+            ReturningPlayer();
+            RunStart("wait 120\n");
+            PlayerAccount[] saved = new PlayerAccount[players];
+            for (int i = 0; i < players; i++)
+            {
+                saved[i] = Saved(10001);
+                saved[i].PID = 10001 + i;
+                saved[i].AccessKey = "kept";
+                saved[i].MaxUnlockStageID = 2;
+                saved[i].StageRecords.Clear();
+                saved[i].StageRecords.Add(new CPlayerStageRecordInfo { i64PID = saved[i].PID, i32StageID = 1, i32Trophy = 120, i32AccrueTrophy = 120 });
+                saved[i].StageRecords.Add(new CPlayerStageRecordInfo { i64PID = saved[i].PID, i32StageID = 2 });
+            }
+            Seed(saved);
+            ReturningPlayer();
+        }
+
         protected Dictionary<string, JsonElement> Prefs()
         {
             return JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(m_prefsFile));
