@@ -91,7 +91,9 @@ namespace Game.Tests
 
                 // A hole in one wins; the result shows the league rows around the player's new place.
                 start.Show("drag 640 360 634 178\nwait 30\n");
-                start.Until("wait 120\n", s => s.Contains(Result + "m_btnContinue sprite"));
+                string won = start.Until("wait 120\n", s => s.Contains(Result + "m_btnContinue sprite"));
+                // The trophy clips count the win's 30 onto the player's total.
+                Assert.Contains(Result + "m_P1TotalTrophy label \"30\"", won);
                 // The popup's clips move the rows: the player passed goes down to third.
                 string result = start.Until("wait 30\n", s => s.Contains(RankChange + "m_Property[1]/m_RankNum label \"3\""), 10);
                 Assert.Contains("ended the AI match: Win", start.Output.ToString());

@@ -44,7 +44,10 @@ namespace Game.Tests
             Assert.Contains("PanelMainBottom(Clone)/m_EquipBtn sprite TabEquip", shows[1]);
             Assert.Contains("PanelMainBottom(Clone)/m_ChestReward sprite BadgeChest", shows[1]);
 
-            // The second stage is centred: its card is filled, locked by its trophy requirement.
+            // The second stage is centred: its card is filled, locked by its trophy requirement,
+            // its lock slid in by the card's clip.
+            Assert.DoesNotContain("Exception", output);
+            Assert.Contains(Slot + "[1]/objLock sprite IconLock", shows[2]);
             Assert.Contains(Slot + "[1]/labelEntryFee label \"100\"", shows[2]);
             Assert.Contains(Slot + "[1]/labelUnlockInfo label \"100 more trophies open this stage\"", shows[2]);
             Assert.Contains(Main + "m_LeftArrow sprite", shows[2]);
