@@ -20,6 +20,10 @@ namespace Servers
         /// <summary>Free chests kept at most (the client shows two).</summary>
         private const int c_MaxFreeChest = 2;
 
+        /// <summary>The way of getting a chest that is given (a gift, a product, a reward), as the tables'
+        /// chests only given have it (ChestMethodType 3): none of the free, victory and gem ways.</summary>
+        private const ETreasureChestType c_GivenChest = (ETreasureChestType)3;
+
         private static readonly Random s_Random = new Random();
 
         /// <summary>Answers one request of these jobs; false when the request is none of them.</summary>
@@ -542,9 +546,14 @@ namespace Servers
                     break;
                 case EItemType.Chest:
                     CRefTreasureChest chest = CReferenceManager.Instance.FindRefTreasureChest(key);
-                    if (chest != null)
-                        return _OpenChest(account, chest, account.MaxUnlockStageID, changed);
-                    break;
+                    if (chest == null)
+                        break;
+                    // A chest given is opened from no slot: the client takes a victory chest's
+                    // answer as that of the slot it opened, so it comes as a given one.
+                    CRewardTreasureChest reward = _OpenChest(account, chest, account.MaxUnlockStageID, changed);
+                    if (reward.eTreasureChestType == ETreasureChestType.Victory)
+                        reward.eTreasureChestType = c_GivenChest;
+                    return reward;
             }
             return null;
         }

@@ -146,20 +146,33 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ServerGiftPopsUpAtTheMainMenuAndIsTakenOnce()
+        public void AChestGiftOpensItsChestThenTheNextGiftPopsUpEachTakenOnce()
         {
+            const string Money = "PrefabManager/m_tfParent/PanelPopupCommonMoney(Clone)/";
             ReturningPlayer();
             RunStart("wait 400\nquit\n");
             JsonObject account = Account();
-            account["PopUpGifts"] = JsonNode.Parse("[{\"i64GiftID\":1,\"ePopUpGiftType\":0,\"eItemType\":2,\"i32ItemValue\":50}]");
+            account["PopUpGifts"] = JsonNode.Parse("[{\"i64GiftID\":7,\"ePopUpGiftType\":0,\"eItemType\":3,\"i32ItemID\":2},{\"i64GiftID\":8,\"ePopUpGiftType\":0,\"eItemType\":1,\"i32ItemValue\":50}]");
             SaveAccount(account);
 
-            string[] shows = RunStart("wait 500\nshow\nclick PrefabManager/m_tfParent/PanelPopupCommonMoney(Clone)/BtnRewardOk\nwait 60\nshow\nquit\n").Split("--- show");
-            Assert.Contains("PanelPopupCommonMoney(Clone)/labelCount label \"50\"", shows[1]);
-            Assert.Contains(Top + "m_LabelCash label \"80\"", shows[2]);
-            Assert.DoesNotContain("PanelPopupCommonMoney", shows[2]);
-            Assert.Equal(80, (long)Account()["Cash"]);
-            Assert.Empty((JsonArray)Account()["PopUpGifts"]);
+            string[] shows = RunStart("wait 500\nshow\nclick PrefabManager/m_tfParent/PanelPopupCommonChest1(Clone)/BtnRewardOk\nwait 120\nclick " + Chest + "m_ScreenOpenBtnOjbect\nwait 40\nshow\nwait 60\n"
+                + Skip + Skip + Skip + Skip + "show\nclick " + Money + "BtnRewardOk\nwait 60\nshow\nquit\n").Split("--- show");
+            // The silver chest's popup, then its opening: 200 coins, 5 gold bars, 12 cards.
+            Assert.Contains("PanelPopupCommonChest1(Clone)/labelName label \"Silver Chest\"", shows[1]);
+            Assert.Contains(Chest + "m_OpenCardCountLabel label \"x200\"", shows[2]);
+            Assert.Contains(Top + "m_LabelCoin label \"1,200\"", shows[2]);
+            // The chest opened, the coin gift pops up and is taken.
+            Assert.DoesNotContain(Chest, shows[3]);
+            Assert.Contains(Money + "labelCount label \"50\"", shows[3]);
+            Assert.Contains(Top + "m_LabelCoin label \"1,250\"", shows[4]);
+            Assert.DoesNotContain(Money, shows[4]);
+            account = Account();
+            Assert.Equal(1250, (long)account["Coin"]);
+            Assert.Equal(35, (long)account["Cash"]);
+            Assert.Contains("[201,4]", CardsOf(account));
+            Assert.Contains("[202,3]", CardsOf(account));
+            Assert.Contains("[102,3]", CardsOf(account));
+            Assert.Empty((JsonArray)account["PopUpGifts"]);
         }
 
         static string CardsOf(JsonObject account)
