@@ -243,7 +243,8 @@ namespace Servers
                     break;
 
                 default:
-                    if (!_DispatchMatch(host, account, rmiID, packet) && !_DispatchGoods(host, account, rmiID, packet) && !_DispatchSocial(host, account, rmiID, packet))
+                    // The social jobs' rewards go to their own handler; the goods' one takes the others.
+                    if (!_DispatchMatch(host, account, rmiID, packet) && !_DispatchSocial(host, account, rmiID, packet) && !_DispatchGoods(host, account, rmiID, packet))
                         Console.WriteLine("[GameServer] no answer for request " + (int)rmiID + " from PID " + account.PID);
                     break;
             }

@@ -93,6 +93,22 @@ namespace Game.Tests
     
 
         [Fact]
+        public void AFacebookLinkAgainGivesNoSecondRewardAndLeavesTheVideoAdOffered()
+        {
+            PlayerAccount alex = Player(10001, 0, 1, "1001", "Alex Kim");
+            alex.RewardCounts[(int)EPlayerRewardType.FacebookLogin] = 1;
+            alex.Coin = 1000;
+            Seed(alex);
+            ReturningPlayer();
+
+            string output = RunStart(Reconnect + "back\nwait 30\nclick " + Main + "m_VideoAd\nwait 120\nshow\nquit\n", Alex);
+
+            Assert.Contains("PanelPopupVideoAd(Clone)/m_labelRewardCountCenter label \"x100\"", output);
+            Assert.Contains("m_LabelCoin label \"1,100\"", output);
+            Assert.Equal(1100, Saved(10001).Coin);
+        }
+
+        [Fact]
         public void RanksFollowTrophiesThenPidTheLeagueHoldsTheDivisionAndARowOpensThatPlayersProfile()
         {
             const string Rank = "PrefabManager/m_tfParent/PanelRank(Clone)/";
