@@ -190,6 +190,10 @@ public static class GameStart
                     if (!Click(rest))
                         output.WriteLine("no active object at " + rest);
                     return true;
+                case "type":
+                    if (!TypeText(parts[1], rest.Substring(parts[1].Length).Trim()))
+                        output.WriteLine("no active text field at " + parts[1]);
+                    return true;
                 case "touch":
                     Touch(float.Parse(parts[1]), float.Parse(parts[2]));
                     return true;
@@ -210,7 +214,7 @@ public static class GameStart
                 case "quit":
                     return false;
                 default:
-                    output.WriteLine("unknown command: " + parts[0] + " (show, click PATH, touch X Y, drag X1 Y1 X2 Y2, back, pause, resume, wait N, quit)");
+                    output.WriteLine("unknown command: " + parts[0] + " (show, click PATH, type PATH TEXT, touch X Y, drag X1 Y1 X2 Y2, back, pause, resume, wait N, quit)");
                     return true;
             }
         }
@@ -260,6 +264,18 @@ public static class GameStart
         if (go == null)
             return false;
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        return true;
+    }
+
+    // Types the text into the active text field (UIInput) at the path in place of its value, as the
+    // keyboard does; false if none.
+    public static bool TypeText(string path, string text)
+    {
+        GameObject go = Find(path);
+        UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+        if (input == null)
+            return false;
+        input.value = text;
         return true;
     }
 

@@ -65,8 +65,8 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
         }
 
-        /// <summary>Sends the request to the ids in "to"; with no one named the dialog is cancelled,
-        /// as there is no one to pick.</summary>
+        /// <summary>Sends the request to the ids or invite tokens in "to" and answers the ids it went
+        /// to; with no one named the dialog is cancelled, as there is no one to pick.</summary>
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IResult> callback = null)
         {
             if (!IsLoggedIn)
@@ -78,8 +78,9 @@ namespace Facebook.Unity
             var recipients = new List<string>();
             if (to != null)
             {
-                foreach (string id in to)
+                foreach (string entry in to)
                 {
+                    string id = FacebookStandIn.InvitedId(entry);
                     if (!string.IsNullOrEmpty(id) && !recipients.Contains(id))
                     {
                         recipients.Add(id);

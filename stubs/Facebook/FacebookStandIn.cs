@@ -32,6 +32,15 @@ namespace Facebook.Unity
         /// </summary>
         public static string Friends { get; set; } = Environment.GetEnvironmentVariable("FB_STANDIN_FRIENDS") ?? string.Empty;
 
+        /// <summary>
+        /// The user's friends who don't play the game yet, "id:name,id:name": the ones the game may
+        /// invite. Defaults from the environment variable FB_STANDIN_INVITABLE_FRIENDS.
+        /// </summary>
+        public static string InvitableFriends { get; set; } = Environment.GetEnvironmentVariable("FB_STANDIN_INVITABLE_FRIENDS") ?? string.Empty;
+
+        /// <summary>The invite tokens answered for invitable friends, each to its friend's id.</summary>
+        static readonly Dictionary<string, string> s_inviteTokens = new Dictionary<string, string>();
+
         internal static Person NamedUser
         {
             get { return ParsePerson(User); }
@@ -39,23 +48,19 @@ namespace Facebook.Unity
 
         internal static List<Person> NamedFriends
         {
-            get
-            {
-                var friends = new List<Person>();
-                if (string.IsNullOrEmpty(Friends))
-                {
-                    return friends;
-                }
-                foreach (string entry in Friends.Split(','))
-                {
-                    Person friend = ParsePerson(entry);
-                    if (friend != null && !friends.Exists(f => f.Id == friend.Id))
-                    {
-                        friends.Add(friend);
-                    }
-                }
-                return friends;
-            }
+            get { return ParsePeople(Friends); }
+        }
+
+        internal static List<Person> NamedInvitableFriends
+        {
+            get { return ParsePeople(InvitableFriends); }
+        }
+
+        /// <summary>The friend's id for an invite token answered before; anything else as it is.</summary>
+        internal static string InvitedId(string to)
+        {
+            string id;
+            return to != null && s_inviteTokens.TryGetValue(to, out id) ? id : to;
         }
 
         internal static AccessToken IssueToken(string userId)
@@ -160,12 +165,30 @@ namespace Facebook.Unity
                 }
 
                 case "invitable_friends":
-                    // Every friend listed plays the game already, so there is no one to invite.
+                {
+                    // The friends who don't play, each with an invite token for AppRequest's "to" in
+                    // place of the id; they have no picture of their own.
                     if (subject.Id != me.Id)
                     {
                         return UnsupportedRequest(query);
                     }
-                    return FacebookResult.Success(new Dictionary<string, object>() { { "data", new List<object>() } });
+                    List<Person> invitable = NamedInvitableFriends;
+                    invitable.RemoveAll(f => f.Id == me.Id || NamedFriends.Exists(p => p.Id == f.Id));
+                    int limit = ReadInt(parameters, "limit", 25);
+                    var data = new List<object>();
+                    for (int i = 0; i < invitable.Count && i < limit; ++i)
+                    {
+                        string token = Guid.NewGuid().ToString("N");
+                        s_inviteTokens[token] = invitable[i].Id;
+                        data.Add(new Dictionary<string, object>()
+                        {
+                            { "id", token },
+                            { "name", invitable[i].Name },
+                            { "picture", new Dictionary<string, object>() { { "data", new Dictionary<string, object>() { { "is_silhouette", true }, { "url", string.Empty } } } } }
+                        });
+                    }
+                    return FacebookResult.Success(new Dictionary<string, object>() { { "data", data } });
+                }
             }
 
             return UnsupportedRequest(query);
@@ -240,6 +263,24 @@ namespace Facebook.Unity
                 answer["id"] = person.Id;
             }
             return answer;
+        }
+
+        static List<Person> ParsePeople(string list)
+        {
+            var people = new List<Person>();
+            if (string.IsNullOrEmpty(list))
+            {
+                return people;
+            }
+            foreach (string entry in list.Split(','))
+            {
+                Person person = ParsePerson(entry);
+                if (person != null && !people.Exists(f => f.Id == person.Id))
+                {
+                    people.Add(person);
+                }
+            }
+            return people;
         }
 
         static Person ParsePerson(string text)

@@ -93,6 +93,33 @@ namespace Game.Tests
     
 
         [Fact]
+        public void AnInvitedFriendLeavesTheInviteListAndOnLinkingGivesTheInviterTheInviteReward()
+        {
+            const string Invite = Gift + "uiInviteFriends/";
+            const string Row = Gift + "uiInBox/EnoughGiftInbox/uiGrid/000/";
+            string[] inviting = { "FB_STANDIN_USER", "1001:Alex Kim", "FB_STANDIN_INVITABLE_FRIENDS", "2002:Bo Lee,4004:Di Ray" };
+
+            string invited = RunAs("alex", Login + "click " + Bottom + "m_GiftBoxBtn\nwait 10\nclick " + Gift + "objTab/BtnInviteFriends\nwait 10\nshow\ntype " + Invite + "inputSearch bo\nshow\n"
+                + "type " + Invite + "inputSearch\nclick " + Invite + "BtnSendFriendInvites\nwait 10\nclick " + Invite + "uiGrid/000/toggleCheck\nclick " + Invite + "BtnSendFriendInvites\nwait 10\nshow\nquit\n", inviting);
+            string[] shows = invited.Split("--- show");
+            Assert.Contains(Invite + "uiGrid/000/labelName label \"Bo Lee\"", shows[1]);
+            Assert.Contains(Invite + "uiGrid/001/labelName label \"Di Ray\"", shows[1]);
+            Assert.Contains(Invite + "labelReward label \"200\"", shows[1]);
+            Assert.DoesNotContain("Di Ray", shows[2]);
+            // The invite with none checked sent nothing; the one with Bo checked sent Bo only.
+            Assert.Contains(Invite + "uiGrid/000/labelName label \"Di Ray\"", shows[3]);
+            Assert.DoesNotContain("Bo Lee", shows[3]);
+            Assert.Equal(new[] { "2002" }, Saved(10001).InvitedFacebookUserIDs);
+
+            RunAs("bo", Login + "quit\n", Bo);
+            string rewarded = RunAs("alex", Reconnect + InBox + "show\nclick " + Row + "BtnAcceptSend\nwait 10\nshow\nquit\n", Alex);
+            shows = rewarded.Split("--- show");
+            Assert.Contains(Row + "labelTop label \"Friend install bonus!\"", shows[1]);
+            Assert.Contains(Row + "labelBottom label \"Bo Lee - 200\"", shows[1]);
+            Assert.Contains("m_LabelCoin label \"1,700\"", shows[2]);
+        }
+
+        [Fact]
         public void RanksFollowTrophiesThenPidTheLeagueHoldsTheDivisionAndARowOpensThatPlayersProfile()
         {
             const string Rank = "PrefabManager/m_tfParent/PanelRank(Clone)/";
