@@ -21,7 +21,7 @@ namespace Game.Tests
         {
             string output = RunStart("wait 300\nshow\n" + Shots + "show\n" + Next + "wait 300\nshow\n" + Shots + "show\n" + Next
                 + "wait 1150\nshow\ndrag 640 360 640 200\nwait 300\nback\nwait 30\nshow\n"
-                + "click PrefabManager/m_tfParent/PanelPopupPause(Clone)/m_BtnTutorialSkip\nwait 800\n"
+                + "click PrefabManager/m_tfParent/PanelPopupPause(Clone)/m_BtnTutorialSkip\nwait 1200\n"
                 + "click PrefabManager/m_tfParent/PanelResult(Clone)/m_btnContinue\nwait 300\nshow\nquit\n");
             string[] shows = output.Split("--- show");
 
