@@ -206,7 +206,7 @@ namespace UnityEngine
             public bool trigger;
             public Vector3 normal;              // from b towards a
             public Vector3 point;
-            public Vector3 relativeVelocity;    // velocity of a minus velocity of b, before the contact
+            public Vector3 relativeVelocity;    // velocity of b minus velocity of a (the other's, relative to a), before the contact
         }
 
         // Called by the frame loop at each fixed step.
@@ -232,6 +232,7 @@ namespace UnityEngine
                 hasShape[i] = colliders[i].TryGetShape(out shapes[i]);
             }
             Dictionary<long, Contact> current = new Dictionary<long, Contact>();
+            Dictionary<Rigidbody, Vector3> pushed = new Dictionary<Rigidbody, Vector3>();
             for (int i = 0; i < count; i++)
             {
                 if (!hasShape[i])
@@ -240,7 +241,7 @@ namespace UnityEngine
                 {
                     if (!hasShape[j] || (owners[i] == null && owners[j] == null))
                         continue;
-                    Contact contact = Test(colliders[i], owners[i], shapes[i], colliders[j], owners[j], shapes[j]);
+                    Contact contact = Test(colliders[i], owners[i], shapes[i], colliders[j], owners[j], shapes[j], pushed);
                     if (contact != null)
                         current[Key(contact.a, contact.b)] = contact;
                 }
@@ -277,7 +278,7 @@ namespace UnityEngine
         }
 
         // Whether the two colliders touch and the engine would report it; collisions are resolved here.
-        static Contact Test(Collider a, Rigidbody bodyA, ColliderShape shapeA, Collider b, Rigidbody bodyB, ColliderShape shapeB)
+        static Contact Test(Collider a, Rigidbody bodyA, ColliderShape shapeA, Collider b, Rigidbody bodyB, ColliderShape shapeB, Dictionary<Rigidbody, Vector3> pushed)
         {
             if (bodyA != null && ReferenceEquals(bodyA, bodyB))
                 return null;
@@ -303,7 +304,7 @@ namespace UnityEngine
             contact.trigger = trigger;
             contact.normal = normal;
             contact.point = point;
-            contact.relativeVelocity = (bodyA != null ? bodyA.velocity : Vector3.zero) - (bodyB != null ? bodyB.velocity : Vector3.zero);
+            contact.relativeVelocity = (bodyB != null ? bodyB.velocity : Vector3.zero) - (bodyA != null ? bodyA.velocity : Vector3.zero);
 
             if (!trigger)
             {
@@ -311,17 +312,27 @@ namespace UnityEngine
                 float shareA = dynamicA ? (dynamicB ? 0.5f : 1f) : 0f;
                 float shareB = dynamicB ? (dynamicA ? 0.5f : 1f) : 0f;
                 if (dynamicA)
-                {
-                    bodyA.transform.position = bodyA.transform.position + normal * (depth * shareA);
-                    bodyA.StopAlong(normal);
-                }
+                    PushOut(bodyA, normal, depth * shareA, pushed);
                 if (dynamicB)
-                {
-                    bodyB.transform.position = bodyB.transform.position - normal * (depth * shareB);
-                    bodyB.StopAlong(-normal);
-                }
+                    PushOut(bodyB, -normal, depth * shareB, pushed);
             }
             return contact;
+        }
+
+        // Pushes the body out along the normal by what this step's earlier pushes have not done already,
+        // so that two surfaces side by side (a part set flush in the ground) do not lift it twice, and
+        // stops its velocity into the surface.
+        static void PushOut(Rigidbody body, Vector3 normal, float depth, Dictionary<Rigidbody, Vector3> pushed)
+        {
+            Vector3 done;
+            pushed.TryGetValue(body, out done);
+            float rest = depth - Vector3.Dot(done, normal);
+            if (rest > 0f)
+            {
+                body.transform.position = body.transform.position + normal * rest;
+                pushed[body] = done + normal * rest;
+            }
+            body.StopAlong(normal);
         }
 
         // Overlap of two shapes: normal points from b towards a, depth is how far they go into each other.
