@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
-using MiniGolfKing.Protocol;
-using Servers;
 using UnityEngine;
 using Xunit;
 
@@ -16,8 +14,6 @@ namespace Game.Tests
     /// </summary>
     public class CourseObstacleTests : StartRun
     {
-        const string Main = "PrefabManager/m_tfParent/PanelMain(Clone)/";
-        const string Top = "PrefabManager/m_tfParent/PanelMiniGolfTop(Clone)/";
         const string MyBall = "GolfBallController/m_MyBall/m_Renderer at ";
         const string Dynamite = "Obstacle/Dynamite/Dynamite(Clone)/m_ModelObject[0]";
 
@@ -28,7 +24,7 @@ namespace Game.Tests
 
             // The cannon catches the ball, holds it raised at its fire point and fires it on along its
             // line; a shot west from there lands on the bridge by the wall, which throws it along the wall.
-            using (Session start = Match())
+            using (Session start = SecondStageMatch())
             {
                 List<Vector3> cannon = Shoot(start, Aim(56f, 160f));
                 Assert.Contains(cannon, p => Vector3.Distance(p, new Vector3(-10.2f, 0.5f, -7.6f)) < 0.3f);
@@ -41,7 +37,7 @@ namespace Game.Tests
 
             // The dynamite blows the ball back toward the start and is gone; from there the arc mover
             // takes it in and sends it far down the course.
-            using (Session start = Match())
+            using (Session start = SecondStageMatch())
             {
                 List<Vector3> dynamite = Shoot(start, Aim(120.5f, 80f));
                 Assert.True(Vector3.Distance(dynamite.Last(), new Vector3(1f, 0.2f, 0f)) < 8f, "not blown back: " + dynamite.Last());
@@ -52,7 +48,7 @@ namespace Game.Tests
 
             // The ball resting on the rotating ground is carried round while the AI plays; from there
             // the chute's start launches it on along the chute.
-            using (Session start = Match())
+            using (Session start = SecondStageMatch())
             {
                 Vector3 rested = Shoot(start, Aim(77f, 60f)).Last();
                 Vector3 carried = NextTurn(start);
@@ -62,46 +58,17 @@ namespace Game.Tests
             }
 
             // The tornado lifts the rolling ball round its middle before it throws it out.
-            using (Session start = Match())
+            using (Session start = SecondStageMatch())
             {
                 List<Vector3> tornado = Shoot(start, Aim(47.5f, 160f));
                 Assert.Contains(tornado, p => p.y > 1.5f && Vector3.Distance(new Vector3(p.x, 0f, p.z), new Vector3(-7.11f, 0f, -7.43f)) < 2.5f);
             }
         }
 
-        /// <summary>The returning player, as a first start makes it, then with the second stage open.</summary>
-        void SecondStageOpen()
-        {
-            ReturningPlayer();
-            using (Session start = StartSession())
-                start.Until("wait 60\n", s => s.Contains("PanelMainTop(Clone)/m_LabelCoin"));
-            PlayerAccount player = Saved(10001);
-            player.MaxUnlockStageID = 2;
-            player.StageRecords[0].i32Trophy = 120;
-            player.StageRecords[0].i32AccrueTrophy = 120;
-            player.StageRecords.Add(new CPlayerStageRecordInfo { i64PID = 10001, i32StageID = 2 });
-            Seed(player);
-        }
-
-        /// <summary>A start in a match on the second stage, at the player's first turn once its club shows.</summary>
-        Session Match()
-        {
-            Session start = StartSession();
-            start.Until("wait 60\n", s => s.Contains("PanelMainTop(Clone)/m_LabelCoin"));
-            start.Show("click " + Main + "m_RightArrow\nwait 60\nclick " + Main + "m_ScrollViewObject/m_WrapStage/m_StageScrollObject[1]\n");
-            start.Until("wait 60\n", Ready);
-            return start;
-        }
-
-        static bool Ready(string shown)
-        {
-            return shown.Contains("PanelInGameUI(Clone)/m_ClickArea sprite") && shown.Contains("m_LbClubName label");
-        }
-
         /// <summary>The ball's place at the player's second turn.</summary>
         static Vector3 NextTurn(Session start)
         {
-            return Ball(start.Until("wait 60\n", s => Ready(s) && s.Contains(Top + "m_P1CenterStroke label \"2\"")));
+            return Ball(MyTurn(start, 2));
         }
 
         /// <summary>The drag, then the ball's places every half second for eight seconds.</summary>

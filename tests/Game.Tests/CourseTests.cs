@@ -10,32 +10,16 @@ namespace Game.Tests
     /// </summary>
     public class CourseTests : StartRun
     {
-        const string Menu = "PrefabManager/m_tfParent/PanelMain(Clone)/";
         const string Top = "PrefabManager/m_tfParent/PanelMiniGolfTop(Clone)/";
-        const string Ready = "PanelInGameUI(Clone)/m_ClickArea sprite";
         const string MyBall = "GolfBallController/m_MyBall/m_Renderer at ";
         // An item box's effect on a ball: an effect on it, or its size.
         const string Effect = @"GolfBallController/m_(My|Opponent)Ball/(\w+\(Clone\) at|m_Renderer at .* size )";
-
-        static Session SecondStage(Session start)
-        {
-            start.Until("wait 60\n", s => s.Contains(Menu + "m_RightArrow"));
-            start.Show("click " + Menu + "m_RightArrow\nwait 60\nclick " + Menu + "m_ScrollViewObject/m_WrapStage/m_StageScrollObject[1]\n");
-            MyTurn(start, 1);
-            return start;
-        }
-
-        /// <summary>The player's turn of that stroke, once its club is picked (its name shows).</summary>
-        static string MyTurn(Session start, int stroke)
-        {
-            return start.Until("wait 60\n", s => s.Contains(Ready) && s.Contains("m_LbClubName label") && s.Contains(Top + "m_P1CenterStroke label \"" + stroke + "\""));
-        }
 
         [Fact]
         public void TheJewelsScoreTheItemBoxActsForItsTurnsAndTheJewelsWinAMatchNoOneHolesIn()
         {
             SecondStageOpen();
-            using (Session start = SecondStage(StartSession()))
+            using (Session start = SecondStageMatch())
             {
                 // Down the line of the start: a small jewel (1), the pin (2) and a big jewel (5).
                 string drive = start.Show("drag 640 360 640 200\nwait 300\n");
@@ -63,7 +47,7 @@ namespace Game.Tests
         public void WaterAndOutOfBoundsPutTheBallBackWhereItWasShotAndTheStrokeCounts()
         {
             SecondStageOpen();
-            using (Session start = SecondStage(StartSession()))
+            using (Session start = SecondStageMatch())
             {
                 // Into the pond: the ball sinks and is gone until the next turn.
                 Assert.Matches(MyBall + @"\([0-9.]+, -", start.Until("drag 640 360 684 206\nwait 60\n", s => Regex.IsMatch(s, Regex.Escape(MyBall) + @"\([0-9.]+, -"), 5));

@@ -159,6 +159,24 @@ namespace Game.Tests
             ReturningPlayer();
         }
 
+        /// <summary>A start in a match on the second stage, at the player's first turn.</summary>
+        protected Session SecondStageMatch()
+        {
+            const string Main = "PrefabManager/m_tfParent/PanelMain(Clone)/";
+            Session start = StartSession();
+            start.Until("wait 60\n", s => s.Contains(Main + "m_RightArrow"));
+            start.Show("click " + Main + "m_RightArrow\nwait 60\nclick " + Main + "m_ScrollViewObject/m_WrapStage/m_StageScrollObject[1]\n");
+            MyTurn(start, 1);
+            return start;
+        }
+
+        /// <summary>The player's turn of that stroke in a match, once its club is picked (its name shows).</summary>
+        protected static string MyTurn(Session start, int stroke)
+        {
+            return start.Until("wait 60\n", s => s.Contains("PanelInGameUI(Clone)/m_ClickArea sprite") && s.Contains("m_LbClubName label")
+                && s.Contains("PrefabManager/m_tfParent/PanelMiniGolfTop(Clone)/m_P1CenterStroke label \"" + stroke + "\""));
+        }
+
         protected Dictionary<string, JsonElement> Prefs()
         {
             return JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(m_prefsFile));
