@@ -49,7 +49,7 @@ public class AnimationObject : MonoBehaviourObject
     /// </summary>
     void InitAnimation()
     {
-        if (animationObjects == null)
+        if (animationObjects == null || animationObjects.Length == 0)
         {
             animationObjects = GetComponentsInChildren<Animation>();
         }
