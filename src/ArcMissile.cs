@@ -223,11 +223,13 @@ public class ArcMissile : MonoBehaviourObject
             }
             else
             {
+                m_Destination = m_StartPos;
                 EndMove();
             }
         }
         else
         {
+            m_Destination = m_StartPos;
             EndMove();
         }
 
