@@ -617,6 +617,7 @@ public class AudioManager : MonoBehaviour
     public void StopAllAudioClip()
     {
         StopAllCoroutines();
+        m_PitchFlowCoroutine = null;
 
         int count = m_vBGMAudioSource.Count;
         for (int ii = 0; ii < count; ++ii)
