@@ -16,6 +16,8 @@ public class CameraResolution : MonoBehaviour
 	private		int					m_screenWidth = 0;
 	private		int					m_screenHeight = 0;
 
+	private		Vector3				m_positionOffset = Vector3.zero;
+
 	private		float				m_defaultFov = 0;
 	/// <summary>
 	/// Zero doubles as "not cached yet", so a camera whose field of view is really zero is re-read
@@ -47,6 +49,9 @@ public class CameraResolution : MonoBehaviour
 	void Awake()
 	{
 		UpdateCamera();
+
+		m_screenWidth = Screen.width;
+		m_screenHeight = Screen.height;
 	}
 
 	void OnPreRender()
@@ -119,7 +124,8 @@ public class CameraResolution : MonoBehaviour
 												DEFAULT_RATIO_HEIGHT_BY_WIDTH * DEFAULT_SCREEN_WIDTH;
 
 				// 카메라의 위치를 조정한다.
-				Vector3 cameraPosition = gameObject.transform.position;
+				Vector3 basePosition = gameObject.transform.position - m_positionOffset;
+				Vector3 cameraPosition = basePosition;
 
 				switch (cameraOption)
 				{
@@ -140,8 +146,9 @@ public class CameraResolution : MonoBehaviour
 					break;
 				}
 
-				// The offset is added to the current position, so repeated updates keep moving the
-				// camera.
+				// The offset replaces the one applied last time, so repeated updates do not keep
+				// moving the camera.
+				m_positionOffset = cameraPosition - basePosition;
 				gameObject.transform.position = cameraPosition;
 			}
 			else
@@ -159,7 +166,8 @@ public class CameraResolution : MonoBehaviour
 
 
 				// 카메라의 위치를 조정한다.
-				Vector3 cameraPosition = gameObject.transform.position;
+				Vector3 basePosition = gameObject.transform.position - m_positionOffset;
+				Vector3 cameraPosition = basePosition;
 
 				// These offsets are divided by the already adjusted field of view, so they shrink
 				// as the field of view grows.
@@ -183,6 +191,7 @@ public class CameraResolution : MonoBehaviour
 						break;
 				}
 
+				m_positionOffset = cameraPosition - basePosition;
 				gameObject.transform.position = cameraPosition;
 			}
 		}
