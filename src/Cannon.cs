@@ -319,6 +319,9 @@ public class Cannon : ObstacleBase {
 		}
 		else if(nowTime<m_DestRotateTime){
 			nowTime-=m_UpTime;
+			_transform.eulerAngles = Utility.VectorToNoPoint(m_OriEuler);
+			m_State = CannonMoveStates.Rotate;
+			m_AniTime = 0;
 			RotateCannon(nowTime);
 		}
 		else if(nowTime<=m_FireTime){
@@ -334,6 +337,9 @@ public class Cannon : ObstacleBase {
 		}
 		else if(nowTime<m_OriRotateTime){
 			nowTime-=m_FireTime;
+			_transform.eulerAngles = Utility.VectorToNoPoint(m_DestEuler);
+			m_State = CannonMoveStates.RotateBack;
+			m_AniTime = 0;
 			RotateBackCannon(nowTime);
 		}
 		else if(nowTime<m_DownTime){
