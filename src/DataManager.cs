@@ -574,10 +574,10 @@ public class DataManager
 
     public int GetStageItem(int _stage, int _key)
     {
-        List<CRefTreasureChestGoods> refTableInfo = CReferenceManager.Instance.FindRefTreasureChestGoods(_key);
+        List<CRefTreasureChestGoods> refTableInfo = CReferenceManager.Instance.FindRefTreasureChestGoods(_stage);
         if (refTableInfo != null)
         {
-            if (refTableInfo.Count > _key)
+            if (_key > 0 && refTableInfo.Count >= _key)
             {
                 return refTableInfo[_key - 1].RewardEquipID;
             }
