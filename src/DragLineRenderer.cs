@@ -31,6 +31,8 @@ public class DragLineRenderer : MonoBehaviour {
 	
 	void StartDrag () {
 		m_isDraging = true;
+		UpdateDrag ();
+		m_trailRenderer.Clear ();
 	}
 	
 	void StopDrag () {

@@ -110,6 +110,10 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
+        // No trail points are kept, so there are none to remove.
+        public void Clear()
+        {
+        }
     }
 
     public class LineRenderer : Renderer
