@@ -957,7 +957,13 @@ public class FacebookManager : MonoBehaviour
 	}
 	
 	public void ClearUpdateProfileLoadInfo(){
+		ProfileLoadInfo pending = (m_isProfileLoading && m_qProfileLoadInfos.Count > 0) ? m_qProfileLoadInfos.Peek() : null;
 		m_qProfileLoadInfos.Clear();
+		if(pending != null)
+		{
+			pending.getUserProfileTextureDelegate = null;
+			m_qProfileLoadInfos.Enqueue(pending);
+		}
 	}
 
 	public void ClearAllUserProfileTexture(){
