@@ -73,7 +73,7 @@ namespace GALNEVEX.NetworkCommon
 			{
 				case EDataType.Enum:
 					// Enums always go out as 32-bit ints, whatever their underlying type.
-					int EnumValue = (int)objData;
+					int EnumValue = unchecked((int)Convert.ToInt64(objData));
 					cMsg.Write(EnumValue);
 					break;
 				case EDataType.Value:
