@@ -215,7 +215,10 @@ namespace GALNEVEX.NetworkCommon
 			// Returning false for an ID not in this protocol lets another stub try to handle the
 			// message.
 			if (false == m_DicRmiID.ContainsKey(rmiID))
+			{
+				Message.ReadOffset = nOffset;
 				return false;
+			}
 
 			// The read offset is now past the RMI ID, so the receiver reads only the packet body.
 			m_cMessageReceiver.ReceivedMessage(SourceHostID, rmiID, Message);
