@@ -32,10 +32,7 @@ public class GCMManager : MonoBehaviour {
 		}
 		set
 		{
-			if(value)
-			{
-				PlayerPrefs.SetInt("IosDeviceToken",1);
-			}
+			PlayerPrefs.SetInt("IosDeviceToken", value ? 1 : 0);
 		}
 	}
 
