@@ -2132,12 +2132,12 @@ public class GolfBall : MonoBehaviourObject
                         eff = EEquipSkillEffectType.IncreasePower;
                         break;
                     default:
-                        break;
+                        continue;
                 }
 
-                // A duplicate effect type, or an unmatched skill type, leaves eff at an earlier
-                // value, and Add throws on a key it already holds.
-                m_EquipBallInfo.EquipInfo.DicSkills.Add(eff, value);
+                // An unmatched skill type is skipped, and a duplicate effect type keeps the later
+                // value.
+                m_EquipBallInfo.EquipInfo.DicSkills[eff] = value;
             }
         }
 
@@ -2435,10 +2435,8 @@ public class GolfBall : MonoBehaviourObject
                     {
                         Vector3 forceDir = _position - obstacle._position;
                         forceDir.y = 0;
-                        // Tan is called with 75 in radians here, not degrees, and the value is
-                        // divided by the flat distance, so the upward part grows as the ball gets
-                        // closer.
-                        forceDir.y = Mathf.Abs(Mathf.Tan(75f) / forceDir.magnitude);
+                        // The upward part raises the flat direction to a 75 degree launch.
+                        forceDir.y = Mathf.Tan(Mathf.Deg2Rad * 75f) * forceDir.magnitude;
                         float value = Utility.GetBallStatValue(GetBallDefense());
                         float force = obstacle.EffectValue / value;
 
@@ -3050,17 +3048,6 @@ public class GolfBall : MonoBehaviourObject
                     tforce = force.magnitude * -dir / Utility.GetBallStatValue(-diff);
                 }
                 AddForce(tforce, ForceMode.Impulse);
-
-                if (_transform.localScale.x > rivalball._transform.localScale.x)
-                {
-                    Vector3 rVelocity = force * 0.5f;
-                    rVelocity.y = 0;
-                    rivalball.AddForce(rVelocity, ForceMode.Impulse);
-                }
-                else
-                {
-                    rivalball.AddForce(force * 0.5f, ForceMode.Impulse);
-                }
 
                 EventProcessing(CommonDefine.GolfEventTypes.HitBall, _position, rivalball.IsFirst, Utility.GetBallStatValue(GetBallDefense()), force.magnitude / GetMaxPower());
             }
