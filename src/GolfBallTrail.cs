@@ -28,7 +28,7 @@ public class GolfBallTrail : MonoBehaviourObject
         {
             for( i = 0; i < particleSystems.Length; ++i )
             {
-                m_listParticleSystems.Add( particleSystems[i] );
+                if( particleSystems[i] != particleSystem )      m_listParticleSystems.Add( particleSystems[i] );
             }
         }
 
