@@ -52,9 +52,9 @@ public class GolfSimpleShadow : MonoBehaviourObject
 				// gives 0.6; 9 below gives 0.1, raised to 0.2.
 				float scale = ((m_Far - hit.distance)/m_Far);
 				if(scale > m_Near) {
-					_transform.localScale = scale * Vector3.one;
+					m_tfSahdowObject.localScale = scale * Vector3.one;
 				} else
-					_transform.localScale = m_Near * Vector3.one;
+					m_tfSahdowObject.localScale = m_Near * Vector3.one;
 				m_ShadowColor.a = 1f;
 				m_tfSahdowObject.position = hit.point + m_Offeset;
 				m_HitDistance = hit.distance;
