@@ -98,8 +98,9 @@ public class GuideLineControll : MonoBehaviourObject
 			// 회전 계산시 증가 값
 			fracComplete += 1.0f/(poss.Length/2);
 		}
-		// m_GuideLand is used without the null check done above.
-		m_GuideLand.position = _EndPos;
+		// m_GuideLand is moved only when assigned, as checked above.
+		if(m_GuideLand != null)
+			m_GuideLand.position = _EndPos;
 		++m_LineIndex;
 
 		if(m_LineIndex == m_LineRendere.Length) {
