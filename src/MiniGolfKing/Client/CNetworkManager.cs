@@ -571,6 +571,7 @@ namespace MiniGolfKing.Client
 
             // Always recreates the client, even when connecting again to the same server type, so
             // proxies and stubs from an earlier connection are not attached twice.
+            Disconnect();
             _InitNetClient();
 
             ConnectedServerType = eServerType;
