@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class NGUILocalizationManager : MonoBehaviour {
 	
@@ -253,21 +254,21 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.english.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "English_space_x" && xmlRead.isOpeningTag ) {
-						// Convert.ToSingle parses with the current culture and throws
+						// Convert.ToSingle parses with the invariant culture and throws
 						// FormatException on bad text, which stops the whole load.
-						info.english.spaceX		= Convert.ToSingle(xmlRead.content);
+						info.english.spaceX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "English_space_y" && xmlRead.isOpeningTag ) {
-						info.english.spaceY		= Convert.ToSingle(xmlRead.content);
+						info.english.spaceY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "English_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.english.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.english.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "English_pos_x" && xmlRead.isOpeningTag ) {
-						info.english.posX		= Convert.ToSingle(xmlRead.content);
+						info.english.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "English_pos_y" && xmlRead.isOpeningTag ) {
-						info.english.posY		= Convert.ToSingle(xmlRead.content);
+						info.english.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					
 					
@@ -276,19 +277,19 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.french.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "French_space_x" && xmlRead.isOpeningTag ) {
-						info.french.spaceX		= Convert.ToSingle(xmlRead.content);
+						info.french.spaceX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "French_space_y" && xmlRead.isOpeningTag ) {
-						info.french.spaceY		= Convert.ToSingle(xmlRead.content);
+						info.french.spaceY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "French_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.french.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.french.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "French_pos_x" && xmlRead.isOpeningTag ) {
-						info.french.posX		= Convert.ToSingle(xmlRead.content);
+						info.french.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "French_pos_y" && xmlRead.isOpeningTag ) {
-						info.french.posY		= Convert.ToSingle(xmlRead.content);
+						info.french.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					
 					// Spanish
@@ -296,19 +297,19 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.spanish.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "Spanish_space_x" && xmlRead.isOpeningTag ) {
-						info.spanish.spaceX		= Convert.ToSingle(xmlRead.content);
+						info.spanish.spaceX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Spanish_space_y" && xmlRead.isOpeningTag ) {
-						info.spanish.spaceY		= Convert.ToSingle(xmlRead.content);
+						info.spanish.spaceY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Spanish_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.spanish.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.spanish.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Spanish_pos_x" && xmlRead.isOpeningTag ) {
-						info.spanish.posX		= Convert.ToSingle(xmlRead.content);
+						info.spanish.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Spanish_pos_y" && xmlRead.isOpeningTag ) {
-						info.spanish.posY		= Convert.ToSingle(xmlRead.content);
+						info.spanish.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					
 					// Portuguese
@@ -316,19 +317,19 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.portuguese.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "Portuguese_space_x" && xmlRead.isOpeningTag ) {
-						info.portuguese.spaceX		= Convert.ToSingle(xmlRead.content);
+						info.portuguese.spaceX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Portuguese_space_y" && xmlRead.isOpeningTag ) {
-						info.portuguese.spaceY		= Convert.ToSingle(xmlRead.content);
+						info.portuguese.spaceY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Portuguese_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.portuguese.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.portuguese.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Portuguese_pos_x" && xmlRead.isOpeningTag ) {
-						info.portuguese.posX		= Convert.ToSingle(xmlRead.content);
+						info.portuguese.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Portuguese_pos_y" && xmlRead.isOpeningTag ) {
-						info.portuguese.posY		= Convert.ToSingle(xmlRead.content);
+						info.portuguese.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					
 					// Italian
@@ -336,19 +337,19 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.italian.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "Italian_space_x" && xmlRead.isOpeningTag ) {
-						info.italian.spaceX		= Convert.ToSingle(xmlRead.content);
+						info.italian.spaceX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Italian_space_y" && xmlRead.isOpeningTag ) {
-						info.italian.spaceY		= Convert.ToSingle(xmlRead.content);
+						info.italian.spaceY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Italian_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.italian.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.italian.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Italian_pos_x" && xmlRead.isOpeningTag ) {
-						info.italian.posX		= Convert.ToSingle(xmlRead.content);
+						info.italian.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Italian_pos_y" && xmlRead.isOpeningTag ) {
-						info.italian.posY		= Convert.ToSingle(xmlRead.content);
+						info.italian.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					
 					// Russian
@@ -356,19 +357,19 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.russian.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "Russian_space_x" && xmlRead.isOpeningTag ) {
-						info.russian.spaceX		= Convert.ToSingle(xmlRead.content);
+						info.russian.spaceX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Russian_space_y" && xmlRead.isOpeningTag ) {
-						info.russian.spaceY		= Convert.ToSingle(xmlRead.content);
+						info.russian.spaceY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Russian_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.russian.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.russian.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Russian_pos_x" && xmlRead.isOpeningTag ) {
-						info.russian.posX		= Convert.ToSingle(xmlRead.content);
+						info.russian.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Russian_pos_y" && xmlRead.isOpeningTag ) {
-						info.russian.posY		= Convert.ToSingle(xmlRead.content);
+						info.russian.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					
 					// Japanese
@@ -376,19 +377,19 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.japanese.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "Japanese_space_x" && xmlRead.isOpeningTag ) {
-						info.japanese.spaceX	= Convert.ToSingle(xmlRead.content);
+						info.japanese.spaceX	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Japanese_space_y" && xmlRead.isOpeningTag ) {
-						info.japanese.spaceY	= Convert.ToSingle(xmlRead.content);
+						info.japanese.spaceY	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Japanese_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.japanese.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.japanese.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Japanese_pos_x" && xmlRead.isOpeningTag ) {
-						info.japanese.posX		= Convert.ToSingle(xmlRead.content);
+						info.japanese.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Japanese_pos_y" && xmlRead.isOpeningTag ) {
-						info.japanese.posY		= Convert.ToSingle(xmlRead.content);
+						info.japanese.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					
 					// Chinese
@@ -396,19 +397,19 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.chinese.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "Chinese_space_x" && xmlRead.isOpeningTag ) {
-						info.chinese.spaceX		= Convert.ToSingle(xmlRead.content);
+						info.chinese.spaceX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Chinese_space_y" && xmlRead.isOpeningTag ) {
-						info.chinese.spaceY		= Convert.ToSingle(xmlRead.content);
+						info.chinese.spaceY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Chinese_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.chinese.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.chinese.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Chinese_pos_x" && xmlRead.isOpeningTag ) {
-						info.chinese.posX		= Convert.ToSingle(xmlRead.content);
+						info.chinese.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Chinese_pos_y" && xmlRead.isOpeningTag ) {
-						info.chinese.posY		= Convert.ToSingle(xmlRead.content);
+						info.chinese.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					
 					// Turkish
@@ -416,19 +417,19 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.turkish.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "Turkish_space_x" && xmlRead.isOpeningTag ) {
-						info.turkish.spaceX		= Convert.ToSingle(xmlRead.content);
+						info.turkish.spaceX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Turkish_space_y" && xmlRead.isOpeningTag ) {
-						info.turkish.spaceY		= Convert.ToSingle(xmlRead.content);
+						info.turkish.spaceY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Turkish_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.turkish.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.turkish.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Turkish_pos_x" && xmlRead.isOpeningTag ) {
-						info.turkish.posX		= Convert.ToSingle(xmlRead.content);
+						info.turkish.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Turkish_pos_y" && xmlRead.isOpeningTag ) {
-						info.turkish.posY		= Convert.ToSingle(xmlRead.content);
+						info.turkish.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					
 					// German
@@ -436,19 +437,19 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.german.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "German_space_x" && xmlRead.isOpeningTag ) {
-						info.german.spaceX		= Convert.ToSingle(xmlRead.content);
+						info.german.spaceX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "German_space_y" && xmlRead.isOpeningTag ) {
-						info.german.spaceY		= Convert.ToSingle(xmlRead.content);
+						info.german.spaceY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "German_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.german.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.german.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "German_pos_x" && xmlRead.isOpeningTag ) {
-						info.german.posX		= Convert.ToSingle(xmlRead.content);
+						info.german.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "German_pos_y" && xmlRead.isOpeningTag ) {
-						info.german.posY		= Convert.ToSingle(xmlRead.content);
+						info.german.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					
 					// Korean
@@ -456,19 +457,19 @@ public class NGUILocalizationManager : MonoBehaviour {
 						info.korean.fontName	= Convert.ToString(xmlRead.content);
 					}
 					if (xmlRead.tagName == "Korean_space_x" && xmlRead.isOpeningTag ) {
-						info.korean.spaceX		= Convert.ToSingle(xmlRead.content);
+						info.korean.spaceX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Korean_space_y" && xmlRead.isOpeningTag ) {
-						info.korean.spaceY		= Convert.ToSingle(xmlRead.content);
+						info.korean.spaceY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Korean_ScaleRev" && xmlRead.isOpeningTag ) {
-						info.korean.scaleRev	= Convert.ToSingle(xmlRead.content);
+						info.korean.scaleRev	= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Korean_pos_x" && xmlRead.isOpeningTag ) {
-						info.korean.posX		= Convert.ToSingle(xmlRead.content);
+						info.korean.posX		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 					if (xmlRead.tagName == "Korean_pos_y" && xmlRead.isOpeningTag ) {
-						info.korean.posY		= Convert.ToSingle(xmlRead.content);
+						info.korean.posY		= Convert.ToSingle(xmlRead.content, CultureInfo.InvariantCulture);
 					}
 				}	// end of while ( xmlRead.Read("localinfo") ) 
 				
