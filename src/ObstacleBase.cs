@@ -234,7 +234,7 @@ public class ObstacleBase : ObjectBase
 
     public virtual void CollisionActiveDelay(float delay)
     {
-        if (false == _activeSelf && null == m_ModelObject )
+        if (false == _activeSelf || null == m_ModelObject )
         {
             return;
         }
