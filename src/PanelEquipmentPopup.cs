@@ -110,6 +110,7 @@ public class PanelEquipmentPopup : UIPopupPanel
 
         m_IsScrollSet = false;
         m_CurrentIndex = -1;
+        m_PrevInddex = -1;
         SetEquipItem();
 
         // Runs after SetEquipItem so the slots exist before the view is centered on the equipped
