@@ -17,6 +17,13 @@ public class PanelFloatingNetwork : UIPopupPanel
 
     protected override void OnIn(bool isFirstCall)
     {
+        if (m_MeNetworkCoroutine != null)
+            StopCoroutine(m_MeNetworkCoroutine);
+        if (m_OppenentNetworkCoroutine != null)
+            StopCoroutine(m_OppenentNetworkCoroutine);
+        m_MeNetworkCoroutine = null;
+        m_OppenentNetworkCoroutine = null;
+
         if (m_PlayerMe != null)
         {
             m_PlayerMe.SetActive(false);
@@ -111,6 +118,7 @@ public class PanelFloatingNetwork : UIPopupPanel
                     yield return null;
 
                 m_PlayerMe.ShowFloatingNetwork();
+                m_MeNetworkCoroutine = null;
             }
         }
         else
@@ -123,6 +131,7 @@ public class PanelFloatingNetwork : UIPopupPanel
                     yield return null;
 
                 m_PlayerOppenent.ShowFloatingNetwork();
+                m_OppenentNetworkCoroutine = null;
             }
         }
     }
