@@ -2350,8 +2350,16 @@ public class PanelInGameUI : UIPopupPanel
         }
        
         m_MoveClub.localPosition = dest_pos;
-        // _info is used here without a null check; a player with no club equipped for this zone
-        // reaches this line with null.
+        // A player with no club equipped for this zone ends the sequence here with the overlay
+        // hidden.
+        if (_info == null)
+        {
+            m_ClubChange.SetActive(false);
+            SetClickAreaRot();
+            m_ClubChangeCoroutine = null;
+            CheckIngameTouchTutorial(checkType);
+            yield break;
+        }
         m_EffectClubInfo.m_Type = (CommonDefine.ClubTypes)_info.EquipTableInfo.EquipType;
         yield return new WaitForSeconds(AnimationPlayClubChange(checkType, true) + 0.2f);
 
