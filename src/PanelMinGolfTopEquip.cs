@@ -111,9 +111,8 @@ public class PanelMinGolfTopEquip : MonoBehaviourObject
             SelectClub(m_Player.GetEquipInfo(m_Player.CurrClubType), true);
         }
 
-        // m_Player is dereferenced here even when SetPlayer was given null, so a null player
-        // throws at this line.
-        if (MiniGolfAccountManager.Instance.IsMyPidCheck(m_Player.PID) && MiniGolfAccountManager.Instance.IsTutorialEquipIngame)
+        // The equip hint is only considered when SetPlayer was given a player.
+        if (m_Player != null && MiniGolfAccountManager.Instance.IsMyPidCheck(m_Player.PID) && MiniGolfAccountManager.Instance.IsTutorialEquipIngame)
         {
 	        List<CEquipItemInfo> EquipItems = new List<CEquipItemInfo>();
 			// The same list is passed to both calls, so CntGlove is read after the second fill and
