@@ -412,18 +412,18 @@ public class PanelMiniGolfMainEquip : UIPopupPanel
 		// one more than needed whenever the count is an exact multiple of four. With a 100 high
 		// cell that is 300 + 76. The bag area is always two rows.
 		m_MyBagBackUISize = ((int)m_MyBagGroup.m_ParnetGrid.cellHeight * 2) + m_BackHight;
-		m_BackUISize[0] = ((int)m_BallGroup.m_ParnetGrid.cellHeight * (m_BallListProperty.Count / 4 + 1)) + m_BackHight;
-		m_BackUISize[1] = ((int)m_DriverGroup.m_ParnetGrid.cellHeight * (m_DriverListProperty.Count / 4 + 1)) + m_BackHight;
-		m_BackUISize[2] = ((int)m_IronGroup.m_ParnetGrid.cellHeight * (m_IronListProperty.Count / 4 + 1)) + m_BackHight;
-		m_BackUISize[3] = ((int)m_WedgeGroup.m_ParnetGrid.cellHeight * (m_WedgeListProperty.Count / 4 + 1)) + m_BackHight;
-		m_BackUISize[4] = ((int)m_PutterGroup.m_ParnetGrid.cellHeight * (m_PutterListProperty.Count / 4 + 1)) + m_BackHight;
+		m_BackUISize[4] = ((int)m_BallGroup.m_ParnetGrid.cellHeight * (m_BallListProperty.Count / 4 + 1)) + m_BackHight;
+		m_BackUISize[0] = ((int)m_DriverGroup.m_ParnetGrid.cellHeight * (m_DriverListProperty.Count / 4 + 1)) + m_BackHight;
+		m_BackUISize[1] = ((int)m_IronGroup.m_ParnetGrid.cellHeight * (m_IronListProperty.Count / 4 + 1)) + m_BackHight;
+		m_BackUISize[2] = ((int)m_WedgeGroup.m_ParnetGrid.cellHeight * (m_WedgeListProperty.Count / 4 + 1)) + m_BackHight;
+		m_BackUISize[3] = ((int)m_PutterGroup.m_ParnetGrid.cellHeight * (m_PutterListProperty.Count / 4 + 1)) + m_BackHight;
 		m_BackUISize[5] = ((int)m_GloveGroup.m_ParnetGrid.cellHeight * (m_GloveListProperty.Count / 4 + 1)) + m_BackHight;
 
-		m_DriverGroup.m_GridBackSprite.height = (int)m_BackUISize[1];
-		m_WedgeGroup.m_GridBackSprite.height = (int)m_BackUISize[3];
-		m_PutterGroup.m_GridBackSprite.height = (int)m_BackUISize[4];
-		m_BallGroup.m_GridBackSprite.height = (int)m_BackUISize[0];
-		m_IronGroup.m_GridBackSprite.height = (int)m_BackUISize[2];
+		m_DriverGroup.m_GridBackSprite.height = (int)m_BackUISize[0];
+		m_WedgeGroup.m_GridBackSprite.height = (int)m_BackUISize[2];
+		m_PutterGroup.m_GridBackSprite.height = (int)m_BackUISize[3];
+		m_BallGroup.m_GridBackSprite.height = (int)m_BackUISize[4];
+		m_IronGroup.m_GridBackSprite.height = (int)m_BackUISize[1];
 		m_GloveGroup.m_GridBackSprite.height = (int)m_BackUISize[5];
 
 		// The back sprites are resized by code here, so the box collider is kept from following
