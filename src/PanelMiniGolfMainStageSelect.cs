@@ -1982,6 +1982,9 @@ public class PanelMiniGolfMainStageSelect : UIPopupPanel
 		while(true)
 		{
 			// m_OfferIndex survives restarts, so the rotation resumes where it was.
+			if(m_OfferIndex >= _list.Count)
+				m_OfferIndex = 0;
+
 			_list[m_OfferIndex].SetActive(true);
 			
 			if(_list.Count == 1)
@@ -2087,7 +2090,10 @@ public class PanelMiniGolfMainStageSelect : UIPopupPanel
     
     public void PopDelayPopup()
     {
-        // RemoveAt throws when the list is empty.
+        // RemoveAt throws when the list is empty, so an empty list returns early.
+        if (m_listDelayPopup.Count == 0)
+            return;
+
         m_listDelayPopup.RemoveAt(0);
 
         if (0 < m_listDelayPopup.Count)
