@@ -1400,8 +1400,7 @@ public class PanelMiniGolfTop : UIPopupPanel
 
     /// <summary>
     /// A new steal cancels one still running. The points not yet moved by the old run are added
-    /// back to the player whose pid is passed in now, which is not necessarily the victim of the
-    /// old run.
+    /// back to the victim of the old run.
     /// </summary>
     public void StealAllScore(long pid)
     {
@@ -1413,7 +1412,7 @@ public class PanelMiniGolfTop : UIPopupPanel
             if (m_StealAllScorePid > 0 && m_StealAllScore > 0)
             {
                 
-                if (m_Player1.PID == pid)
+                if (m_Player1.PID == m_StealAllScorePid)
                 {
                     m_Player1.SmallJewelScore += m_StealAllScore;
                     m_P1PlayerInfo.SetVisibleStealAllScoreEffect(false);
