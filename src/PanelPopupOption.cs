@@ -158,7 +158,7 @@ public class PanelPopupOption : UIPopupPanel
         UIEventListener.Get(btnTerms).onClick = OnClickButton;
         UIEventListener.Get(btnFacebookLink).onClick = OnClickButton;
 
-		// The delegates are subscribed in Awake and never unsubscribed anywhere in this class.
+		// The delegates are subscribed in Awake and unsubscribed in OnDestroy.
 		MiniGolfNetwork.Instance.OnInterlockFacebookDelegate += new MiniGolfNetwork.OnInterlockFacebook(InterlockFacebookCallback);
 		MiniGolfNetwork.Instance.OnFacebookLikeDelegate += new MiniGolfNetwork.OnFacebookLikeReward(OnFacebookLikeCallback);
 
@@ -166,6 +166,12 @@ public class PanelPopupOption : UIPopupPanel
 		toggleSoundBGMLobby.SetCallback(OnClickToggle);
 		toggleSoundBGMRounding.SetCallback(OnClickToggle);
 		toggleGCM.SetCallback(OnClickToggle);
+	}
+
+	private void OnDestroy()
+	{
+		MiniGolfNetwork.Instance.OnInterlockFacebookDelegate -= new MiniGolfNetwork.OnInterlockFacebook(InterlockFacebookCallback);
+		MiniGolfNetwork.Instance.OnFacebookLikeDelegate -= new MiniGolfNetwork.OnFacebookLikeReward(OnFacebookLikeCallback);
 	}
 
 	public override void OnBackButton ()
