@@ -187,9 +187,9 @@ public class PanelPopupRate : UIPopupPanel
         // count.
         int nextCount = m_PopupStart + m_PopupContinue * m_PopupCount;
 
-        // If Review_Popup_Continue is 0 while wins exceed the start value, nextCount never grows
-        // and this loop never ends.
-        while (MiniGolfAccountManager.Instance.ConnectWinCnt > nextCount)
+        // If Review_Popup_Continue is 0 or less, nextCount cannot grow, so the loop is skipped
+        // and only the start value matches.
+        while (m_PopupContinue > 0 && MiniGolfAccountManager.Instance.ConnectWinCnt > nextCount)
         {
             m_PopupCount++;
             nextCount = m_PopupStart + m_PopupContinue * m_PopupCount;
