@@ -254,16 +254,10 @@ public class PanelRank : UIPopupPanel
                     break;
                 }
                 case ERankingType.Global:
-                {
-                    OnActiveRankObject(false);
-                    initGlobalScroll();
-                    break;
-                }
                 case ERankingType.Friend:
                 {
-                    // The friend tab only swaps panels; the global grid keeps whatever it last
-                    // held.
-                    OnActiveRankObject(false);
+                    // The global and friend tabs share one grid, so their rows are requested again.
+                    GetRank(eRank);
                     break;
                 }
             }
@@ -763,7 +757,11 @@ public class PanelRank : UIPopupPanel
         int MaxDivisionBar = RankManager.Instance.GetMyDivisionInfo();
 
         // Bars run from the top division down; with 8 divisions and the player in division 8 the
-        // index is 0. A division of 0 gives an index equal to the count and goes past the array.
+        // index is 0. A division of 0 means no known division, so no bar is marked.
+        if (MaxDivisionBar == 0)
+        {
+            return;
+        }
         int GameObjDivisionBarMeIdx = DivisionCount - MaxDivisionBar;
 
         objDivisionBarMe[GameObjDivisionBarMeIdx].SetActive(true);

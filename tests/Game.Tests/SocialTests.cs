@@ -140,11 +140,18 @@ namespace Game.Tests
         {
             const string Rank = "PrefabManager/m_tfParent/PanelRank(Clone)/";
             const string League = Rank + "m_RankListObj/m_LeagueRankObject/m_LeagueParentGrid/";
-            Seed(Player(10001, 5), Player(10002, 30, 1, "2002", "Bo Lee"), Player(10003, 30), Player(10004, 99, 2));
+            PlayerAccount me = Player(10001, 5);
+            me.FriendPIDs.Add(10003);
+            Seed(me, Player(10002, 30, 1, "2002", "Bo Lee"), Player(10003, 30), Player(10004, 99, 2));
             ReturningPlayer();
 
-            string output = RunStart("wait 400\nclick " + Bottom + "m_RankBtn\nwait 30\nshow\nclick " + League + "001\nwait 30\nclick " + Rank + "m_GlobalBtn\nwait 30\nshow\nquit\n");
+            // The global and friend tabs share one grid: each tab shows its own rows, also when it
+            // comes back within the minute that the ranks are kept. The tab toggles hold no group,
+            // so a tab that is on is clicked off and on again.
+            string again = "click " + Rank + "m_FriendBtn\nclick " + Rank + "m_FriendBtn\nwait 30\nshow\nclick " + Rank + "m_GlobalBtn\nclick " + Rank + "m_GlobalBtn\nwait 30\nshow\n";
+            string output = RunStart("wait 400\nclick " + Bottom + "m_RankBtn\nwait 30\nshow\nclick " + League + "001\nwait 30\nclick " + Rank + "m_FriendBtn\nwait 30\nclick " + Rank + "m_GlobalBtn\nwait 30\nshow\n" + again + "quit\n");
             string[] shows = output.Split("--- show");
+            Func<string, string[]> rows = show => Regex.Matches(show, "m_GlobalBaseItem\\(Clone\\)(?:#\\d+)?/m_ProfileName label \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToArray();
 
             Assert.Contains(League + "001/m_ProfileName label \"Bo Lee\"", shows[1]);
             Assert.Contains(League + "001/m_RecordNum label \"30\"", shows[1]);
@@ -152,7 +159,9 @@ namespace Game.Tests
             Assert.Contains(League + "003/m_ProfileFrame sprite ProfileFrameMe", shows[1]);
             Assert.DoesNotContain("label \"10004\"", shows[1]);
             Assert.Contains(Rank + "m_MyRankEmblemName label \"Bronze League\"", shows[1]);
-            Assert.Equal(new[] { "10004", "Bo Lee", "10003", "10001" }, Regex.Matches(shows[2], "m_GlobalBaseItem\\(Clone\\)(?:#\\d+)?/m_ProfileName label \"([^\"]*)\"").Select(m => m.Groups[1].Value));
+            Assert.Equal(new[] { "10004", "Bo Lee", "10003", "10001" }, rows(shows[2]));
+            Assert.Equal(new[] { "10003", "10001" }, rows(shows[3]));
+            Assert.Equal(new[] { "10004", "Bo Lee", "10003", "10001" }, rows(shows[4]));
             Assert.Contains("PanelPopupProfileRival(Clone)/m_PlayerName label \"Bo Lee\"", shows[2]);
             Assert.Contains("PanelPopupProfileRival(Clone)/m_TrophyCount label \"30\"", shows[2]);
         }
