@@ -105,7 +105,7 @@ public class PanelShop : UIPopupPanel
 			if (sectionType != EShopSectionType.UnlockOffer && sectionType != EShopSectionType.Stake3Offer)
 			{		
 				// 적용 스테이지를 넘지 못했거나, 판매가 제한되었으면 리스트를 생성하지 않는다.
-				if (info.OnOff == 0 || ((info.ActiveStageID != MiniGolfAccountManager.Instance.UnlockLastStageID) && (info.ActiveStageID != 0)))
+				if (info.OnOff == 0 || ((info.ActiveStageID > MiniGolfAccountManager.Instance.UnlockLastStageID) && (info.ActiveStageID != 0)))
 				{
 					isCreateCheck = false;
 				}
