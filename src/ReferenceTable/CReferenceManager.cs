@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
@@ -137,10 +138,10 @@ namespace ReferenceTable
 						// at their defaults. Extra fields are ignored.
 						if( PropertyIndex >= PropertyData.Length ) break;
 
-						// Text is converted to the property type using the current culture. Text
+						// Text is converted to the property type using the invariant culture. Text
 						// that cannot convert, such as "" for an int, throws out of Load rather
 						// than returning false.
-						sPrInfo.SetValue( RefData, Convert.ChangeType(PropertyData[PropertyIndex++], sPrInfo.PropertyType), null );
+						sPrInfo.SetValue( RefData, Convert.ChangeType(PropertyData[PropertyIndex++], sPrInfo.PropertyType, CultureInfo.InvariantCulture), null );
 					}
 
 					RefDatas.Add( RefData );
@@ -210,7 +211,7 @@ namespace ReferenceTable
 						if( PropertyIndex >= PropertyData.Length ) break;
 						
 						// A conversion failure throws instead of returning false.
-						sPrInfo.SetValue( RefData, Convert.ChangeType(PropertyData[PropertyIndex++], sPrInfo.PropertyType), null );
+						sPrInfo.SetValue( RefData, Convert.ChangeType(PropertyData[PropertyIndex++], sPrInfo.PropertyType, CultureInfo.InvariantCulture), null );
 					}
 					
 					RefDatas.Add( RefData );
