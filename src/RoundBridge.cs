@@ -81,18 +81,18 @@ public class RoundBridge : MonoBehaviourObject
 			if(m_UpAniClip != null)
 			{
 				// Scales playback so the clip finishes in m_UpAniTime seconds; a 1 s clip with
-				// m_UpAniTime 2 plays at 0.5. Multiplied in, so each call compounds on the
-				// previous speed.
+				// m_UpAniTime 2 plays at 0.5. Assigned, so repeated calls give the same
+				// speed.
 				m_UpAniSpeed = m_UpAniClip.length / m_UpAniTime;
 				m_UpAniState = m_Animation[m_UpAniClip.name];
-				m_UpAniState.speed *= m_UpAniSpeed;
+				m_UpAniState.speed = m_UpAniSpeed;
 			}
 
 			if(m_DownAniClip != null)
 			{
 				m_DownAniSpeed = m_DownAniClip.length / m_DownAniTime;
 				m_DownAniState = m_Animation[m_DownAniClip.name];
-				m_DownAniState.speed *= m_DownAniSpeed;
+				m_DownAniState.speed = m_DownAniSpeed;
 			}
 		}
 		
@@ -284,10 +284,10 @@ public class RoundBridge : MonoBehaviourObject
 				m_3dSound.clip = m_UpAudioClip;
 				m_3dSound.Play();
 			}
-			// A zero seek time skips the jump, and starting from zero also avoids dividing by it.
+			// A zero seek time skips the jump and starts from zero.
 			if(aniTime > 0f)
 			{
-				m_UpAniState.time = (m_UpAniState.length / aniTime) * m_UpAniState.length;
+				m_UpAniState.time = (aniTime / m_UpAniTime) * m_UpAniState.length;
 			}
 		}
 		else
@@ -306,7 +306,7 @@ public class RoundBridge : MonoBehaviourObject
 
 			if(aniTime > 0f)
 			{
-				m_DownAniState.time = (m_DownAniState.length / aniTime) * m_DownAniState.length;
+				m_DownAniState.time = (aniTime / m_DownAniTime) * m_DownAniState.length;
 			}
 		}
 	}
