@@ -1494,11 +1494,11 @@ public class RoundManager : MonoBehaviourObject {
     private WealthBase CreateWealth(CommonDefine.WealthSizeTypes sizetype, Vector3 pos, bool serverinfosave = false, int id = 0) {
         GameObject obj = null;
 
-        // The prefab is taken from a stolen jewel still in flight with the matching size. If there
+        // The prefab is taken from the round's steal jewel templates with the matching size. If there
         // is none, obj stays null and CreateWealth returns null without creating anything.
-        for (int index = 0 ; index < m_StealWealth.Count ; index++) {
-            if (m_StealWealth[index].m_WealthSizeType == sizetype) {
-                obj = m_StealWealth[index]._gameObject;
+        for (int index = 0 ; index < m_PointWealths.Count ; index++) {
+            if (m_PointWealths[index] != null && m_PointWealths[index].m_WealthSizeType == sizetype) {
+                obj = m_PointWealths[index]._gameObject;
                 break;
             }
         }
