@@ -93,10 +93,10 @@ public class ShopManager : MonoBehaviourObject
     }
 
     /// <summary>
-    /// Unity calls only a method named OnDestroy, so as spelled this never runs and the static
-    /// event handlers stay subscribed.
+    /// Unity calls this when the object is destroyed, so the static event handlers are removed
+    /// from this instance.
     /// </summary>
-    void OnDestory()
+    void OnDestroy()
     {
         InAppManager.OnCheckInventoryCompleteEvent -= OnInvenCheckComplete;
         InAppManager.OnConsumeCompleteEvent -= OnInAppConsume;
