@@ -138,6 +138,7 @@ public class SimpleShadowObject : MonoBehaviourObject
         else
         {
             m_IsDynamic = false;
+            RenderEnable(true);
 
             Vector3 v = obj._position;
             v.y = obj.m_ShadowHeight;
