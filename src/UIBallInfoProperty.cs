@@ -170,16 +170,16 @@ public class UIBallInfoProperty : MonoBehaviour
 			index ++;
 		}
 
-		// The loop counter is temp, but the lookup and slot use index, which changes only when a
+		// The loop counter temp picks the skill ID, but the slot uses index, which changes only when a
 		// skill is found.
 		for( int temp = index ; temp < m_skillInfos.Length ; temp ++ )
 		{
 			int id = 0;
-			if( index == 0 )
+			if( temp == 0 )
 				id = _info.EquipTableInfo.Skill01ID;
-			else if( index == 1 )
+			else if( temp == 1 )
 				id = _info.EquipTableInfo.Skill02ID;
-			else if( index == 2 )
+			else if( temp == 2 )
 				id = _info.EquipTableInfo.Skill03ID;			
 			
 			ReferenceTable.CRefEquipSkill skillData = DataManager.Instance.GetGolfBallSkillData( id );
@@ -223,11 +223,11 @@ public class UIBallInfoProperty : MonoBehaviour
 		for( int temp = 0 ; temp < m_skillInfos.Length ; temp ++ )
 		{			
 			int id = 0;			
-			if( index == 0 )
+			if( temp == 0 )
 				id = _info.Skill01ID;
-			else if( index == 1 )
+			else if( temp == 1 )
 				id = _info.Skill02ID;
-			else if( index == 2 )
+			else if( temp == 2 )
 				id = _info.Skill03ID;			
 			
 			ReferenceTable.CRefEquipSkill skillData = DataManager.Instance.GetGolfBallSkillData( id );
