@@ -127,12 +127,14 @@ public class UIBallIngameProperty : MonoBehaviourObject
         {
             // Gauge fill is owned over needed cards, e.g. 3 of 12 fills a quarter; it can pass 1
             // when the owner has more than needed.
-            m_ItemGauge.fillAmount = _info.EquipInfo.i32CardAmount / (float)_info.EquipExpInfo.NeedCardAmount;
+            if (_info.EquipExpInfo != null)
+            {
+                m_ItemGauge.fillAmount = _info.EquipInfo.i32CardAmount / (float)_info.EquipExpInfo.NeedCardAmount;
+            }
             m_ItemGauge.spriteName = string.Format("LevelGauge_{0}", CommonDefine.GradeToString((int)_info.EquipTableInfo.Grade));
         }
         
-        // Only this count label checks EquipExpInfo for null; the gauge above reads it whenever
-        // the gauge exists.
+        // This count label and the gauge fill above both check EquipExpInfo for null.
         if ( _info.EquipExpInfo != null && m_ItemCountLabel != null )
         {
             m_ItemCountLabel.text = string.Format("{0}/{1}", _info.EquipInfo.i32CardAmount, _info.EquipExpInfo.NeedCardAmount);
