@@ -163,11 +163,12 @@ public class UIGiftBoxInupt : UIInput
                 mCaret.enabled = true;
             }
 
-            // A selection range clears the value and submits it instead of drawing a highlight.
+            // A selection range is drawn as a highlight behind the selected text.
             if (cursor != selection)
             {
-                value = string.Empty;
-                Submit();
+                label.PrintOverlay(cursor, selection,
+                    mCaret.geometry, mHighlight.geometry, caretColor,
+                    selectionColor);
             }
             else
             {
