@@ -34,6 +34,8 @@ public class UIInviteFriends : MonoBehaviour
     private Dictionary<int, SendFriendInviteSlot> m_listSlots = new Dictionary<int, SendFriendInviteSlot>();
     // 최대 기프박스 슬롯 사이즈 입니다. / The max giftbox slot size.
     private int m_maxGiftBoxSize = 50;
+    // 현재 친구 목록에 사용 중인 슬롯 수 입니다. / The number of slots in use for the current friend list.
+    private int m_usedSlotCount = 0;
 
     void Awake()
     {
@@ -71,6 +73,7 @@ public class UIInviteFriends : MonoBehaviour
 
         // 서버에서 요청 받아온 초대 정보가 있는 친구들 입니다. / Get a request from the server invite the friends.
         List<FacebookInvitableFriend> inviteFriends = GiftBoxManager.Instance.GetInviteFriends;
+        m_usedSlotCount = Mathf.Min(inviteFriends.Count, m_maxGiftBoxSize);
 
         // 초대 친구들 숫자가 1보다 작다면 기본 1개는 등록합니다. / If the number of friends is less than 1, register.
         if(inviteFriends.Count <= 1)
@@ -279,7 +282,7 @@ public class UIInviteFriends : MonoBehaviour
         {
             
             // Checked slots that a search has hidden are still invited.
-            int slotCount = m_listSlots.Count;
+            int slotCount = m_usedSlotCount;
             
             List<string> inviteFriendIds = new List<string>();
             
