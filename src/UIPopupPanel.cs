@@ -270,7 +270,7 @@ public class UIPopupPanel : MonoBehaviourObject {
 			
 			// Each child panel is offset from its own starting depth, not its current one.
 			// Example: depth 100 gives children at 0 and 2 the depths 100 and 102.
-			m_children[i].panel.depth = depth + m_children[i].oridepth;
+			m_children[i].panel.depth = depth + (m_children[i].oridepth - m_originalDepth);
 		}
 	}
 	
