@@ -22,7 +22,10 @@ public class UIPopupPanelOutFromButton : MonoBehaviour
 		if (this.outPopupPanel == null)
 		{
 			this.outPopupPanel = NGUITools.FindInParents<UIPopupPanel>(base.gameObject);
-			this.m_fOutTime = 0f;
+			if (!this.bIsDelayAutoOut)
+			{
+				this.m_fOutTime = 0f;
+			}
 		}
 	}
 
