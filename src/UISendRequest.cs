@@ -104,6 +104,9 @@ public class UISendRequest : MonoBehaviour
 
         MakeSlots();
 
+        // The select-all state is applied again to the slots just filled.
+        SetCheck(false);
+
         scrollBar.value = 0f;
     }
 
@@ -575,6 +578,15 @@ public class UISendRequest : MonoBehaviour
                 FacebookManager.Instance.InviteFriend("MinigolfKing Invite", inviteFriendIds.ToArray(), (success, inviteIds) =>
                     {
                         MakeSlots();
+                        if (m_FriendTapType == FriendTapType.GolfFriends)
+                        {
+                            for (int i = 0; i < m_listSlots.Count; i++)
+                            {
+                                if (m_listSlots[i].GetFriendType == FriendsType.FacebokFriends)
+                                    m_listSlots[i].SetActive(false);
+                            }
+                            uiGrid.SortSymmetryAlphabetically(sizeItem);
+                        }
                         SetCheck(false);
                         scrollBar.value = 0f;
                     });

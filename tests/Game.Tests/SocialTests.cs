@@ -70,7 +70,7 @@ namespace Game.Tests
             const string Row = Gift + "uiInBox/EnoughGiftInbox/uiGrid/000/";
             RunAs("bo", Login + "quit\n", Bo);
 
-            string sent = RunAs("alex", Login + "click " + Bottom + "m_GiftBoxBtn\nwait 10\n" + SendTab + "click " + Gift + "uiSendRequest/uiGrid/000/toggleCheck\nclick " + Gift + "uiSendRequest/BtnSendRequest\nwait 10\nshow\nquit\n", Alex);
+            string sent = RunAs("alex", Login + "click " + Bottom + "m_GiftBoxBtn\nwait 10\n" + SendTab + "click " + Gift + "uiSendRequest/BtnSendRequest\nwait 10\nshow\nquit\n", Alex);
             Assert.DoesNotContain(Gift + "uiSendRequest/uiGrid/000/labelName", sent);
 
             string opened = RunAs("bo", Reconnect + InBox + "show\nclick " + Row + "BtnAcceptSend\nwait 10\nshow\nquit\n", Bo);
