@@ -30,7 +30,7 @@ public static class Utility
     public static T FindInParents<T>(GameObject go) where T : Component
     {
         if (go == null) return default(T);
-        object comp = go.GetComponent<T>();
+        Component comp = go.GetComponent<T>();
 
         if (comp == null)
         {
@@ -47,12 +47,7 @@ public static class Utility
 	//byte[漱]違翋徹
 	public static byte[] ToByteArray(string str)
 	{ 
-        char[] CharArray = str.ToCharArray();
-        byte[] retArray = new byte[CharArray.Length];
-        for (int i = 0; i < retArray.Length; i++)
-        {
-            retArray[i] = Convert.ToByte(CharArray[i]);
-        }
+        byte[] retArray = System.Text.Encoding.UTF8.GetBytes(str);
         return retArray; 
     }
 	//string倛違翋徹
@@ -698,7 +693,7 @@ public static class Utility
 	public static float RandomRange(float min, float max)
 	{
 		float value = GetRandomValue();
-        value = value * (max - min - 1.0f) + min;
+        value = value * (max - min) + min;
         return Mathf.Max(value, min);
 	}
 

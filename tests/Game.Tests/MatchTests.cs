@@ -90,7 +90,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>The turn, stroke and end rules of a match (GolfPlayerManager).</summary>
+    /// <summary>The turn, stroke and end rules of a match (GolfPlayerManager) and its shared random values.</summary>
     public class MatchRuleTests : System.IDisposable
     {
         public MatchRuleTests()
@@ -163,6 +163,18 @@ namespace Game.Tests
             players.GetPlayer(1L).SmallJewelScore = 3;
             players.SetWinnerPID();
             Assert.Equal(1, players.WinnerPID);
+        }
+
+        [Fact]
+        public void TheSharedRandomValuesSpanTheWholeRangeOfTheWind()
+        {
+            System.Collections.Generic.List<short> values = new System.Collections.Generic.List<short> { 0, 5000, 10000 };
+            DataManager.Instance.SetRandValueInfo(ref values);
+            Utility.SetRandomIndex(0);
+
+            Assert.Equal(-1f, Utility.RandomRange(-1f, 1f));
+            Assert.Equal(0f, Utility.RandomRange(-1f, 1f));
+            Assert.Equal(1f, Utility.RandomRange(-1f, 1f));
         }
     }
 }
