@@ -233,6 +233,7 @@ public class VersionManager : Singleton<VersionManager>
                             var isSuccess = WriteData(data, m_activatedDownload.target_name, AssetVersionManager.FILE_EXTENTION);
                             if (!isSuccess)
                             {
+                                m_activatedDownload = null;
                                 SetNextDownload(false);
                                 return;
                             }
@@ -255,6 +256,7 @@ public class VersionManager : Singleton<VersionManager>
                             var isSuccess = WriteData(data, m_activatedDownload.target_name, AssetVersionManager.REFSFILE_EXTENTION);
                             if (!isSuccess)
                             {
+                                m_activatedDownload = null;
                                 SetNextDownload(false);
                                 return;
                             }
@@ -271,6 +273,7 @@ public class VersionManager : Singleton<VersionManager>
         }
         else
         {
+            m_activatedDownload = null;
             SetNextDownload(false);
         }
     }
