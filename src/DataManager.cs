@@ -1250,7 +1250,7 @@ public class DataManager
 
         try
         {
-            result = Convert.ChangeType(value, propType);
+            result = Convert.ChangeType(value, propType, System.Globalization.CultureInfo.InvariantCulture);
         }
         catch (ArgumentException)
         {
