@@ -321,6 +321,11 @@ public class PanelMiniGolfMainStageSelect : UIPopupPanel
 		}
 	}
 
+	void OnDestroy()
+	{
+		MiniGolfNetwork.Instance.OnInterlockFacebookDelegate -= InterlockFacebookCallback;
+	}
+
 	void LoadStageInfo()
 	{
 		int count = DataManager.Instance.GetGolfStageCount();

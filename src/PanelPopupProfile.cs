@@ -80,9 +80,14 @@ public class PanelPopupProfile : UIPopupPanel
             UIEventListener.Get(m_okBtn).onClick = OnClickFunction;
         }
 
-        // Subscribed once in Awake and not removed in the code shown, so the callback can still
-        // fire while the popup is hidden.
+        // Subscribed once in Awake and removed in OnDestroy, so the callback can still fire while
+        // the popup is hidden.
         MiniGolfNetwork.Instance.OnInterlockFacebookDelegate += InterlockFacebookCallback;
+    }
+
+    void OnDestroy()
+    {
+        MiniGolfNetwork.Instance.OnInterlockFacebookDelegate -= InterlockFacebookCallback;
     }
 
     void OnClickFunction(GameObject _go)

@@ -90,6 +90,11 @@ public class UISendRequest : MonoBehaviour
         inputSearch.label.maxLineCount = 1;
     }
 
+    void OnDestroy()
+    {
+        MiniGolfNetwork.Instance.OnSendGiftAndInviteDelegate -= OnSendGiftAndInvite;
+    }
+
     public void Play()
     {
         gameObject.SetActive(true);
