@@ -90,6 +90,11 @@ public class UISendRequest : MonoBehaviour
         inputSearch.label.maxLineCount = 1;
     }
 
+    void OnDestroy()
+    {
+        MiniGolfNetwork.Instance.OnSendGiftAndInviteDelegate -= OnSendGiftAndInvite;
+    }
+
     public void Play()
     {
         gameObject.SetActive(true);
@@ -103,6 +108,9 @@ public class UISendRequest : MonoBehaviour
         SelectTap(FriendTapType.AllFriends);
 
         MakeSlots();
+
+        // The select-all state is applied again to the slots just filled.
+        SetCheck(false);
 
         scrollBar.value = 0f;
     }
@@ -575,6 +583,15 @@ public class UISendRequest : MonoBehaviour
                 FacebookManager.Instance.InviteFriend("MinigolfKing Invite", inviteFriendIds.ToArray(), (success, inviteIds) =>
                     {
                         MakeSlots();
+                        if (m_FriendTapType == FriendTapType.GolfFriends)
+                        {
+                            for (int i = 0; i < m_listSlots.Count; i++)
+                            {
+                                if (m_listSlots[i].GetFriendType == FriendsType.FacebokFriends)
+                                    m_listSlots[i].SetActive(false);
+                            }
+                            uiGrid.SortSymmetryAlphabetically(sizeItem);
+                        }
                         SetCheck(false);
                         scrollBar.value = 0f;
                     });
