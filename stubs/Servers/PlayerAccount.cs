@@ -37,7 +37,7 @@ namespace Servers
         public List<CFriendGiftInfo> Gifts = new List<CFriendGiftInfo>();
         public Dictionary<EPlayerConfigType, int> Config = new Dictionary<EPlayerConfigType, int>();
 
-        // Facebook and friends, gift box, ranking, options (issue 13): for each friend, when this player
+        // Facebook and friends, gift box, ranking, options: for each friend, when this player
         // last sent them a gift and opened one of theirs; the Facebook ids invited; rewards given (id:
         // times); the league division and the league season it was last in.
         public List<CFriendInfo> FriendGiftTicks = new List<CFriendInfo>();
@@ -69,7 +69,7 @@ namespace Servers
             }
         }
 
-        // The main menu's goods jobs (issue 12): gem chest, shop, rewards, popup gifts.
+        // The main menu's goods jobs: gem chest, shop, rewards, popup gifts.
         public int GemChestAmount;
         public int GemChestStageID;
         public long NextCurationTimeTick;
