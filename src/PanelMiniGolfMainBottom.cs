@@ -367,8 +367,8 @@ public class PanelMiniGolfMainBottom : UIPopupPanel {
 				{
 					m_Tutorial.SetActive(false);
 				}
-				// Opening equipment once marks the tutorial done, so TutorialCheck shows the hint
-				// again when returning to Main.
+				// Opening equipment once marks the tutorial done (true stores the done flag), so
+				// TutorialCheck no longer shows the hint when returning to Main.
 				MiniGolfAccountManager.Instance.IsTutorialEquip = true;
 				
 				UIPopupPanelManager.Play( PrefabManager.Instance.panelMiniGolfMainEquip );

@@ -180,8 +180,8 @@ public class UICompareEquipInfoProperty : MonoBehaviour
 
 	private void UpgradeEquipItem()
 	{
-		// True when IsCoinCheck fails for the current level's CostAmount; the listener gets it
-		// together with the item's reference ID.
+		// True when IsCoinCheck fails for EquipExpInfo's CostAmount, the next level's row as
+		// EquipManager sets it; the listener gets it together with the item's reference ID.
 		bool isCoinCheck = !MiniGolfAccountManager.Instance.IsCoinCheck(m_equipItemInfo.EquipExpInfo.CostAmount);
 
 		Utility.SafeInvoke(actionUpgradeClick, m_equipItemInfo.EquipInfo.i32RefEquipID, isCoinCheck);
