@@ -60,12 +60,6 @@ namespace Nettention.Proud
         {
         }
 
-        /// <summary>Non-null until the client is disposed.</summary>
-        public object NativeNetClient
-        {
-            get { return m_Disposed ? null : this; }
-        }
-
         public void AttachProxy(RmiProxy proxy)
         {
             if (proxy == null)

@@ -563,14 +563,8 @@ namespace MiniGolfKing.Client
         //Connect Function
         public bool Connect(EServerType eServerType, string strServerIP, int i32Port)
         {
-            if (eServerType != ConnectedServerType)
-            {
-                if (m_cNetClient != null && m_cNetClient.NativeNetClient != null && m_cNetClient.HasServerConnection())
-                    m_cNetClient.Disconnect();
-            }
-
-            // Always recreates the client, even when connecting again to the same server type, so
-            // proxies and stubs from an earlier connection are not attached twice.
+            // Always disconnects and recreates the client, even when connecting again to the same
+            // server type, so proxies and stubs from an earlier connection are not attached twice.
             Disconnect();
             _InitNetClient();
 
