@@ -12,7 +12,7 @@ public class GCMManager : MonoBehaviour {
 	/// Address of the push server's registration page; a setting, so a start or a test can point it
 	/// elsewhere.
 	/// </summary>
-	public static string PushServerURL = "http://203.0.113.10:20000/pushReg.aspx";
+	public static string PushServerURL = "https://203.0.113.10:20000/pushReg.aspx";
 
 	private string m_gameCode     = "YOUR_GAME_CODE";
  	
