@@ -158,11 +158,11 @@ public class RoundPresetBase : MonoBehaviourObject
 				// contained in "startpoint2".
 				if (tName.Contains("startpoint2")) // 시작위치
 				{
-					m_StartPoint = tChild;
+					m_StartPoint2 = tChild;
 				}
 				else if (tName.Contains("startpoint")) // 시작위치
 				{
-					m_StartPoint2 = tChild;
+					m_StartPoint = tChild;
 				}
 				else if(tName.Contains("obstacle")) // 장애물 : 폭팔핀
 				{

@@ -166,6 +166,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFirstPlayerStartsAtStartPointAndTheSecondAtStartPoint2()
+        {
+            RoundPresetBase preset = new GameObject("preset").AddComponent<RoundPresetBase>();
+            GameObject first = new GameObject("StartPoint");
+            first.transform.parent = preset.transform;
+            first.transform.position = new Vector3(1, 0, 0);
+            preset.SetObjectLink();
+            // A course for one player holds the first start point alone.
+            Assert.Equal(new Vector3(1, 0, 0), preset.GetStartPostion(true));
+
+            GameObject second = new GameObject("StartPoint2");
+            second.transform.parent = preset.transform;
+            second.transform.position = new Vector3(-1, 0, 0);
+            preset.SetObjectLink();
+            Assert.Equal(new Vector3(1, 0, 0), preset.GetStartPostion(true));
+            Assert.Equal(new Vector3(-1, 0, 0), preset.GetStartPostion(false));
+        }
+
+        [Fact]
         public void TheSharedRandomValuesSpanTheWholeRangeOfTheWind()
         {
             System.Collections.Generic.List<short> values = new System.Collections.Generic.List<short> { 0, 5000, 10000 };
