@@ -58,6 +58,21 @@ public class UIFollowMove : MonoBehaviourObject
                 return;
             }
 
+            // A particle has no target: it moves to its destination in a second, then hides and
+            // reports its target ID.
+            if (m_Target == null && m_DestDistance > 0.0f)
+            {
+                this._position = Vector3.MoveTowards(this._position, m_DestPos, m_DestDistance * TimeHelper.CheckDeltaTime);
+                if (this._position != m_DestPos)
+                    return;
+
+                Action<long> onComplete = m_OnCompleteMove;
+                SetActive(false);
+                if (onComplete != null)
+                    onComplete(m_TargetID);
+                return;
+            }
+
             if (m_Target == null)
             {
                 SetActive(false);
@@ -216,7 +231,7 @@ public class UIFollowMove : MonoBehaviourObject
         if (m_UICamera == null)
             m_UICamera = PrefabManager.Instance.UI2DCamera;
         // The current offset is applied before it is re-randomized. The new values, ±150 by ±80,
-        // only take effect on later frames.
+        // scatter the start of the next particle.
         Vector3 pos = UIUtility.Get3DPostoWorldPoint(PrefabManager.Instance.UI2DCamera, start);
         this._position = pos;
         _localPosition += m_Offset;

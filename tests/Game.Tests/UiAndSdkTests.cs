@@ -41,6 +41,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AParticleFliesToItsDestinationAndReportsItsTargetThere()
+        {
+            Engine.CreateSceneRoot(typeof(GolfFollowCamera), typeof(Camera));
+            Engine.CreateSceneRoot(typeof(PrefabManager));
+            UIFollowMove particle = Engine.CreateSceneRoot(typeof(UIFollowMove)).GetComponent<UIFollowMove>();
+            Engine.Step();
+            long reported = 0;
+            Vector3 dest = new Vector3(0.5f, 0.5f, 0);
+            particle.ShowPartcle(7, Vector3.zero, dest, id => reported = id);
+
+            Engine.Step(10);
+            Assert.True(particle.gameObject.activeSelf);
+            Assert.Equal(0, reported);
+            Engine.Step(60);
+            Assert.Equal(7, reported);
+            Assert.True(particle.transform.position == dest);
+            Assert.False(particle.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void CommonPopupShowsItsNoticeInTheCurrentLanguage()
         {
             List<LanguageSource> sources = new List<LanguageSource>(LocalizationManager.Sources);
