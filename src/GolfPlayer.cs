@@ -153,7 +153,6 @@ public class GolfPlayer
 	}
 
 	/// <summary>
-	/// Coin scores are not reset here, unlike coin counts, so they carry over between Init calls.
 	/// SetBallID runs before the equipment map is filled and creates the ball through
 	/// GolfBallController.
 	/// </summary>
@@ -166,6 +165,8 @@ public class GolfPlayer
 		m_BallScore = 0;
 		m_SmallJewelScore = 0;
 		m_BigJewelScore = 0;
+		m_SmallCoinScroe = 0;
+		m_BigCoinScore = 0;
 		m_SmallCoinCount = 0;
 		m_BigCoinCount = 0;
 		m_isHoleIn = false;
